@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+/// <summary>
+/// Dispatched with no payload each time a single button is tapped.
+/// </summary>
+public class TShowCameraEffectSignal : Signal
+{
+
+}

@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+
+namespace TabTale.Zenmenia
+{
+    ///
+    /// Result asset icon signal
+    ///
+    public class ResultAssetIconSignal : Signal<TallenorAssetData>
+    {
+    }
+}
