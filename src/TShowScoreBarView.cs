@@ -1,4 +1,3 @@
-using tts;
 using UnityEngine;
 using UnityEngine.UI;
 

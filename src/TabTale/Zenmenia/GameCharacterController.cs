@@ -320,16 +320,16 @@ namespace TabTale.Zenmenia
 					string resetHairId = "model_dressup_001_hair_004_01";
 					switch (gameData.curRole) 
 					{
-					case PlayableCharacters.Tallenor:
+					case GameCharacterTypes.Ada:
 						resetHairId = "model_dressup_001_hair_007_01";
 						break;
-					case PlayableCharacters.Yuki:
+					case GameCharacterTypes.Bella:
 						resetHairId = "model_dressup_001_hair_004_01";
 						break;
-					case PlayableCharacters.Sofia:
+					case GameCharacterTypes.Kelly:
 						resetHairId = "model_dressup_001_hair_006_01";
 						break;
-					case PlayableCharacters.Emma:
+					case GameCharacterTypes.Regina:
 						resetHairId = "model_dressup_001_hair_011_01";
 						break;
 					default:

@@ -1,10 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using P31;
 using strange.extensions.signal.impl;
-using Quavatra.Sounds;
-using ZenmeNia;
-using GameUtLib;
 
 
 namespace TabTale.Zenmenia

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using strange.extensions.mediation.impl;
 using UnityEngine;
-using P31;
 
 namespace TabTale.Zenmenia
 {

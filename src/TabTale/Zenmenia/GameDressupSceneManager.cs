@@ -1,4 +1,3 @@
-using FD.Dev;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,9 +5,6 @@ using strange.extensions.command.impl;
 using System;
 using System.Collections.Generic;
 using TabTale.Publishing;
-using TabTale.Plugins.GA;
-using TabTale.Plugins.AdsGA;
-using TabTale.Plugins.Social;
 
 namespace TabTale.Zenmenia 
 {

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using P31RestKit;
 
 namespace TabTale.Zenmenia
 {

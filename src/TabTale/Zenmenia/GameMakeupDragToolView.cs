@@ -3,7 +3,6 @@ using System;
 using TabTale;
 using UnityEngine;
 using UnityEngine.UI;
-using P31;
 using UnityEngine.EventSystems;
 using TabTale.Publishing;
 using strange.extensions.signal.impl;

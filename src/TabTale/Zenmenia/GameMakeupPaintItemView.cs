@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31;
 using strange.extensions.mediation.impl;
 using strange.extensions.context.api;
 using System.IO;

@@ -6,7 +6,6 @@ using strange.extensions.mediation.impl;
 
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 using TabTale;
 
 namespace TabTale.Zenmenia

@@ -1,5 +1,4 @@
 using strange.extensions.mediation.impl;
-using UI;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;

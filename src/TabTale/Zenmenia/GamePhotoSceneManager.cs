@@ -330,7 +330,7 @@ namespace TabTale.Zenmenia{
 				}break;
 				case GameButtonID.Photo_ChangeCamera:{
 					mIsBackCamera = !mIsBackCamera;
-					mCurPhotoType = mIsBackCamera == true ? PhotoBgType.RealBg_BackCamera : PhotoBgType.RealBg_FrontCamear;
+					mCurPhotoType = mIsBackCamera == true ? PhotoBgType.RealBg_BackCamera : PhotoBgType.RealBg_FrontCamera;
 					ProcessBgStatus(mCurPhotoType);
 				}break;
 				case GameButtonID.Photo_SwitchToImageBg:{

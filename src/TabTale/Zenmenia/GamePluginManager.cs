@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using strange.extensions.command.impl;
-using strange.extensions.sequencer.api;
 
 namespace TabTale.Zenmenia
 {

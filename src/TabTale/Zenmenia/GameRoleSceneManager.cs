@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
-using TabTale.Popups;
-using TabTale.Ads;
-using TabTale.Ninja;
 
 namespace TabTale.Zenmenia
 {

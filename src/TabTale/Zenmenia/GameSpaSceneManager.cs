@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using strange.extensions.context.api;
-using TabTale.Popups;
 using strange.extensions.context.impl;
 
 namespace TabTale.Zenmenia

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TabTale;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using ZenmeNia;
 using strange.extensions.signal.api;
 using strange.extensions.command.impl;
 

@@ -1,0 +1,11 @@
+namespace RenreRia.GlobalCommon
+{
+	public enum TallenorLanguage
+	{
+		English,
+		ChineseSimplified,
+		ChineseTraditional,
+		Japanese,
+		Korean,
+	}
+}

@@ -1,0 +1,9 @@
+namespace RenreRia.GlobalCommon
+{
+	public enum TallenorPlatform
+	{
+		iOS,
+		GooglePlay,
+		Amazon,
+	}
+}

@@ -1,0 +1,10 @@
+namespace TabTale.Zenmenia
+{
+	/// <summary>
+	/// Sent as int through RequestPlayAnimSignal.
+	/// </summary>
+	public enum DressupCharacterAnimationTypes
+	{
+		Dressup = 1,
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace TabTale.Zenmenia
+{
+	/// <summary>
+	/// The game's text table, read once from Data/Localization.json (language -> key -> text). Until a
+	/// language has been set, English is used; a key missing in the language falls back to English, and a
+	/// key missing there too is given back as it is.
+	/// </summary>
+	public static class GameLocalization
+	{
+		public const string DefaultLanguage = "language_en";
+
+		public static bool localizationHasBeenSet = false;
+
+		private static string mLanguage = DefaultLanguage;
+		private static Dictionary<string, Dictionary<string, string>> mTable;
+
+		public static string language
+		{
+			get { return localizationHasBeenSet ? mLanguage : DefaultLanguage; }
+			set { mLanguage = string.IsNullOrEmpty(value) ? DefaultLanguage : value; }
+		}
+
+		public static string Get(string key)
+		{
+			if (string.IsNullOrEmpty(key))
+			{
+				return key;
+			}
+			string tText;
+			if (Lookup(language, key, out tText) || Lookup(DefaultLanguage, key, out tText))
+			{
+				return tText;
+			}
+			return key;
+		}
+
+		private static bool Lookup(string pLanguage, string pKey, out string pText)
+		{
+			Dictionary<string, string> tTexts;
+			pText = null;
+			return Table.TryGetValue(pLanguage, out tTexts) && tTexts.TryGetValue(pKey, out pText);
+		}
+
+		private static Dictionary<string, Dictionary<string, string>> Table
+		{
+			get
+			{
+				if (mTable == null)
+				{
+					string tPath = Path.Combine(Path.Combine(AppContext.BaseDirectory, "Data"), "Localization.json");
+					mTable = File.Exists(tPath)
+						? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(tPath))
+						: new Dictionary<string, Dictionary<string, string>>();
+				}
+				return mTable;
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace TabTale.Zenmenia
+{
+	public enum GameProductId
+	{
+		DressupItem,
+		Party,
+		FullVersion,
+		Pillow,
+		NoAds,
+		Photo,
+		Spa,
+	}
+}

@@ -1,0 +1,10 @@
+namespace TabTale.Zenmenia
+{
+	public enum PhotoBgType
+	{
+		StudioBg,
+		ImageBg,
+		RealBg_FrontCamera,
+		RealBg_BackCamera,
+	}
+}

@@ -1,0 +1,11 @@
+namespace TabTale.Zenmenia
+{
+	public enum RoleMegaTypes
+	{
+		Head,
+		Eye,
+		Eyebrow,
+		Eyelash,
+		Body,
+	}
+}

@@ -1,0 +1,13 @@
+namespace TabTale.Zenmenia
+{
+	public enum SceneProgress
+	{
+		None,
+		Start,
+		SelectCharacter,
+		Dress,
+		DesignScene,
+		PlayDance,
+		Finished,
+	}
+}

@@ -1,0 +1,97 @@
+// Stand-in for Unity's Application, Time, Debug, Screen, SystemInfo, Input and Handheld (engine not on this machine).
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WP8Player = 20 }
+	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, Russian = 30, Unknown = 42 }
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
+	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, Small = 2 }
+	public enum KeyCode { None = 0, E = 101, R = 114, T = 116, W = 119 }
+
+	public static class Application
+	{
+		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
+		public static SystemLanguage systemLanguage { get { return EngineHost.Language; } }
+		public static string persistentDataPath { get { return Folder("persistent"); } }
+		public static string temporaryCachePath { get { return Folder("cache"); } }
+		public static string dataPath { get { return Folder("data"); } }
+		public static string streamingAssetsPath { get { return Folder("streaming"); } }
+		public static void Quit() { EngineHost.QuitRequested = true; }
+
+		static string Folder(string n)
+		{
+			string p = Path.Combine(EngineHost.DataFolder, n);
+			Directory.CreateDirectory(p);
+			return p;
+		}
+	}
+
+	public static class Time
+	{
+		public static float time { get { return (float)EngineHost.sTime; } }
+		public static float deltaTime { get { return EngineHost.FrameStep; } }
+		public static int frameCount { get { return EngineHost.sFrame; } }
+	}
+
+	public static class Debug
+	{
+		static readonly bool sQuiet = Environment.GetEnvironmentVariable("ZENMENIA_QUIET") == "1";
+		public static void Log(object message) { if (!sQuiet) Console.Error.WriteLine(message); }
+		public static void LogWarning(object message) { if (!sQuiet) Console.Error.WriteLine("Warning: " + message); }
+		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 1024; } }
+		public static int height { get { return 768; } }
+		public static float dpi { get { return 132f; } }
+		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return Environment.MachineName; } }
+		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+	}
+
+	public struct Touch
+	{
+		public int fingerId;
+	}
+
+	// Pointer state comes from the host's taps and drags; there is no keyboard.
+	public static class Input
+	{
+		public static bool multiTouchEnabled = true;
+		static Vector3 sMouse;
+		static int sDownFrame = -1;
+		static bool sHeld;
+		public static Vector3 mousePosition { get { return sMouse; } }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && sDownFrame == EngineHost.sFrame; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static Touch GetTouch(int index) { return new Touch { fingerId = index }; }
+
+		// Moves the pointer; a press shows as GetMouseButtonDown in the frame that runs next (or the current one).
+		internal static void SetPointer(Vector3 position, bool down)
+		{
+			sMouse = position;
+			if (down && !sHeld) sDownFrame = EngineHost.sFrame;
+			sHeld = down;
+		}
+		internal static void Clear() { sMouse = Vector3.zero; sDownFrame = -1; sHeld = false; multiTouchEnabled = true; }
+	}
+
+	public static class Handheld
+	{
+		internal static AndroidActivityIndicatorStyle sStyle = AndroidActivityIndicatorStyle.DontShow;
+		internal static bool sIndicator;
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { sStyle = style; }
+		public static void StartActivityIndicator() { sIndicator = sStyle != AndroidActivityIndicatorStyle.DontShow; }
+		public static void StopActivityIndicator() { sIndicator = false; }
+	}
+}

@@ -1,0 +1,153 @@
+// Stand-in for Unity's input module: the host's taps and drags delivered to the UI event handlers (engine not on this machine).
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+namespace UnityEngine
+{
+	public static partial class EngineHost
+	{
+		// Press and release on go at its screen position, as a touch that does not move.
+		public static void Tap(GameObject go)
+		{
+			if (!Hit(go)) return;
+			Vector3 p = go.transform.position;
+			Camera cam = Camera.main;
+			if (cam != null) p = cam.WorldToScreenPoint(p);
+			Release(Press(go, new Vector2(p.x, p.y)), go);
+		}
+
+		// Press on go at from, move to to in steps (one frame each), release over go.
+		public static void Drag(GameObject go, Vector2 from, Vector2 to, int steps)
+		{
+			if (!Hit(go)) return;
+			PointerEventData e = Press(go, from);
+			if (steps < 1) steps = 1;
+			Frame();
+			for (int i = 1; i <= steps; i++)
+			{
+				Vector2 p = from + (to - from) * ((float)i / steps);
+				e.delta = p - e.position;
+				e.position = p;
+				Input.SetPointer(p, true);
+				if (e.pointerDrag != null)
+				{
+					float thr = EventSystem.current.pixelDragThreshold;
+					if (!e.dragging && (p - e.pressPosition).sqrMagnitude >= thr * thr)
+					{
+						Run<IBeginDragHandler>(e.pointerDrag, h => h.OnBeginDrag(e));
+						e.dragging = true;
+					}
+					if (e.dragging)
+					{
+						// A drag cancels the press of another object.
+						if (e.pointerPress != e.pointerDrag)
+						{
+							Run<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
+							e.eligibleForClick = false;
+							e.pointerPress = null;
+						}
+						Run<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
+					}
+				}
+				Frame();
+			}
+			e.delta = Vector2.zero;
+			Release(e, go);
+		}
+
+		static PointerEventData Press(GameObject go, Vector2 pos)
+		{
+			PointerEventData e = new PointerEventData(EventSystem.current);
+			e.position = e.pressPosition = pos;
+			RaycastResult r = new RaycastResult();
+			r.gameObject = go;
+			e.pointerCurrentRaycast = r;
+			e.eligibleForClick = true;
+			e.pointerEnter = go;
+			Input.SetPointer(pos, true);
+			EventSystem.pointer = e;
+			foreach (GameObject g in Chain(go)) Run<IPointerEnterHandler>(g, h => h.OnPointerEnter(e));
+			GameObject pressed = Hierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(e));
+			e.pointerPress = pressed != null ? pressed : Handler<IPointerClickHandler>(go);
+			e.pointerDrag = Handler<IDragHandler>(go);
+			return e;
+		}
+
+		// Up to the pressed object; click if the release is over its click handler, else drop after a drag.
+		static void Release(PointerEventData e, GameObject go)
+		{
+			GameObject over = Hit(go) ? go : null;
+			Input.SetPointer(e.position, false);
+			Run<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
+			GameObject click = Handler<IPointerClickHandler>(over);
+			if (e.pointerPress != null && e.pointerPress == click && e.eligibleForClick) Run<IPointerClickHandler>(click, h => h.OnPointerClick(e));
+			else if (e.pointerDrag != null && e.dragging) Hierarchy<IDropHandler>(over, h => h.OnDrop(e));
+			e.eligibleForClick = false;
+			e.pointerPress = null;
+			if (e.pointerDrag != null && e.dragging) Run<IEndDragHandler>(e.pointerDrag, h => h.OnEndDrag(e));
+			e.dragging = false;
+			e.pointerDrag = null;
+			foreach (GameObject g in Chain(e.pointerEnter)) Run<IPointerExitHandler>(g, h => h.OnPointerExit(e));
+			e.pointerEnter = null;
+			if (EventSystem.pointer == e) EventSystem.pointer = null;
+		}
+
+		// go and its parents up to the root.
+		static List<GameObject> Chain(GameObject go)
+		{
+			List<GameObject> l = new List<GameObject>();
+			if (go != null)
+				for (Transform t = go.transform; t != null; t = t.parent) l.Add(t.gameObject);
+			return l;
+		}
+
+		// Active object whose canvas groups let pointer events through.
+		static bool Hit(GameObject go)
+		{
+			if (go == null || !go.activeInHierarchy) return false;
+			foreach (GameObject g in Chain(go))
+				foreach (Component c in g.GetComponents<Component>())
+				{
+					CanvasGroup cg = c as CanvasGroup;
+					if (cg != null && cg.enabled && !cg.blocksRaycasts) return false;
+				}
+			return true;
+		}
+
+		// The handlers of type T on go that may receive events: active object, enabled components.
+		static List<T> Handlers<T>(GameObject go) where T : class
+		{
+			List<T> l = new List<T>();
+			if (go == null || !go.activeInHierarchy) return l;
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				T h = c as T;
+				Behaviour b = c as Behaviour;
+				if (h != null && (b == null || b.isActiveAndEnabled)) l.Add(h);
+			}
+			return l;
+		}
+
+		static bool Run<T>(GameObject go, Action<T> f) where T : class
+		{
+			List<T> l = Handlers<T>(go);
+			foreach (T h in l) f(h);
+			return l.Count > 0;
+		}
+
+		// The nearest object from go up its parents that handles T.
+		static GameObject Handler<T>(GameObject go) where T : class
+		{
+			foreach (GameObject g in Chain(go))
+				if (Handlers<T>(g).Count > 0) return g;
+			return null;
+		}
+
+		static GameObject Hierarchy<T>(GameObject go, Action<T> f) where T : class
+		{
+			GameObject g = Handler<T>(go);
+			if (g != null) Run<T>(g, f);
+			return g;
+		}
+	}
+}

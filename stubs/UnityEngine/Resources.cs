@@ -1,0 +1,198 @@
+// Stand-in for Unity's Resources, AssetBundle, WWW, ScriptableObject and PlayerPrefs (engine not on this machine): assets that are not here come back blank.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
+			o.mName = "";
+			EngineHost.Send(o, "Awake");
+			EngineHost.Send(o, "OnEnable");
+			return o;
+		}
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
+		internal static void Clear() { sCache.Clear(); }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null) return null;
+			string key = path + "|" + systemTypeInstance.FullName;
+			Object o;
+			if (!sCache.TryGetValue(key, out o) || Object.IsNull(o)) sCache[key] = o = Blank(systemTypeInstance, Path.GetFileName(path));
+			return o;
+		}
+
+		// A blank asset of the asked type, as the project would have held it: prefabs are placeholder objects outside the scene.
+		internal static Object Blank(Type t, string name)
+		{
+			Object o;
+			if (t == typeof(Object) || t == typeof(GameObject)) o = GameObject.Placeholder(name, null, false);
+			else if (typeof(Component).IsAssignableFrom(t))
+			{
+				Component c = GameObject.Placeholder(name, null, false).GetComponent(t);
+				return c;
+			}
+			else if (t == typeof(Texture) || t == typeof(Texture2D)) o = new Texture2D(256, 256);
+			else if (t == typeof(Sprite)) o = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
+			else if (t == typeof(Material)) o = new Material(Shader.Find("Standard"));
+			else if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) o = ScriptableObject.CreateInstance(t);
+			else if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract) o = (Object)Activator.CreateInstance(t, true);
+			else return null;
+			o.name = name;
+			return o;
+		}
+
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static void UnloadUnusedAssets() { }
+	}
+
+	public class AssetBundle : Object
+	{
+		Object mMain;
+		readonly Dictionary<string, Object> mAssets = new Dictionary<string, Object>();
+
+		// The bundle file's name hints what its main asset is: an image/icon, a material, or else a prefab.
+		internal AssetBundle(string file)
+		{
+			mName = Path.GetFileNameWithoutExtension(file);
+			string n = Path.GetFileName(file).ToLowerInvariant();
+			Type t = n.Contains("icon") || n.EndsWith(".png") || n.EndsWith(".jpg") ? typeof(Texture2D) : n.Contains("mat") ? typeof(Material) : typeof(GameObject);
+			mMain = Resources.Blank(t, mName);
+		}
+
+		public Object mainAsset { get { return mDestroyed ? null : mMain; } }
+
+		public T[] LoadAllAssets<T>() where T : Object
+		{
+			Object o = mainAsset is T ? mainAsset : LoadAsset(mName, typeof(T));
+			return o == null ? new T[0] : new T[] { (T)o };
+		}
+		internal Object LoadAsset(string name, Type type)
+		{
+			if (mDestroyed) return null;
+			string key = name + "|" + type.FullName;
+			Object o;
+			if (!mAssets.TryGetValue(key, out o)) mAssets[key] = o = Resources.Blank(type, name);
+			return o;
+		}
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects) { if (mMain != null) Destroy(mMain); foreach (Object o in mAssets.Values) Destroy(o); }
+			mDestroyed = true;
+		}
+	}
+
+	// Reads local files (file:// or a plain path); there is no network, so other URLs report an error.
+	public sealed class WWW : IDisposable
+	{
+		public string error { get; private set; }
+		public byte[] bytes { get; private set; }
+		public AssetBundle assetBundle { get; private set; }
+
+		public WWW(string url)
+		{
+			string path = LocalPath(url);
+			if (path == null) error = "Cannot connect to destination host (no network): " + url;
+			else if (!File.Exists(path)) error = "Couldn't open file " + path;
+			else bytes = File.ReadAllBytes(path);
+		}
+
+		WWW() { }
+
+		static string LocalPath(string url)
+		{
+			if (url.StartsWith("file://")) return Uri.UnescapeDataString(url.Substring(7));
+			return url.Contains("://") ? null : url;
+		}
+
+		// A bundle that is not here comes back blank; only remote URLs fail.
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			WWW w = new WWW();
+			string path = LocalPath(url);
+			if (path == null) w.error = "Cannot connect to destination host (no network): " + url;
+			else w.assetBundle = new AssetBundle(path);
+			return w;
+		}
+
+		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D t = new Texture2D(8, 8);
+				if (bytes != null) t.LoadImage(bytes);
+				return t;
+			}
+		}
+		public void Dispose() { }
+	}
+
+	// Kept in <DataFolder>/playerprefs.txt, one "kind<TAB>key<TAB>value" line each, written on every change.
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> sPrefs;
+		static string sFile;
+
+		static Dictionary<string, object> Prefs
+		{
+			get
+			{
+				string f = Path.Combine(EngineHost.DataFolder, "playerprefs.txt");
+				if (sPrefs != null && f == sFile) return sPrefs;
+				sFile = f;
+				sPrefs = new Dictionary<string, object>();
+				if (File.Exists(f))
+					foreach (string line in File.ReadAllLines(f))
+					{
+						string[] p = line.Split('\t');
+						if (p.Length != 3) continue;
+						string k = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
+						if (p[0] == "i") sPrefs[k] = int.Parse(v);
+						else if (p[0] == "f") sPrefs[k] = float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
+						else sPrefs[k] = v;
+					}
+				return sPrefs;
+			}
+		}
+
+		static void Set(string key, object value) { Prefs[key] = value; Save(); }
+		static T Get<T>(string key, T def) { object o; return Prefs.TryGetValue(key, out o) && o is T ? (T)o : def; }
+
+		public static void SetInt(string key, int value) { Set(key, value); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
+		public static void SetString(string key, string value) { Set(key, value ?? ""); }
+		public static int GetInt(string key) { return Get(key, 0); }
+		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+		public static float GetFloat(string key) { return Get(key, 0f); }
+		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
+		public static string GetString(string key) { return Get(key, ""); }
+		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
+		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
+
+		public static void Save()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (var kv in Prefs)
+			{
+				string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+				string v = kv.Value is float ? ((float)kv.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
+				sb.Append(kind).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(v)).Append('\n');
+			}
+			Directory.CreateDirectory(EngineHost.DataFolder);
+			File.WriteAllText(sFile, sb.ToString());
+		}
+	}
+}
