@@ -89,6 +89,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.mGo = this;
 			mComps.Add(c);
+			Cloner.InitSerialized(c, mPlaceholder);
 			if (activeInHierarchy) EngineHost.Wake(c);
 			return c;
 		}

@@ -136,6 +136,26 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine deserializes a script before Awake: null strings, arrays, lists and serializable classes become empty ones;
+		// on scene content that is not here (a placeholder) the object references the scene would have set become blank ones.
+		internal static void InitSerialized(Component c, bool placeholder)
+		{
+			for (Type t = c.GetType(); t != null && !Stop(t) && !IsEngineType(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !Serializable(ft) || f.GetValue(c) != null) continue;
+					object v = null;
+					if (ft == typeof(string)) v = "";
+					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft == typeof(GameObject)) v = placeholder ? c.transform.Find(f.Name).gameObject : null;
+					else if (typeof(Component).IsAssignableFrom(ft)) v = placeholder ? c.transform.Find(f.Name).gameObject.GetComponent(ft) : null;
+					else if (typeof(Object).IsAssignableFrom(ft)) v = placeholder ? Resources.Load(f.Name, ft) : null;
+					else if (!ft.IsValueType && !ft.IsAbstract) v = Activator.CreateInstance(ft, true);
+					if (v != null) f.SetValue(c, v);
+				}
+		}
+
 		static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngineType(t)) return true;

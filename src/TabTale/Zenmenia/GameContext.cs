@@ -64,8 +64,10 @@ namespace TabTale.Zenmenia
 			injectionBinder.Bind<IAnalyticsService> ().To<AnalyticsServiceStandIn> ().ToSingleton ();
 			injectionBinder.Bind<IModalityManager> ().To<ModalityManager> ().ToSingleton ();
 			injectionBinder.Bind<IRateUsService> ().To<RateUsService> ().ToSingleton ();
-			// A fresh paint kit and step data for each member that injects one.
+			// A fresh paint kit, step data, asset data and category data for each member that injects one.
 			injectionBinder.Bind<TallenorMakeupPaintKit> ().To<TallenorMakeupPaintKit> ();
+			injectionBinder.Bind<TallenorAssetData> ().To<TallenorAssetData> ();
+			injectionBinder.Bind<TallenorUICategoryData> ().To<TallenorUICategoryData> ();
 			injectionBinder.Bind<MakeupStepData> ().To<MakeupStepData> ();
 
 			Transform tRoot = ((MonoBehaviour)contextView).transform;
