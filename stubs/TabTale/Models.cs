@@ -40,6 +40,19 @@ namespace TabTale
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllText(path, JsonSerializer.Serialize(_data, DataJson.Options));
 		}
+
+		// A copy of the state; the model keeps its own until SetState.
+		public T GetState()
+		{
+			return JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(_data, DataJson.Options), DataJson.Options);
+		}
+
+		// Replaces the state and saves it.
+		public void SetState(T data)
+		{
+			_data = data;
+			Save();
+		}
 	}
 
 	// Game configuration read from the data file that ships with the game: <AppContext.BaseDirectory>/Data/<T's name without "Data">.json,

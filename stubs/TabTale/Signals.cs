@@ -16,7 +16,7 @@ namespace TabTale
 	public class StorePopupCloseSignal : Signal { }
 	public class RateUsCloseSignal : Signal { }
 
-	// Bound to RequestRestoreSignal: the store answers; what counts as bought is what IBillingService says.
+	// Bound to RequestRestoreSignal: the store answers on a later frame, as after its round trip; what counts as bought is what IBillingService says.
 	public class RestorePurchasesCommand : Command
 	{
 		[Inject]
@@ -24,7 +24,15 @@ namespace TabTale
 
 		public override void Execute()
 		{
+			Retain();
+			GameApplication.Instance.StartCoroutine(Answer());
+		}
+
+		System.Collections.IEnumerator Answer()
+		{
+			yield return null;
 			purchasesRestoredSignal.Dispatch(true);
+			Release();
 		}
 	}
 

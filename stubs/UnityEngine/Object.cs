@@ -147,13 +147,26 @@ namespace UnityEngine
 					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !Serializable(ft) || f.GetValue(c) != null) continue;
 					object v = null;
 					if (ft == typeof(string)) v = "";
-					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.IsArray) v = BlankArray(c, f.Name, ft.GetElementType(), placeholder);
 					else if (ft == typeof(GameObject)) v = placeholder ? c.transform.Find(f.Name).gameObject : null;
 					else if (typeof(Component).IsAssignableFrom(ft)) v = placeholder ? c.transform.Find(f.Name).gameObject.GetComponent(ft) : null;
 					else if (typeof(Object).IsAssignableFrom(ft)) v = placeholder ? Resources.Load(f.Name, ft) : null;
 					else if (!ft.IsValueType && !ft.IsAbstract) v = Activator.CreateInstance(ft, true);
 					if (v != null) f.SetValue(c, v);
 				}
+		}
+
+		// Scene content that is not here holds four blank scene objects in an array of them (the game lists up to four girls); other arrays are empty.
+		static Array BlankArray(Component c, string name, Type et, bool placeholder)
+		{
+			bool scene = placeholder && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et));
+			Array a = Array.CreateInstance(et, scene ? 4 : 0);
+			for (int i = 0; i < a.Length; i++)
+			{
+				GameObject g = c.transform.Find(name + i).gameObject;
+				a.SetValue(et == typeof(GameObject) ? (object)g : g.GetComponent(et), i);
+			}
+			return a;
 		}
 
 		static bool Serializable(Type t)

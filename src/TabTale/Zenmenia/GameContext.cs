@@ -36,6 +36,13 @@ namespace TabTale.Zenmenia
 			commandBinder.Bind<GameUITouchUpAnimationSignal> ().To<GameUITouchUpAnimationCommand> ();
 			commandBinder.Bind<RequestRestoreSignal> ().To<RestorePurchasesCommand> ();
 			commandBinder.Bind<RequestRewardedAdsSignal> ().To<ShowRewardedAdCommand> ();
+			commandBinder.Bind<GameMakeupSetupSignal> ().To<GameMakeupSetupCommand> ();
+			commandBinder.Bind<GameSpaSetupSignal> ().To<GameSpaSetupCommand> ();
+			commandBinder.Bind<GameRoleSignal> ().To<GameRoleCommand> ();
+			commandBinder.Bind<GameDesignFaceliftSignal> ().To<GameDesignFaceliftCommand> ();
+			commandBinder.Bind<GameDesignSkinColorByTextureSignal> ().To<GameDesignSkinColorByTextureCommand> ();
+			commandBinder.Bind<RequestDressCodesSignal> ().To<RequestDressCodesCommand> ();
+			commandBinder.Bind<RequestGeneralLocalNotificationSignal> ().To<RequestGeneralLocalNotificationCommand> ();
 
 			// Every other signal of the game and of the framework is one instance for the whole game.
 			foreach (Type tAssembly in new Type[] { typeof(GameContext), typeof(PurchasedItemSignal) }) {
@@ -64,6 +71,7 @@ namespace TabTale.Zenmenia
 			injectionBinder.Bind<IAnalyticsService> ().To<AnalyticsServiceStandIn> ().ToSingleton ();
 			injectionBinder.Bind<IModalityManager> ().To<ModalityManager> ().ToSingleton ();
 			injectionBinder.Bind<IRateUsService> ().To<RateUsService> ().ToSingleton ();
+			injectionBinder.Bind<ILocalNotificationServices> ().To<NullNotifications> ().ToSingleton ();
 			// A fresh paint kit, step data, asset data and category data for each member that injects one.
 			injectionBinder.Bind<TallenorMakeupPaintKit> ().To<TallenorMakeupPaintKit> ();
 			injectionBinder.Bind<TallenorAssetData> ().To<TallenorAssetData> ();

@@ -3,7 +3,8 @@ namespace TabTale.Zenmenia
 	public enum PhotoBgType
 	{
 		StudioBg,
-		ImageBg,
+		// The scene manager names the backdrop panels' mode ImageBg; the panels call it StudioBg.
+		ImageBg = StudioBg,
 		RealBg_FrontCamera,
 		RealBg_BackCamera,
 	}
