@@ -45,7 +45,7 @@ namespace UnityEngine
 			}
 			else if (t == typeof(Texture) || t == typeof(Texture2D)) o = new Texture2D(256, 256);
 			else if (t == typeof(Sprite)) o = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
-			else if (t == typeof(Material)) o = new Material(Shader.Find("Standard"));
+			else if (t == typeof(Material)) o = new Material(Shader.Find("Standard")) { mainTexture = new Texture2D(256, 256) };
 			else if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) o = ScriptableObject.CreateInstance(t);
 			else if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract) o = (Object)Activator.CreateInstance(t, true);
 			else return null;
@@ -69,6 +69,8 @@ namespace UnityEngine
 			string n = Path.GetFileName(file).ToLowerInvariant();
 			Type t = n.Contains("icon") || n.EndsWith(".png") || n.EndsWith(".jpg") ? typeof(Texture2D) : n.Contains("mat") ? typeof(Material) : typeof(GameObject);
 			mMain = Resources.Blank(t, mName);
+			// A prefab in a bundle is a model: it holds a renderer of a blank mesh.
+			if (t == typeof(GameObject)) ((GameObject)mMain).AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 		}
 
 		public Object mainAsset { get { return mDestroyed ? null : mMain; } }
