@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using TabTale;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Xunit;
+
+namespace Zenmenia.Tests
+{
+	public class ServiceTests
+	{
+		[Fact]
+		public void StartPicksDressCodesKeepsThemAndTellsListeners()
+		{
+			GameContext context = GameHost.Start();
+			GameData data = context.Get<GameData>();
+			int changes = 0;
+			context.Get<DressCodesChangeSignal>().AddListener(() => changes++);
+			context.Get<RequestDressCodesSignal>().Dispatch();
+			Assert.Equal(1, changes);
+			string[] kept = context.Get<DressCodesStateModel>().GetState().dressCodes.Select(c => c.id).ToArray();
+			Assert.Equal(new[] { data.CurDefaultMasterProperty, data.CurDefaultDeputyProperty }, kept);
+
+			GameContext restarted = GameHost.Start(EngineHost.DataFolder);
+			Assert.Equal(2, restarted.Get<DressCodesStateModel>().GetState().dressCodes.Count);
+		}
+
+		[Fact]
+		public void ReminderComesWithTheNextDailyGift()
+		{
+			GameContext context = GameHost.Start();
+			ILocalNotificationServices notifications = context.Get<ILocalNotificationServices>();
+			ILocalGameNotifiation first = notifications.Pending.Single();
+			Assert.Equal("Time to Dress Up!", first.Title);
+			Assert.InRange(first.Time, DateTime.Now.AddHours(context.Get<GameData>().giftTime - 0.1), DateTime.Now.AddHours(context.Get<GameData>().giftTime));
+
+			DateTime due = DateTime.Now.AddHours(2);
+			context.Get<GameRecordStateModel>().nextDailyTime = due;
+			context.Get<RequestGeneralLocalNotificationSignal>().Dispatch();
+			Assert.Equal(due, notifications.Pending.Last().Time);
+		}
+	}
+}
