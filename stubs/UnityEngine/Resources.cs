@@ -69,8 +69,8 @@ namespace UnityEngine
 			string n = Path.GetFileName(file).ToLowerInvariant();
 			Type t = n.Contains("icon") || n.EndsWith(".png") || n.EndsWith(".jpg") ? typeof(Texture2D) : n.Contains("mat") ? typeof(Material) : typeof(GameObject);
 			mMain = Resources.Blank(t, mName);
-			// A prefab in a bundle is a model: it holds a renderer of a blank mesh.
-			if (t == typeof(GameObject)) ((GameObject)mMain).AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			// A prefab in a bundle is a model: a child of it holds a renderer of a blank mesh.
+			if (t == typeof(GameObject)) ((GameObject)mMain).transform.Find(mName).gameObject.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 		}
 
 		public Object mainAsset { get { return mDestroyed ? null : mMain; } }

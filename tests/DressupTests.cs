@@ -1,0 +1,245 @@
+using System.IO;
+using System.Linq;
+using TabTale;
+using TabTale.Publishing;
+using TabTale.Zenmenia;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Zenmenia.Tests
+{
+	public class DressupTests
+	{
+		const string Items = "Gride_CategoryItems/";
+
+		// Starts the game and enters the dress-up scene; the item button prefab holds its button view, as the project's prefab would.
+		static GameContext EnterDressup()
+		{
+			GameContext ctx = GameHost.Start();
+			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
+			EngineHost.RunSeconds(3f);
+			return ctx;
+		}
+
+		// Picks Bella on the select screen; the scene's animator controller goes back to Idle after a pose, as the project's asset does.
+		static GameContext EnterDressupAndSelect()
+		{
+			GameContext ctx = EnterDressup();
+			RuntimeAnimatorController poses = EngineHost.FindByPath("Dressup").GetComponent<GameDressupSceneManager>().targetAnimatorController;
+			poses.AddState("Idle", 2f, true, null, null);
+			poses.AddState("Blend Tree", 1f, false, null, "Idle");
+			ctx.Get<GameData>().selectCharacterByTypeSignal.Dispatch(GameCharacterTypes.Bella);
+			EngineHost.RunSeconds(3f);
+			Assert.Equal(SceneProgress.Dress, ctx.Get<GameData>().curSceneProcess);
+			return ctx;
+		}
+
+		static string Worn(GameContext ctx, AssetCategoryType category)
+		{
+			TallenorAssetData worn = ctx.Get<GamePlayerDressController>().mCharacterController.GetDressupStatusRef(category);
+			return worn == null ? null : worn.targetAssetId;
+		}
+
+		static void TapItem(string id)
+		{
+			EngineHost.Tap(EngineHost.FindByPath(Items + id));
+			EngineHost.RunSeconds(1f);
+		}
+
+		static bool Shown(string id, string part)
+		{
+			return EngineHost.FindByPath(Items + id + "/" + part).activeSelf;
+		}
+
+		static TallenorUICategoryData Category(GameContext ctx, string name)
+		{
+			return ctx.Get<GameData>().SceneUIBigCategoryGroup.First(c => c.categoryName == name);
+		}
+
+		static string[] Children(string path)
+		{
+			return EngineHost.FindByPath(path).transform.GetChildren().Select(t => t.name).ToArray();
+		}
+
+		[Fact]
+		public void CategoryMenuIsRebuiltForTheScene()
+		{
+			GameContext ctx = GameHost.Start();
+			// The category prefabs hold their button, as the project's do.
+			foreach (TallenorUICategoryData c in ctx.Get<GameData>().SceneUIBigCategoryGroup)
+				((GameObject)Resources.Load(c.categoryPrefabName, typeof(GameObject))).AddComponent<Button>();
+			ctx.Get<CreateUICategorySignal>().Dispatch(GameSceneID.Dress);
+			EngineHost.RunFrames(2);
+			ctx.Get<CreateUICategorySignal>().Dispatch(GameSceneID.MakeUp);
+			EngineHost.RunFrames(2);
+			string[] makeup = ctx.Get<GameData>().SceneUIBigCategoryGroup.Where(c => c.targetSceneId == GameSceneID.MakeUp).Select(c => c.categoryName).ToArray();
+			Assert.NotEmpty(makeup);
+			Assert.Equal(makeup, Children("Gride - BigCategory"));
+		}
+
+		[Theory]
+		[InlineData(GameSceneID.Dress, 900f)]	// 7 buttons: 7*120 + 6*10
+		[InlineData(GameSceneID.Nail, 700f)]	// 5 buttons: 640, raised to the 700 floor
+		public void CategoryGridHeightFollowsTheButtonCount(GameSceneID scene, float height)
+		{
+			GameContext ctx = GameHost.Start();
+			GridLayoutGroup grid = GameObject.Find("Gride - BigCategory").GetComponent<GridLayoutGroup>();
+			grid.cellSize = new Vector2(120f, 120f);
+			grid.spacing = new Vector2(10f, 10f);
+			ctx.Get<CreateUICategorySignal>().Dispatch(scene);
+			Assert.Equal(height, grid.GetComponent<RectTransform>().GetHeight());
+		}
+
+		[Fact]
+		public void CategoryItemsAreListedInOrderWithTheirLocks()
+		{
+			GameContext ctx = EnterDressup();
+			Assert.Equal(new[] { "model_dressup_001_dress_001_01", "model_dressup_001_dress_002_01", "model_dressup_001_dress_003_01",
+				"model_dressup_001_dress_004_01", "model_dressup_001_dress_005_01" }, Children("Gride_CategoryItems"));
+			Assert.False(Shown("model_dressup_001_dress_003_01", "mLockekObj"));
+			Assert.True(Shown("model_dressup_001_dress_004_01", "mLockekObj"));
+			Assert.True(Shown("model_dressup_001_dress_002_01", "mSelectObj"));
+			Assert.NotNull(EngineHost.FindByPath(Items + "model_dressup_001_dress_001_01/mTargetImage").GetComponent<Image>().sprite);
+			Assert.False(ctx.Get<GameData>().processNewCategoryItem);
+		}
+
+		[Theory]
+		[InlineData("none", true, false)]
+		[InlineData("bundle", false, false)]
+		[InlineData("video", false, true)]
+		public void DefaultLockedItemIsOpenedByTheBundleOrOffersAVideo(string owned, bool locked, bool getFree)
+		{
+			GameContext ctx = GameHost.Start();
+			if (owned == "bundle") ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.DressupItem), 1);
+			if (owned == "video") ((RewardedAdsStandIn)ctx.Get<IRewardedAds>()).MakeAdReady();
+			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
+			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Dress"));
+			EngineHost.RunFrames(3);
+			Assert.Equal(locked, Shown("model_dressup_001_dress_005_01", "mLockekObj"));
+			Assert.Equal(getFree, Shown("model_dressup_001_dress_005_01", "mGetFreeObj"));
+		}
+
+		[Fact]
+		public void TappingALockedItemOpensTheStoreAndKeepsTheDress()
+		{
+			GameContext ctx = EnterDressup();
+			int store = 0;
+			ctx.Get<GameShowMiniStoreSignal>().AddListener(b => store++);
+			TapItem("model_dressup_001_dress_004_01");
+			Assert.Equal(1, store);
+			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
+		}
+
+		[Fact]
+		public void TappingAnItemPutsItOnInPlaceOfTheWornOne()
+		{
+			GameContext ctx = EnterDressup();
+			TapItem("model_dressup_001_dress_003_01");
+			Assert.Equal("model_dressup_001_dress_003_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
+			Assert.True(Shown("model_dressup_001_dress_003_01", "mSelectObj"));
+			Assert.False(Shown("model_dressup_001_dress_002_01", "mSelectObj"));
+		}
+
+		[Fact]
+		public void TappingTheWornItemBringsBackTheRoleDesignItem()
+		{
+			GameContext ctx = EnterDressup();
+			TapItem("model_dressup_001_dress_003_01");
+			TapItem("model_dressup_001_dress_003_01");
+			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
+		}
+
+		[Fact]
+		public void ATopReplacesTheDressAndBringsTheBasicBottom()
+		{
+			GameContext ctx = EnterDressupAndSelect();
+			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Tops"));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(4, Children("Gride_CategoryItems").Length);
+			TapItem("model_dressup_001_top_002_01");
+			Assert.Equal("model_dressup_001_top_002_01", Worn(ctx, AssetCategoryType.Dressup_Tops));
+			Assert.Equal("model_dressup_001_bottom_001_01", Worn(ctx, AssetCategoryType.Dressup_Bottoms));
+			Assert.Null(Worn(ctx, AssetCategoryType.Dressup_Dress));
+		}
+
+		[Fact]
+		public void AnOutfitBringsItsOwnHairAndHairThenTakesTheOutfitOff()
+		{
+			GameContext ctx = EnterDressupAndSelect();
+			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Outfit"));
+			EngineHost.RunSeconds(1f);
+			TapItem("model_dressup_001_outfit_001_01");
+			Assert.Equal("model_dressup_001_outfit_001_01", Worn(ctx, AssetCategoryType.Dressup_Outfit));
+			Assert.Equal("model_dressup_001_hair_004_01", Worn(ctx, AssetCategoryType.Dressup_Hair));
+			Assert.Null(Worn(ctx, AssetCategoryType.Dressup_Dress));
+			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Hair"));
+			EngineHost.RunSeconds(1f);
+			TapItem("model_dressup_001_hair_006_01");
+			Assert.Equal("model_dressup_001_hair_006_01", Worn(ctx, AssetCategoryType.Dressup_Hair));
+			Assert.Null(Worn(ctx, AssetCategoryType.Dressup_Outfit));
+			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
+		}
+
+		[Fact]
+		public void IconRequestIsAnsweredWithTheLoadedTexture()
+		{
+			GameContext ctx = GameHost.Start();
+			TallenorAssetData result = null;
+			ctx.Get<ResultAssetIconSignal>().AddListener(d => result = d);
+			ctx.Get<RequestAssetIconSignal>().Dispatch(ctx.Get<ItemConfigModel>().GetTallenorAssetDataById("model_dressup_001_dress_001_01"));
+			EngineHost.RunSeconds(0.5f);
+			Assert.NotNull(result);
+			Assert.IsType<Texture2D>(result.targetIcons[0]);
+		}
+
+		[Fact]
+		public void AlbumPhotoIconIsReadFromItsFileAndAMissingFileLeavesItsSlotEmpty()
+		{
+			GameContext ctx = GameHost.Start();
+			string png = Path.Combine(EngineHost.DataFolder, "photo.png");
+			Directory.CreateDirectory(EngineHost.DataFolder);
+			File.WriteAllBytes(png, new Texture2D(12, 7).EncodeToPNG());
+			TallenorAssetData photo = new TallenorAssetData();
+			photo.targetAssetId = "photo";
+			photo.targetCategoryType = AssetCategoryType.Photo_AlbumImage;
+			photo.targetIconPaths = new[] { png, Path.Combine(EngineHost.DataFolder, "gone.png") };
+			TallenorAssetData result = null;
+			ctx.Get<ResultAssetIconSignal>().AddListener(d => result = d);
+			ctx.Get<RequestAssetIconSignal>().Dispatch(photo);
+			EngineHost.RunSeconds(0.5f);
+			Assert.Equal(12, result.targetIcons[0].width);
+			Assert.Null(result.targetIcons[1]);
+		}
+
+		[Fact]
+		public void MaterialRequestFillsOneSlotPerPath()
+		{
+			GameContext ctx = GameHost.Start();
+			TallenorAssetData data = ctx.Get<ItemConfigModel>().GetTallenorAssetDataById("model_dressup_001_dress_001_01");
+			data.targetMatPaths = new[] { "", data.targetMatPaths[0] };
+			TallenorAssetData result = null;
+			ctx.Get<ResultAssetMaterialSignal>().AddListener(d => result = d);
+			ctx.Get<RequestAssetMaterialSignal>().Dispatch(data);
+			EngineHost.RunSeconds(0.5f);
+			Assert.Null(result.targetMats[0]);
+			Assert.IsType<Material>(result.targetMats[1]);
+		}
+
+		[Fact]
+		public void ClothBundleRequestIsAnsweredOnceWithModelAndMaterial()
+		{
+			GameContext ctx = GameHost.Start();
+			int answers = 0;
+			TallenorAssetData result = null;
+			ctx.Get<ResultClothAssetBundleSignal>().AddListener(d => { answers++; result = d; });
+			ctx.Get<RequestClothAssetBundleSignal>().Dispatch(ctx.Get<ItemConfigModel>().GetTallenorAssetDataById("model_dressup_001_dress_001_01"));
+			EngineHost.RunSeconds(0.5f);
+			Assert.Equal(1, answers);
+			Assert.IsType<Material>(result.targetMats[0]);
+			Assert.Single(result.targetTempBones);
+			Assert.Empty(ctx.Get<GamePlayerDressController>().GetListDownloadIds);
+		}
+	}
+}
