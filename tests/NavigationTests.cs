@@ -1,0 +1,254 @@
+using System;
+using System.IO;
+using System.Linq;
+using TabTale;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Xunit;
+
+namespace Zenmenia.Tests
+{
+	public class NavigationTests
+	{
+		// Asks the game for a scene and lets the transition run out.
+		static void Go(GameContext context, GameSceneID scene)
+		{
+			context.Get<GameLoadLevelSignal>().Dispatch(scene);
+			EngineHost.RunSeconds(5f);
+		}
+
+		// The second start on the same data: no longer a fresh install, so interstitials are allowed from the start.
+		static GameContext StartInstalled()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "zenmenia-tests", Path.GetRandomFileName());
+			GameHost.Start(folder);
+			return GameHost.Start(folder);
+		}
+
+		// GameHost.Start on another platform, with products the store already knows as bought when the game starts.
+		static GameContext StartOn(RuntimePlatform platform, params GameProductId[] bought)
+		{
+			EngineHost.Reset();
+			EngineHost.Platform = platform;
+			EngineHost.DataFolder = Path.Combine(Path.GetTempPath(), "zenmenia-tests", Path.GetRandomFileName());
+			Program.RegisterScenes();
+			EngineHost.LoadScene("Main");
+			UnityEngine.Object.DontDestroyOnLoad(EngineHost.FindByPath("Main"));
+			GameContext context = (GameContext)EngineHost.FindByPath("Main").GetComponent<GameRoot>().context;
+			foreach (GameProductId p in bought)
+			{
+				((BillingServiceStandIn)context.Get<IBillingService>()).MarkPurchased(context.Get<GameData>().GetProductBundleIdentifier(p));
+			}
+			EngineHost.LoadScene("CoverPage");
+			EngineHost.RunSeconds(1f);
+			return context;
+		}
+
+		static string Owned(GameContext context)
+		{
+			GameData data = context.Get<GameData>();
+			InventoryStateModel inventory = context.Get<InventoryStateModel>();
+			return string.Join(",", Enum.GetValues(typeof(GameProductId)).Cast<GameProductId>().Where(p => inventory.HasItem(data.GetProductBundleIdentifier(p))));
+		}
+
+		static void Own(GameContext context, GameProductId product)
+		{
+			context.Get<InventoryStateModel>().SetQuantity(context.Get<GameData>().GetProductBundleIdentifier(product), 1);
+		}
+
+		// The name of the pop-up on top, or null.
+		static string TopPopup(GameContext context)
+		{
+			AppModalView top = ((ModalityManager)context.Get<IModalityManager>()).Current;
+			return top == null ? null : top.name;
+		}
+
+		[Fact]
+		public void StoreTargetOpensTheStorePopupWithoutSwitching()
+		{
+			GameContext context = GameHost.Start();
+			Go(context, GameSceneID.Store);
+			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
+			Assert.Equal("CoverPage", EngineHost.CurrentScene);
+			Assert.NotEqual(GameSceneID.Store, context.Get<GameData>().currentSceneId);
+			Go(context, GameSceneID.Map);
+			Assert.Equal("Map", EngineHost.CurrentScene);
+		}
+
+		[Fact]
+		public void RequestDuringATransitionIsDropped()
+		{
+			GameContext context = GameHost.Start();
+			context.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+			EngineHost.RunFrames(1);
+			Go(context, GameSceneID.Dress);
+			Assert.Equal("Map", EngineHost.CurrentScene);
+			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
+			Go(context, GameSceneID.Dress);
+			Assert.Equal("Dressup", EngineHost.CurrentScene);
+		}
+
+		// Inside a scene the mini store opens only where the scene is locked (nothing bought); outside one it always opens.
+		[Theory]
+		[InlineData(GameSceneID.Spa, true, true)]
+		[InlineData(GameSceneID.Party, true, true)]
+		[InlineData(GameSceneID.PhotoStudio, true, true)]
+		[InlineData(GameSceneID.Pillow_Fight, true, true)]
+		[InlineData(GameSceneID.Nail, true, false)]
+		[InlineData(GameSceneID.Nail, false, true)]
+		public void MiniStoreOpensInLockedScenes(GameSceneID scene, bool isScene, bool opens)
+		{
+			GameContext context = GameHost.Start();
+			Go(context, scene);
+			context.Get<GameShowMiniStoreSignal>().Dispatch(isScene);
+			Assert.Equal(opens ? "MiniStorePrefab(Clone)" : null, TopPopup(context));
+		}
+
+		[Theory]
+		[InlineData(GameProductId.Spa, GameSceneID.Spa)]
+		[InlineData(GameProductId.Party, GameSceneID.Party)]
+		[InlineData(GameProductId.Photo, GameSceneID.PhotoStudio)]
+		[InlineData(GameProductId.Pillow, GameSceneID.Pillow_Fight)]
+		public void BoughtProductUnlocksItsScene(GameProductId product, GameSceneID scene)
+		{
+			GameContext context = GameHost.Start();
+			Own(context, product);
+			Go(context, scene);
+			context.Get<GameShowMiniStoreSignal>().Dispatch(true);
+			Assert.Null(TopPopup(context));
+		}
+
+		// The map greys each paid scene and updates when the store closes after a purchase.
+		[Theory]
+		[InlineData(GameProductId.Spa, "spaGray", "photoGray")]
+		[InlineData(GameProductId.Photo, "photoGray", "gameGray")]
+		[InlineData(GameProductId.Pillow, "gameGray", "spaGray")]
+		public void MapGreyClearsWhenTheStoreClosesAfterAPurchase(GameProductId product, string bought, string other)
+		{
+			GameContext context = GameHost.Start();
+			Go(context, GameSceneID.Map);
+			GameMapSceneManager map = EngineHost.FindByPath("Map").GetComponent<GameMapSceneManager>();
+			Func<string, GameObject> grey = name => (GameObject)typeof(GameMapSceneManager).GetField(name).GetValue(map);
+			Assert.True(grey(bought).activeSelf);
+			Own(context, product);
+			context.Get<StorePopupCloseSignal>().Dispatch();
+			Assert.False(grey(bought).activeSelf);
+			Assert.True(grey(other).activeSelf);
+		}
+
+		[Fact]
+		public void MapInvitationOpensThePartyForFree()
+		{
+			GameContext context = GameHost.Start();
+			GameMainController main = context.Get<GameMainController>();
+			Assert.True(main.GetSceneIsLocked(GameSceneID.Party));
+			Go(context, GameSceneID.Map);
+			Assert.False(main.GetSceneIsLocked(GameSceneID.Party));
+			Assert.True(main.GetSceneIsLocked(GameSceneID.Spa));
+		}
+
+		// On Android the game restores what the store reports bought; full version restores every product.
+		[Theory]
+		[InlineData(RuntimePlatform.Android, GameProductId.Spa, "Spa")]
+		[InlineData(RuntimePlatform.Android, GameProductId.FullVersion, "DressupItem,Party,FullVersion,Pillow,NoAds,Photo,Spa")]
+		[InlineData(RuntimePlatform.IPhonePlayer, GameProductId.Spa, "")]
+		public void RestoreMarksWhatTheStoreReportsBought(RuntimePlatform platform, GameProductId bought, string owned)
+		{
+			GameContext context = StartOn(platform, bought);
+			Assert.Equal(owned, Owned(context));
+			Assert.Equal(owned == "", context.Get<GameMainController>().GetSceneIsLocked(GameSceneID.Spa));
+		}
+
+		// The scene-transition ad shows for the listed scenes when one is ready and no-ads is not owned; its close ends the wait.
+		[Theory]
+		[InlineData(GameSceneID.Dress, false, true)]
+		[InlineData(GameSceneID.Dress, true, false)]
+		[InlineData(GameSceneID.Map, false, false)]
+		[InlineData(GameSceneID.CoverPage, false, false)]
+		public void InterstitialOnSceneSwitch(GameSceneID scene, bool noAds, bool shown)
+		{
+			GameContext context = StartInstalled();
+			if (noAds)
+			{
+				Own(context, GameProductId.NoAds);
+			}
+			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
+			ads.MakeReady(ApplicationLocation.SceneTransitions);
+			Go(context, scene);
+			Assert.Equal(shown, !ads.IsReady(ApplicationLocation.SceneTransitions));
+			Assert.True(context.Get<GameMainController>().SceneTranstionFinished);
+			Assert.False(context.Get<SoundManager>().IsLayerMuted(SoundLayer.Music));
+		}
+
+		[Fact]
+		public void MapShowsAnInterstitialOnlyComingFromHome()
+		{
+			GameContext context = StartInstalled();
+			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
+			Go(context, GameSceneID.Home);
+			ads.MakeReady(ApplicationLocation.SceneTransitions);
+			Go(context, GameSceneID.Map);
+			Assert.False(ads.IsReady(ApplicationLocation.SceneTransitions));
+		}
+
+		[Fact]
+		public void FreshInstallHoldsInterstitialsForThreeMinutes()
+		{
+			GameContext context = GameHost.Start();
+			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
+			ads.MakeReady(ApplicationLocation.SceneTransitions);
+			Go(context, GameSceneID.Dress);
+			Assert.True(ads.IsReady(ApplicationLocation.SceneTransitions));
+			EngineHost.RunSeconds(180f);
+			Go(context, GameSceneID.Nail);
+			Assert.False(ads.IsReady(ApplicationLocation.SceneTransitions));
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void RateUsOpensItsPopupUnlessNeverShow(bool neverShow)
+		{
+			GameContext context = GameHost.Start();
+			((RateUsService)context.Get<IRateUsService>()).NeverShow = neverShow;
+			bool closed = false;
+			context.Get<RateUsCloseSignal>().AddListener(() => closed = true);
+			context.Get<GameShowRateUsSignal>().Dispatch();
+			Assert.Equal(neverShow ? null : "RateUsPrefab(Clone)", TopPopup(context));
+			Assert.Equal(neverShow, closed);
+		}
+
+		// After the tutorial, the map asks for a rating once three open play scenes were visited; locked scenes do not count.
+		[Theory]
+		[InlineData(GameSceneID.MakeUp, true)]
+		[InlineData(GameSceneID.Spa, false)]
+		public void MapAsksForRatingAfterThreeScenes(GameSceneID third, bool asks)
+		{
+			GameContext context = GameHost.Start();
+			context.Get<GameRecordStateModel>().teachStepIndex = 2;
+			Go(context, GameSceneID.Dress);
+			Go(context, GameSceneID.Nail);
+			Go(context, third);
+			Go(context, GameSceneID.Map);
+			Assert.Equal(asks ? "RateUsPrefab(Clone)" : null, TopPopup(context));
+			Assert.Equal(asks, context.Get<GameMainController>().rateUsShowed);
+		}
+
+		[Fact]
+		public void MiniStoreLeadsToTheStoreAndClosesWithIt()
+		{
+			GameContext context = GameHost.Start();
+			bool? mask = null;
+			context.Get<GameSceneLockMaskSignal>().AddListener(on => mask = on);
+			context.Get<GameShowMiniStoreSignal>().Dispatch(false);
+			GameObject mini = EngineHost.FindByPath("MiniStorePrefab(Clone)");
+			mini.AddComponent<GameMiniStoreManager>();
+			context.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.GoStore);
+			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
+			context.Get<StorePopupCloseSignal>().Dispatch();
+			EngineHost.RunFrames(1);
+			Assert.Null(EngineHost.FindByPath("MiniStorePrefab(Clone)"));
+			Assert.False(mask.Value);
+		}
+	}
+}
