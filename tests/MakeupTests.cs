@@ -40,14 +40,22 @@ namespace Zenmenia.Tests
 			return Camera.main.WorldToScreenPoint(target.transform.TransformPoint(new Vector3(u - 0.5f, v - 0.5f, 0f)));
 		}
 
-		[Fact]
-		public void StrokePaintsTheFaceWhereItPassesAndResetWipesIt()
+		// The game started, a head made the face paint target, and a red lipstick set up through the game's signal.
+		static GameMakeupController LipstickOn(out SkinnedMeshRenderer head)
 		{
 			GameContext context = GameHost.Start();
 			GameMakeupController makeup = context.Get<GameMakeupController>();
-			SkinnedMeshRenderer head = Head("model_basic_001_head_001");
+			head = Head("model_basic_001_head_001");
 			makeup.SetMakeupTarget(head.transform);
 			context.Get<GameMakeupSetupSignal>().Dispatch(AssetCategoryType.Makeup_Lipstick, Solid(32, Red));
+			return makeup;
+		}
+
+		[Fact]
+		public void StrokePaintsTheFaceWhereItPassesAndResetWipesIt()
+		{
+			SkinnedMeshRenderer head;
+			GameMakeupController makeup = LipstickOn(out head);
 			makeup.ProcessMakeupStart();
 			makeup.ProcessMakeupUpdate(ScreenPoint(head, 0.5f, 0.5f));
 			makeup.ProcessMakeupEnd();
@@ -62,11 +70,8 @@ namespace Zenmenia.Tests
 		[Fact]
 		public void StrokeOffTheMeshPaintsNothing()
 		{
-			GameContext context = GameHost.Start();
-			GameMakeupController makeup = context.Get<GameMakeupController>();
-			SkinnedMeshRenderer head = Head("model_basic_001_head_001");
-			makeup.SetMakeupTarget(head.transform);
-			context.Get<GameMakeupSetupSignal>().Dispatch(AssetCategoryType.Makeup_Lipstick, Solid(32, Red));
+			SkinnedMeshRenderer head;
+			GameMakeupController makeup = LipstickOn(out head);
 			makeup.ProcessMakeupUpdate(ScreenPoint(head, 3f, 3f));
 			Texture2D canvas = (Texture2D)head.material.mainTexture;
 			Assert.Equal(Skin, (Color32)canvas.GetPixel(128, 128));

@@ -48,7 +48,8 @@ namespace UnityEngine
 		internal State Get(string name)
 		{
 			State s;
-			if (name == null) return null;
+			// A controller with no content here enters one blank default state.
+			if (name == null) name = "";
 			return mStates.TryGetValue(name, out s) ? s : new State { name = name, length = Animation.DefaultLength };
 		}
 	}
