@@ -209,7 +209,7 @@ namespace UnityEngine
 		{
 			c.mDestroyed = true;
 			MonoBehaviour m = c as MonoBehaviour;
-			if (m != null) { m.StopAllCoroutines(); m.CancelInvoke(); }
+			if ((object)m != null) { m.StopAllCoroutines(); m.CancelInvoke(); }
 		}
 
 		public static void SendApplicationFocus(bool focus) { foreach (Component c in Live()) if (Runs(c)) Send(c, "OnApplicationFocus", focus); }

@@ -1,0 +1,275 @@
+using System.Collections.Generic;
+using System.Linq;
+using TabTale;
+using TabTale.Analytics;
+using TabTale.Zenmenia;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Zenmenia.Tests
+{
+	public class PartyTests
+	{
+		// Opens the party from the map. The scene starts at its design step and holds six hidden category tips, a hidden
+		// pick-a-girl tip and the girls' animator states, as the project's scene does.
+		static GameContext EnterParty()
+		{
+			GameContext ctx = GameHost.Start();
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+			EngineHost.RunSeconds(5f);
+			EngineHost.SceneLoaded += pName =>
+			{
+				if (pName != "Party") return;
+				GamePartySceneManager tScene = Scene();
+				tScene.initDanceStep = SceneProgress.DesignScene;
+				tScene.tipCompleteCategoryObjs = Enumerable.Range(0, 6).Select(i => EngineHost.FindByPath("Party/Canvas/CategoryTip" + i)).ToArray();
+				foreach (GameObject tTip in tScene.tipCompleteCategoryObjs.Concat(tScene.tipSelectCharacterObjs)) tTip.SetActive(false);
+				RuntimeAnimatorController tStates = tScene.targetAnimController;
+				tStates.AddState("Idle", 2f, true, null, null);
+				for (int i = 1; i <= 4; i++)
+				{
+					tStates.AddState("PreEnter_" + i, 1f, true, null, null);
+					tStates.AddState("Enter_" + i, 2f, false, null, "Idle");
+				}
+				tStates.AddState("Exit_1_2", 2f, false, null, null);
+				tStates.AddState("Exit_3_4", 2f, false, null, null);
+			};
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Party);
+			EngineHost.RunSeconds(10f);
+			return ctx;
+		}
+
+		static GamePartySceneManager Scene()
+		{
+			return EngineHost.FindByPath("Party").GetComponent<GamePartySceneManager>();
+		}
+
+		static GameObject Girl(string pName)
+		{
+			return EngineHost.FindByPath(pName + "_Parent/" + pName);
+		}
+
+		static string State(GameObject pGirl)
+		{
+			AnimatorStateInfo tInfo = pGirl.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
+			return new[] { "Idle", "PreEnter_3", "Enter_3", "Exit_3_4", "Spider_2" }.FirstOrDefault(s => tInfo.IsName(s));
+		}
+
+		static GameObject Hair(GameObject pGirl)
+		{
+			return pGirl.GetComponent<GameCharacterController>().GetDressupStatusRef(AssetCategoryType.Dressup_Hair).targetSMRs[0].gameObject;
+		}
+
+		static List<AnalyticsEvent> Events(GameContext ctx)
+		{
+			return ((AnalyticsServiceStandIn)ctx.Get<IAnalyticsService>()).Events;
+		}
+
+		static bool Logged(GameContext ctx, string pName, bool pEnd)
+		{
+			return Events(ctx).Exists(e => e.name == pName && e.isEnd == pEnd);
+		}
+
+		static void StartDance(GameContext ctx)
+		{
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("SwitchToPlayDance");
+			EngineHost.RunFrames(1);
+		}
+
+		[Fact]
+		public void PartyOpensAtTheDesignStepWithThePlayerOnStageAndTheOthersWaiting()
+		{
+			GameContext ctx = EnterParty();
+			Assert.Equal(SceneProgress.DesignScene, ctx.Get<GameData>().curSceneProcess);
+			Assert.Equal(new Vector3(0.55f, 0.03f, -1.1f), Girl("MainCharacter").transform.localPosition);
+			GameObject tKelly = Girl("Stooge_2");
+			Assert.Equal(-10f, tKelly.transform.localPosition.y);
+			Assert.Equal("PreEnter_3", State(tKelly));
+			Assert.Equal("model_dressup_001_hair_001_01", tKelly.GetComponent<GameCharacterController>().GetDressupStatusRef(AssetCategoryType.Dressup_Hair).targetAssetId);
+			Assert.True(Logged(ctx, "Party_Design_duration_unlocked", false));
+		}
+
+		[Fact]
+		public void IdleDesignTipPointsAtTheFirstCategoryNotDone()
+		{
+			GameContext ctx = EnterParty();
+			GameObject[] tTips = Scene().tipCompleteCategoryObjs;
+			Assert.True(tTips[0].activeSelf);
+			Assert.True(Scene().tipCompleteCategoryShield.activeSelf);
+			ctx.Get<GameData>().alreadyFinishedCategoryList.AddRange(new[] { "party_sofa", "party_music" });
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("CategoryTip");
+			Assert.False(tTips[0].activeSelf);
+			Assert.False(Scene().tipCompleteCategoryShield.activeSelf);
+			EngineHost.RunSeconds(4f);
+			Assert.DoesNotContain(tTips, t => t.activeSelf);
+			EngineHost.RunSeconds(2f);
+			Assert.Equal(new[] { false, false, true, false, false, false }, tTips.Select(t => t.activeSelf).ToArray());
+		}
+
+		[Fact]
+		public void DoneButtonStartsTheDanceWithThePlayersGirlPicked()
+		{
+			GameContext ctx = EnterParty();
+			List<string> tPicked = new List<string>();
+			ctx.Get<GameData>().selectDanceCharacterByNameSignal.AddListener(tPicked.Add);
+			StartDance(ctx);
+			Assert.Equal(SceneProgress.PlayDance, ctx.Get<GameData>().curSceneProcess);
+			Assert.Equal(new[] { "PartyCharacater2" }, tPicked);
+			Assert.Equal("Idle", State(Girl("MainCharacter")));
+			Assert.True(Logged(ctx, "Party_Design_duration_unlocked", true));
+			Assert.True(Logged(ctx, "Party_Dance_duration_unlocked", false));
+		}
+
+		[Theory]
+		[InlineData(0, true)]
+		[InlineData(2, false)]
+		public void FirstDanceHintsOnceToPickAGirl(int pTeachStep, bool pHints)
+		{
+			GameContext ctx = EnterParty();
+			ctx.Get<GameRecordStateModel>().teachStepIndex = pTeachStep;
+			StartDance(ctx);
+			GameObject tHint = Scene().tipSelectCharacterObjs[0];
+			EngineHost.RunSeconds(3f);
+			Assert.Equal(pHints, tHint.activeSelf);
+			EngineHost.RunSeconds(2f);
+			Assert.False(tHint.activeSelf);
+		}
+
+		[Fact]
+		public void PickedGirlWalksInToHerSlotAndLeavesWhenUnpicked()
+		{
+			GameContext ctx = EnterParty();
+			StartDance(ctx);
+			GameObject tKelly = Girl("Stooge_2");
+			ctx.Get<GameData>().selectDanceCharacterSignal.Dispatch("PartyCharacater3", true);
+			EngineHost.RunFrames(1);
+			Assert.Equal(new Vector3(-0.55f, 0.03f, -1.1f), tKelly.transform.localPosition);
+			Assert.Equal("Enter_3", State(tKelly));
+			ctx.Get<GameData>().selectDanceCharacterSignal.Dispatch("PartyCharacater3", false);
+			Assert.Equal("Enter_3", State(tKelly));
+			EngineHost.RunSeconds(3f);
+			Assert.Equal("Idle", State(tKelly));
+			Assert.Equal("2", Events(ctx).Last(e => e.name == "Party_Girls_Enter").parameters["Count"]);
+			ctx.Get<GameData>().selectDanceCharacterSignal.Dispatch("PartyCharacater3", false);
+			Assert.Equal("Exit_3_4", State(tKelly));
+		}
+
+		[Theory]
+		[InlineData(SceneProgress.DesignScene, "Map")]
+		[InlineData(SceneProgress.PlayDance, "Map")]
+		[InlineData(SceneProgress.Finished, "Party")]
+		public void BackKeyLeavesForTheMapOnlyWhileDesigningOrDancing(SceneProgress pStep, string pScene)
+		{
+			GameContext ctx = EnterParty();
+			ctx.Get<GameData>().sceneProgressSignal.Dispatch(pStep);
+			ctx.Get<BackButtonService>().HandleBackButton();
+			EngineHost.RunSeconds(5f);
+			Assert.Equal(pScene, EngineHost.CurrentScene);
+		}
+
+		[Fact]
+		public void FinishedStepOffersTheShowVideo()
+		{
+			GameContext ctx = EnterParty();
+			ctx.Get<GameData>().sceneProgressSignal.Dispatch(SceneProgress.Finished);
+			EngineHost.RunFrames(1);
+			Assert.Equal("ShowViewVideoUIPrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
+		}
+
+		[Fact]
+		public void LeavingThePartyEndsTheTeachingStepTheInvitationAndTheExtraGirls()
+		{
+			GameContext ctx = EnterParty();
+			ctx.Get<GameData>().alreadyFinishedCategoryList.Add("party_sofa");
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyBackToMap");
+			EngineHost.RunSeconds(5f);
+			Assert.Equal("Map", EngineHost.CurrentScene);
+			GameRecordStateModel tRecord = ctx.Get<GameRecordStateModel>();
+			Assert.Equal(2, tRecord.teachStepIndex);
+			Assert.Equal(0, tRecord.dailyInvitationCount);
+			Assert.Empty(ctx.Get<GameData>().alreadyFinishedCategoryList);
+			Assert.Null(EngineHost.FindByPath("Stooge_2_Parent/Stooge_2"));
+			Assert.NotNull(Girl("MainCharacter"));
+			Assert.True(Logged(ctx, "Party_Design_duration_unlocked", true));
+		}
+
+		[Fact]
+		public void FruitButtonPutsHatsOnIdleGirlsAndTakesThemOffAgain()
+		{
+			GameContext ctx = EnterParty();
+			StartDance(ctx);
+			GameObject tHair = Hair(Girl("MainCharacter"));
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
+			Assert.False(tHair.activeSelf);
+			Assert.True(Hair(Girl("Stooge_2")).activeSelf);
+			Assert.Single(EngineHost.Roots(), r => r.name.StartsWith("party_effect_fruit_"));
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
+			EngineHost.RunFrames(1);
+			Assert.True(tHair.activeSelf);
+			Assert.DoesNotContain(EngineHost.Roots(), r => r.name.StartsWith("party_effect_fruit_"));
+			Assert.Equal(2, Events(ctx).Count(e => e.name == "Party_Items_Used" && (string)e.parameters["Item"] == "FruitHeadWear"));
+		}
+
+		[Fact]
+		public void LeavingWithHatsOnGivesThePlayerHerHairBack()
+		{
+			GameContext ctx = EnterParty();
+			StartDance(ctx);
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyBackToMap");
+			EngineHost.RunSeconds(5f);
+			Assert.Equal("Map", EngineHost.CurrentScene);
+			Assert.True(Hair(Girl("MainCharacter")).activeSelf);
+		}
+
+		[Fact]
+		public void SpiderScaresTheIdleGirlsAndHidesTheEffectButtonsUntilItGoes()
+		{
+			GameContext ctx = EnterParty();
+			((GameObject)Resources.Load("Show/party_effect_spider", typeof(GameObject))).AddComponent<Animation>();
+			StartDance(ctx);
+			List<bool> tButtons = new List<bool>();
+			ctx.Get<GameData>().showPlayDanceEffectUISignal.AddListener(tButtons.Add);
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectSpider");
+			Assert.Equal("Spider_2", State(Girl("MainCharacter")));
+			Assert.Equal("PreEnter_3", State(Girl("Stooge_2")));
+			Assert.Equal(new[] { false }, tButtons);
+			EngineHost.RunSeconds(3f);
+			Assert.Equal("Idle", State(Girl("MainCharacter")));
+			Assert.Equal(new[] { false, true }, tButtons);
+			Assert.DoesNotContain(EngineHost.Roots(), r => r.name.StartsWith("party_effect_spider"));
+		}
+
+		[Theory]
+		[InlineData(2400, 1800, 2800, new[] { "Nice Work!", "Congratulations!" })]
+		[InlineData(2400, 1800, 2799, new[] { "Nice Try!", "Not Bad!", "You Can Do Better!" })]
+		public void ShowEndPraisesATotalOfSevenThousandOrMore(int pSpa, int pMakeUp, int pShow, string[] pTexts)
+		{
+			GameContext ctx = GameHost.Start();
+			GameData tData = ctx.Get<GameData>();
+			tData.SPAScore = pSpa;
+			tData.MakeUpScore = pMakeUp;
+			tData.TShowScore = pShow;
+			GameObject tLabel = EngineHost.FindByPath("CoverPage/Canvas/Evaluate");
+			tLabel.AddComponent<Text>();
+			tLabel.AddComponent<TShowDesignerEvaluateView>();
+			EngineHost.RunFrames(1);
+			Assert.Contains(tLabel.GetComponent<Text>().text, pTexts);
+		}
+
+		[Fact]
+		public void ScoreLabelShowsTheShowScoreAndPlaysOnEachChange()
+		{
+			GameContext ctx = GameHost.Start();
+			GameObject tLabel = EngineHost.FindByPath("CoverPage/Canvas/Score");
+			tLabel.AddComponent<Text>();
+			tLabel.AddComponent<TShowScoreView>();
+			EngineHost.RunFrames(1);
+			Assert.Equal("0", tLabel.GetComponent<Text>().text);
+			ctx.Get<GameData>().TShowScore = 350;
+			Assert.Equal("350", tLabel.GetComponent<Text>().text);
+			Assert.True(tLabel.GetComponent<Animation>().isPlaying);
+		}
+	}
+}

@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TabTale;
+using TabTale.Analytics;
+using TabTale.Zenmenia;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Zenmenia.Tests
+{
+	public class SpaTests
+	{
+		// The spa opened from the map the game's way. Its category button prefabs hold their category view, as the prefabs
+		// would; the UI camera looks at a pixel-sized canvas (one world unit a screen pixel, centred), as the scene's would.
+		static GameContext OpenSpa(bool bought = false)
+		{
+			GameContext ctx = GameHost.Start();
+			if (bought) Own(ctx);
+			foreach (TallenorUICategoryData c in ctx.Get<GameData>().SceneUIBigCategoryGroup.Where(c => c.targetSceneId == GameSceneID.Spa))
+			{
+				GameObject prefab = (GameObject)Resources.Load(c.categoryPrefabName, typeof(GameObject));
+				prefab.AddComponent<Image>();
+				prefab.AddComponent<GameSpaCategoryView>();
+			}
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+			EngineHost.RunSeconds(5f);
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Spa);
+			EngineHost.RunSeconds(10f);
+			Camera ui = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
+			ui.orthographic = true;
+			ui.orthographicSize = Screen.height / 2f;
+			return ctx;
+		}
+
+		static void Own(GameContext ctx)
+		{
+			ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Spa), 1);
+		}
+
+		// A tool of the spa's tool plate, set up before it wakes as the scene holds it.
+		static T Tool<T>(string path, Action<T> setup) where T : Component
+		{
+			GameObject go = EngineHost.FindByPath("Spa/Canvas/Plate/" + path);
+			go.SetActive(false);
+			T tool = go.AddComponent<T>();
+			setup(tool);
+			go.SetActive(true);
+			return tool;
+		}
+
+		// The placeholder head mesh is a unit quad at the head's origin; the real face is in front of the spa camera, so the quad goes there.
+		static Vector3 FaceOnScreen(GameContext ctx)
+		{
+			Transform head = ctx.Get<GameMakeupController>().MakeupTargetTrans, cam = Camera.main.transform;
+			head.position = cam.position + cam.rotation * Vector3.forward * 2f;
+			head.rotation = cam.rotation;
+			return Camera.main.WorldToScreenPoint(head.position);
+		}
+
+		static GameSpaCategoryView Category(string name)
+		{
+			return EngineHost.FindByPath("Gride - BigCategory/" + name).GetComponent<GameSpaCategoryView>();
+		}
+
+		static bool Selected(string name)
+		{
+			GameSpaCategoryView view = Category(name);
+			return view.targetImage.sprite == view.selectSprite;
+		}
+
+		// Press at a screen point, hold for the given seconds, let go.
+		static void Hold(Component tool, Vector2 at, float seconds)
+		{
+			EngineHost.Drag(tool.gameObject, at, at, (int)(seconds / EngineHost.FrameStep));
+		}
+
+		static List<string> Plates(GameContext ctx)
+		{
+			List<string> plates = new List<string>();
+			ctx.Get<ShowOrHideSpaPlateSignal>().AddListener((show, type) => plates.Add(show + " " + type));
+			return plates;
+		}
+
+		static List<AssetCategoryType> Cleans(GameContext ctx)
+		{
+			List<AssetCategoryType> cleans = new List<AssetCategoryType>();
+			ctx.Get<SpaCleanMainPaintSignal>().AddListener(cleans.Add);
+			return cleans;
+		}
+
+		[Fact]
+		public void SpaOpensTheTowelledStoogeWithHerHeadAsPaintTargetAndTheCleanserFirst()
+		{
+			GameContext ctx = OpenSpa();
+			GameMakeupController makeup = ctx.Get<GameMakeupController>();
+			Transform stooge = EngineHost.FindByPath("Stooge_0_Parent/Stooge_0").transform;
+			Assert.NotNull(stooge.Find("model_basic_001_towel_001"));
+			Assert.DoesNotContain(stooge.GetComponentsInChildren<SkinnedMeshRenderer>(), r => r.name.Contains("hair"));
+			Assert.Same(stooge.Find("model_basic_001_head_001"), makeup.MakeupTargetTrans);
+			Assert.Same(makeup.mMakeupKit, makeup.mMainMakeupKit);
+			Assert.False(ctx.Get<GamePlayerDressController>().mCharacterTrans.gameObject.activeSelf);
+			Assert.Equal("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam,Spa_Pouch,Spa_Concealer,Spa_Perfume",
+				string.Join(",", EngineHost.FindByPath("Gride - BigCategory").transform.Cast<Transform>().Select(t => t.name)));
+			Assert.True(Selected("Spa_Cleanser"));
+			Assert.False(Selected("Spa_Mask"));
+		}
+
+		// A tapped category button takes the selection from the others and opens its plate.
+		[Fact]
+		public void TappedCategoryButtonOpensItsPlate()
+		{
+			GameContext ctx = OpenSpa();
+			List<string> plates = Plates(ctx);
+			EngineHost.Tap(Category("Spa_Pimple").gameObject);
+			Assert.True(Selected("Spa_Pimple"));
+			Assert.False(Selected("Spa_Cleanser"));
+			Assert.Equal("True Spa_Pimple", string.Join(",", plates));
+		}
+
+		// Each new category over scores 300 once and marks its button finished; pimple and swab count as one step.
+		[Theory]
+		[InlineData("Spa_Cleanser,Spa_Cleanser", 300)]
+		[InlineData("Spa_PimpleSwab,Spa_Pimple", 300)]
+		[InlineData("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam,Spa_Pouch,Spa_Concealer,Spa_Perfume", 2400)]
+		public void CategoryOverScoresEachStepOnce(string overs, int score)
+		{
+			GameContext ctx = OpenSpa();
+			AssetCategoryType[] types = overs.Split(',').Select(s => (AssetCategoryType)Enum.Parse(typeof(AssetCategoryType), s)).ToArray();
+			foreach (AssetCategoryType t in types) ctx.Get<SpaCategoryOverSignal>().Dispatch(t);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(score, ctx.Get<GameData>().SPAScore);
+			Assert.Equal(Vector3.one, Category(types[0] == AssetCategoryType.Spa_PimpleSwab ? "Spa_Pimple" : types[0].ToString()).finishedEffectObj.transform.localScale);
+			Assert.Equal(score < 2400 ? Vector3.zero : Vector3.one, Category("Spa_Perfume").finishedEffectObj.transform.localScale);
+		}
+
+		[Fact]
+		public void ReturningToTheSpaStartsItsStepsAfresh()
+		{
+			GameContext ctx = OpenSpa();
+			ctx.Get<SpaCategoryOverSignal>().Dispatch(AssetCategoryType.Spa_Cleanser);
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+			EngineHost.RunSeconds(5f);
+			Assert.True(ctx.Get<GamePlayerDressController>().mCharacterTrans.gameObject.activeSelf);
+			Assert.Null(ctx.Get<GameMakeupController>().MakeupTargetTrans);
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Spa);
+			EngineHost.RunSeconds(10f);
+			GameData data = ctx.Get<GameData>();
+			Assert.Equal(0, data.SPAScore);
+			Assert.Empty(data.listSpaOverCategory);
+			ctx.Get<SpaCategoryOverSignal>().Dispatch(AssetCategoryType.Spa_Cleanser);
+			Assert.Equal(300, data.SPAScore);
+		}
+
+		// The steam fills its bar only while it points at the face; the perfume fills anywhere. A full bar ends the step; letting go
+		// then moves on to the next category (the perfume, last, closes the plate).
+		[Theory]
+		[InlineData(AssetCategoryType.Spa_Steam, true, 4f, 300, "True Spa_Pouch")]
+		[InlineData(AssetCategoryType.Spa_Steam, false, 4f, 0, "")]
+		[InlineData(AssetCategoryType.Spa_Steam, true, 2f, 0, "")]
+		[InlineData(AssetCategoryType.Spa_Perfume, false, 3f, 300, "False Spa_Perfume")]
+		public void SprayToolHeldUntilItsBarIsFullFinishesItsStep(AssetCategoryType type, bool onFace, float seconds, int score, string plate)
+		{
+			GameContext ctx = OpenSpa();
+			Vector3 face = FaceOnScreen(ctx);
+			GameSpaDragItemView tool = Tool<GameSpaDragItemView>(type.ToString(), t => t.targetCategoryType = type);
+			List<string> plates = Plates(ctx);
+			List<AssetCategoryType> cleans = Cleans(ctx);
+			// The steam tests the point 100 units above the tool.
+			Hold(tool, onFace ? new Vector2(face.x, face.y - 100f) : new Vector2(30f, 30f), seconds);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(score, ctx.Get<GameData>().SPAScore);
+			Assert.Equal(plate, string.Join(",", plates));
+			Assert.Equal(score > 0 && type == AssetCategoryType.Spa_Steam ? "Spa_Steam" : "", string.Join(",", cleans));
+			Assert.Equal(plate == "True Spa_Pouch", Selected("Spa_Pouch"));
+			Assert.False(tool.processBarImage.gameObject.activeSelf);
+		}
+
+		// A nose strip let go snaps on the nose, hides the other strips and asks to clean its part of the face; peeled off, it ends
+		// the step and the steam comes next.
+		[Fact]
+		public void NoseStripPutOnAndPeeledOffFinishesItsStep()
+		{
+			GameContext ctx = OpenSpa();
+			GameData data = ctx.Get<GameData>();
+			Func<string, GameSpaDropPaintItemView> strip = name => Tool<GameSpaDropPaintItemView>(name + "/Strip", t => { t.targetCategoryType = AssetCategoryType.Spa_Nosestrip; t.targetPutPos = new Vector3(-300f, 0f, 0f); });
+			GameSpaDropPaintItemView first = strip("StripA"), other = strip("StripB");
+			Assert.True(data.isTipShow);
+			List<string> plates = Plates(ctx);
+			List<AssetCategoryType> cleans = Cleans(ctx);
+			Hold(first, new Vector2(500f, 400f), 0.2f);
+			EngineHost.RunSeconds(0.5f);
+			Assert.Equal(new Vector3(-300f, 303f, 0f), first.transform.localPosition);
+			Assert.Equal(Vector3.zero, other.transform.parent.localScale);
+			Assert.True(data.spaDropItemInUse);
+			Assert.False(data.isTipShow);
+			Assert.Equal(new[] { AssetCategoryType.Spa_Nosestrip }, cleans);
+			Assert.Equal(0, data.SPAScore);
+			EngineHost.Drag(first.gameObject, new Vector2(300f, 600f), new Vector2(100f, 200f), 5);
+			Assert.Equal(300, data.SPAScore);
+			Assert.False(data.spaDropItemInUse);
+			Assert.Equal(Vector3.zero, first.transform.parent.localScale);
+			Assert.Equal("True Spa_Steam", string.Join(",", plates));
+			Assert.True(Selected("Spa_Steam"));
+		}
+
+		// Masks dropped by the face take the nearer free slot; a plate change hides them once both slots are used, else puts
+		// every mask back for another go.
+		[Theory]
+		[InlineData(1)]
+		[InlineData(2)]
+		public void MasksDropIntoFreeSlotsAndAPlateChangeClearsThem(int dropped)
+		{
+			GameContext ctx = OpenSpa();
+			GameData data = ctx.Get<GameData>();
+			GameSpaDropItemView[] masks = new[] { "MaskA", "MaskB" }.Select(n => Tool<GameSpaDropItemView>(n, t => t.targetCategoryType = AssetCategoryType.Spa_Mask)).ToArray();
+			Vector3 start = masks[1].transform.localPosition;
+			// Both dropped near the left slot (x -400 on the canvas): the second gets the one left.
+			for (int i = 0; i < dropped; i++) Hold(masks[i], new Vector2(100f, 700f), 0.1f);
+			EngineHost.RunSeconds(0.5f);
+			Assert.Equal(new Vector3(-400f, 358f, 0f), masks[0].transform.localPosition);
+			Assert.Equal(dropped == 2 ? new Vector3(-240f, 358f, 0f) : start, masks[1].transform.localPosition);
+			Assert.True(data.spaDropItemInUse);
+			ctx.Get<ShowOrHideSpaPlateSignal>().Dispatch(true, AssetCategoryType.Spa_Pimple);
+			Assert.False(data.spaDropItemInUse);
+			Assert.Equal(dropped == 2 ? Vector3.zero : Vector3.one, masks[0].transform.localScale);
+			Assert.Equal(dropped == 2 ? new Vector3(-400f, 358f, 0f) : start, masks[0].transform.localPosition);
+		}
+
+		// A drag beside her turns the stooge, except while a drop tool sits on her face.
+		[Theory]
+		[InlineData(false, 50f)]
+		[InlineData(true, 0f)]
+		public void DraggingBesideTheStoogeTurnsHer(bool toolOnFace, float turned)
+		{
+			GameContext ctx = OpenSpa();
+			ctx.Get<GameData>().spaDropItemInUse = toolOnFace;
+			Transform stooge = EngineHost.FindByPath("Stooge_0_Parent/Stooge_0").transform;
+			float before = stooge.eulerAngles.y;
+			DragGestureSignal drag = ctx.Get<DragGestureSignal>();
+			drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = new Vector2(5f, 5f) });
+			drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = new Vector2(-95f, 5f), DeltaMove = new Vector2(-100f, 0f) });
+			drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = new Vector2(-95f, 5f) });
+			Assert.Equal(turned, (stooge.eulerAngles.y - before + 540f) % 360f - 180f, 2);
+		}
+
+		// Home goes back to the map, Next on to the dress scene.
+		[Theory]
+		[InlineData("HomeButton", "Map", EnteySceneClickType.From_Other)]
+		[InlineData("NextButton", "Dressup", EnteySceneClickType.From_Done_Click)]
+		public void NameButtonsLeaveTheSpa(string button, string scene, EnteySceneClickType click)
+		{
+			GameContext ctx = OpenSpa();
+			ctx.Get<GameCommonNameButtonSignal>().Dispatch(button);
+			EngineHost.RunSeconds(5f);
+			Assert.Equal(scene, EngineHost.CurrentScene);
+			Assert.Equal(click, ctx.Get<GameData>().ClickEnteySceneType);
+		}
+
+		// The visit is reported and timed as locked until the spa is bought; a purchase inside it switches the timing to unlocked.
+		[Theory]
+		[InlineData("never", "SPA_entry_locked", "start locked,end locked")]
+		[InlineData("before", "SPA_entry_unlocked", "start unlocked,end unlocked")]
+		[InlineData("inside", "SPA_entry_locked", "start locked,end locked,start unlocked,end unlocked")]
+		public void SpaVisitIsReportedLockedUntilBought(string bought, string entry, string timing)
+		{
+			GameContext ctx = OpenSpa(bought == "before");
+			if (bought == "inside") Own(ctx);
+			EngineHost.RunSeconds(1f);
+			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+			EngineHost.RunSeconds(5f);
+			List<AnalyticsEvent> events = ((AnalyticsServiceStandIn)ctx.Get<IAnalyticsService>()).Events;
+			Assert.Contains(events, e => e.name == entry);
+			Assert.Equal(timing, string.Join(",", events.Where(e => e.name.StartsWith("SPA_duration_"))
+				.Select(e => (e.isEnd ? "end " : "start ") + e.name.Substring("SPA_duration_".Length))));
+		}
+	}
+}
