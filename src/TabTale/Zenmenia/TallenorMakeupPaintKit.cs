@@ -125,8 +125,8 @@ namespace TabTale.Zenmenia
 			{
 				// A material without the texture gets a blank canvas the size of the canvas mask, which
 				// shares the canvas's texture coordinates.
-				if (mRenderer == null || CurrentPaintMask == null || CurrentPaintMask.Width <= 1) return false;
-				CreateCanvas(CurrentPaintMask.Width, CurrentPaintMask.Height, null);
+				if (mRenderer == null || CurrentPaintMask == null || CurrentPaintMask.BrushMaskWidth <= 1) return false;
+				CreateCanvas(CurrentPaintMask.BrushMaskWidth, CurrentPaintMask.BrushMaskHeight, null);
 			}
 			if (!mLayers.TryGetValue(mLayerId, out mLayer))
 			{
@@ -164,7 +164,7 @@ namespace TabTale.Zenmenia
 					if (x < 0 || x >= mWidth) continue;
 					int lStrength = lBrushMask[(dy * lBrushH / lSide) * lBrushW + dx * lBrushW / lSide];
 					if (lStrength == 0) continue;
-					int lMaxAlpha = lCanvasMask.Points[(y * lCanvasMask.Height / mHeight) * lCanvasMask.Width + x * lCanvasMask.Width / mWidth];
+					int lMaxAlpha = lCanvasMask.MaskPoints[(y * lCanvasMask.BrushMaskHeight / mHeight) * lCanvasMask.BrushMaskWidth + x * lCanvasMask.BrushMaskWidth / mWidth];
 					int lIndex = y * mWidth + x;
 					int lOldAlpha = mLayer.UpdatePaintAlpha(lIndex, 0);
 					int lDelta = (lStrength + 3) / 4;
@@ -194,9 +194,9 @@ namespace TabTale.Zenmenia
 			if (lPattern == null) return new Color32(255, 255, 255, 255);
 			if (lPattern.Mode == TallenorMakeupPattern.FillMode.CanvasArea)
 			{
-				return lPattern.Pixels[(pY * lPattern.Height / mHeight) * lPattern.Width + pX * lPattern.Width / mWidth];
+				return lPattern.BrushPatternPixels[(pY * lPattern.BrushPatternHeight / mHeight) * lPattern.BrushPatternWidth + pX * lPattern.BrushPatternWidth / mWidth];
 			}
-			return lPattern.Pixels[(pDabY * lPattern.Height / pDabSide) * lPattern.Width + pDabX * lPattern.Width / pDabSide];
+			return lPattern.BrushPatternPixels[(pDabY * lPattern.BrushPatternHeight / pDabSide) * lPattern.BrushPatternWidth + pDabX * lPattern.BrushPatternWidth / pDabSide];
 		}
 
 		// pWeight 0..255 of the way from pFrom to pTo, channel by channel.
