@@ -18,8 +18,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = GameHost.Start();
 			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
-			EngineHost.RunSeconds(3f);
+			ctx.Go(GameSceneID.Dress, 3f);
 			return ctx;
 		}
 

@@ -27,6 +27,13 @@ namespace Zenmenia.Tests
 			return (GameContext)EngineHost.FindByPath("Main").GetComponent<GameRoot>().context;
 		}
 
+		// Switches scene the game's way and runs the frames of the transition.
+		public static void Go(this GameContext context, GameSceneID scene, float seconds = 5f)
+		{
+			context.Get<GameLoadLevelSignal>().Dispatch(scene);
+			EngineHost.RunSeconds(seconds);
+		}
+
 		public static T Get<T>(this GameContext context)
 		{
 			return context.injectionBinder.GetInstance<T>();

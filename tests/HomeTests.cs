@@ -16,8 +16,7 @@ namespace Zenmenia.Tests
 		static GameContext EnterHome(string pDataFolder = null)
 		{
 			GameContext ctx = GameHost.Start(pDataFolder);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
+			ctx.Go(GameSceneID.Map);
 			EngineHost.SceneLoaded += pName =>
 			{
 				if (pName != "Home") return;
@@ -27,8 +26,7 @@ namespace Zenmenia.Tests
 				foreach (GameCharacterTypes tRole in Roles) tUi.transform.Find(tRole.ToString()).gameObject.AddComponent<GameHomeCharacterView>().characterType = tRole;
 				tUi.transform.Find("Play").gameObject.AddComponent<GameRoleDressAndLoadLevelButtonView>().targetSceneId = GameSceneID.Map;
 			};
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Home);
-			EngineHost.RunSeconds(10f);
+			ctx.Go(GameSceneID.Home, 10f);
 			return ctx;
 		}
 
@@ -101,8 +99,7 @@ namespace Zenmenia.Tests
 				tHead = EngineHost.FindByPath("Map/Canvas/Head").AddComponent<Image>();
 				tHead.gameObject.AddComponent<GameMapCharacterChooseView>().roleDatas = tHeads;
 			};
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
+			ctx.Go(GameSceneID.Map);
 			Assert.Same(tHeads[3].sprite, tHead.overrideSprite);
 		}
 	}

@@ -24,10 +24,8 @@ namespace Zenmenia.Tests
 				Prefab(c.categoryPrefabName).AddComponent<GameNailCategoryView>();
 			}
 			EngineHost.SceneLoaded += AddSceneContent;
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Nail);
-			EngineHost.RunSeconds(10f);
+			ctx.Go(GameSceneID.Map);
+			ctx.Go(GameSceneID.Nail, 10f);
 			Assert.Equal("Nail", EngineHost.CurrentScene);
 			return ctx;
 		}

@@ -11,12 +11,6 @@ namespace Zenmenia.Tests
 	public class NavigationTests
 	{
 		// Asks the game for a scene and lets the transition run out.
-		static void Go(GameContext context, GameSceneID scene)
-		{
-			context.Get<GameLoadLevelSignal>().Dispatch(scene);
-			EngineHost.RunSeconds(5f);
-		}
-
 		// The second start on the same data: no longer a fresh install, so interstitials are allowed from the start.
 		static GameContext StartInstalled()
 		{
@@ -67,11 +61,11 @@ namespace Zenmenia.Tests
 		public void StoreTargetOpensTheStorePopupWithoutSwitching()
 		{
 			GameContext context = GameHost.Start();
-			Go(context, GameSceneID.Store);
+			context.Go(GameSceneID.Store);
 			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
 			Assert.Equal("CoverPage", EngineHost.CurrentScene);
 			Assert.NotEqual(GameSceneID.Store, context.Get<GameData>().currentSceneId);
-			Go(context, GameSceneID.Map);
+			context.Go(GameSceneID.Map);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 		}
 
@@ -81,10 +75,10 @@ namespace Zenmenia.Tests
 			GameContext context = GameHost.Start();
 			context.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
 			EngineHost.RunFrames(1);
-			Go(context, GameSceneID.Dress);
+			context.Go(GameSceneID.Dress);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
-			Go(context, GameSceneID.Dress);
+			context.Go(GameSceneID.Dress);
 			Assert.Equal("Dressup", EngineHost.CurrentScene);
 		}
 
@@ -99,7 +93,7 @@ namespace Zenmenia.Tests
 		public void MiniStoreOpensInLockedScenes(GameSceneID scene, bool isScene, bool opens)
 		{
 			GameContext context = GameHost.Start();
-			Go(context, scene);
+			context.Go(scene);
 			context.Get<GameShowMiniStoreSignal>().Dispatch(isScene);
 			Assert.Equal(opens ? "MiniStorePrefab(Clone)" : null, TopPopup(context));
 		}
@@ -113,7 +107,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext context = GameHost.Start();
 			Own(context, product);
-			Go(context, scene);
+			context.Go(scene);
 			context.Get<GameShowMiniStoreSignal>().Dispatch(true);
 			Assert.Null(TopPopup(context));
 		}
@@ -126,7 +120,7 @@ namespace Zenmenia.Tests
 		public void MapGreyClearsWhenTheStoreClosesAfterAPurchase(GameProductId product, string bought, string other)
 		{
 			GameContext context = GameHost.Start();
-			Go(context, GameSceneID.Map);
+			context.Go(GameSceneID.Map);
 			GameMapSceneManager map = EngineHost.FindByPath("Map").GetComponent<GameMapSceneManager>();
 			Func<string, GameObject> grey = name => (GameObject)typeof(GameMapSceneManager).GetField(name).GetValue(map);
 			Assert.True(grey(bought).activeSelf);
@@ -142,7 +136,7 @@ namespace Zenmenia.Tests
 			GameContext context = GameHost.Start();
 			GameMainController main = context.Get<GameMainController>();
 			Assert.True(main.GetSceneIsLocked(GameSceneID.Party));
-			Go(context, GameSceneID.Map);
+			context.Go(GameSceneID.Map);
 			Assert.False(main.GetSceneIsLocked(GameSceneID.Party));
 			Assert.True(main.GetSceneIsLocked(GameSceneID.Spa));
 		}
@@ -174,7 +168,7 @@ namespace Zenmenia.Tests
 			}
 			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
 			ads.MakeReady(ApplicationLocation.SceneTransitions);
-			Go(context, scene);
+			context.Go(scene);
 			Assert.Equal(shown, !ads.IsReady(ApplicationLocation.SceneTransitions));
 			Assert.True(context.Get<GameMainController>().SceneTranstionFinished);
 			Assert.False(context.Get<SoundManager>().IsLayerMuted(SoundLayer.Music));
@@ -185,9 +179,9 @@ namespace Zenmenia.Tests
 		{
 			GameContext context = StartInstalled();
 			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
-			Go(context, GameSceneID.Home);
+			context.Go(GameSceneID.Home);
 			ads.MakeReady(ApplicationLocation.SceneTransitions);
-			Go(context, GameSceneID.Map);
+			context.Go(GameSceneID.Map);
 			Assert.False(ads.IsReady(ApplicationLocation.SceneTransitions));
 		}
 
@@ -197,10 +191,10 @@ namespace Zenmenia.Tests
 			GameContext context = GameHost.Start();
 			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
 			ads.MakeReady(ApplicationLocation.SceneTransitions);
-			Go(context, GameSceneID.Dress);
+			context.Go(GameSceneID.Dress);
 			Assert.True(ads.IsReady(ApplicationLocation.SceneTransitions));
 			EngineHost.RunSeconds(180f);
-			Go(context, GameSceneID.Nail);
+			context.Go(GameSceneID.Nail);
 			Assert.False(ads.IsReady(ApplicationLocation.SceneTransitions));
 		}
 
@@ -226,10 +220,10 @@ namespace Zenmenia.Tests
 		{
 			GameContext context = GameHost.Start();
 			context.Get<GameRecordStateModel>().teachStepIndex = 2;
-			Go(context, GameSceneID.Dress);
-			Go(context, GameSceneID.Nail);
-			Go(context, third);
-			Go(context, GameSceneID.Map);
+			context.Go(GameSceneID.Dress);
+			context.Go(GameSceneID.Nail);
+			context.Go(third);
+			context.Go(GameSceneID.Map);
 			Assert.Equal(asks ? "RateUsPrefab(Clone)" : null, TopPopup(context));
 			Assert.Equal(asks, context.Get<GameMainController>().rateUsShowed);
 		}

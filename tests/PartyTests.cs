@@ -16,8 +16,7 @@ namespace Zenmenia.Tests
 		static GameContext EnterParty()
 		{
 			GameContext ctx = GameHost.Start();
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
+			ctx.Go(GameSceneID.Map);
 			EngineHost.SceneLoaded += pName =>
 			{
 				if (pName != "Party") return;
@@ -35,8 +34,7 @@ namespace Zenmenia.Tests
 				tStates.AddState("Exit_1_2", 2f, false, null, null);
 				tStates.AddState("Exit_3_4", 2f, false, null, null);
 			};
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Party);
-			EngineHost.RunSeconds(10f);
+			ctx.Go(GameSceneID.Party, 10f);
 			return ctx;
 		}
 

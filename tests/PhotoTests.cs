@@ -15,8 +15,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = GameHost.Start();
 			EngineHost.Platform = pPlatform;
 			EngineHost.SceneLoaded += AddBackdropPanels;
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.PhotoStudio);
-			EngineHost.RunSeconds(8f);
+			ctx.Go(GameSceneID.PhotoStudio, 8f);
 			Assert.Equal("PhotoStudio", EngineHost.CurrentScene);
 			return ctx;
 		}

@@ -22,8 +22,7 @@ namespace Zenmenia.Tests
 			string folder = NewFolder();
 			GameContext ctx = GameHost.Start(folder);
 			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
-			EngineHost.RunSeconds(3f);
+			ctx.Go(GameSceneID.Dress, 3f);
 			EngineHost.Tap(EngineHost.FindByPath("Gride_CategoryItems/model_dressup_001_dress_003_01"));
 			EngineHost.RunSeconds(1f);
 
@@ -52,12 +51,10 @@ namespace Zenmenia.Tests
 		{
 			string folder = NewFolder();
 			GameContext ctx = GameHost.Start(folder);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
-			EngineHost.RunSeconds(3f);
+			ctx.Go(GameSceneID.Dress, 3f);
 			Assert.DoesNotContain(SecondEntries(ctx), e => e == "Dress_unlocked");
 			ctx = GameHost.Start(folder);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
-			EngineHost.RunSeconds(3f);
+			ctx.Go(GameSceneID.Dress, 3f);
 			Assert.Contains(SecondEntries(ctx), e => e == "Dress_unlocked");
 			Assert.Equal(2, ctx.Get<GameRecordStateModel>().GetInt("Dress"));
 		}

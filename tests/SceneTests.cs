@@ -16,10 +16,8 @@ namespace Zenmenia.Tests
 		public void EachSceneOpensFromTheMapAndEndsItsTransition(GameSceneID pScene, string pName)
 		{
 			GameContext context = GameHost.Start();
-			context.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
-			context.Get<GameLoadLevelSignal>().Dispatch(pScene);
-			EngineHost.RunSeconds(10f);
+			context.Go(GameSceneID.Map);
+			context.Go(pScene, 10f);
 			Assert.Equal(pName, EngineHost.CurrentScene);
 			Assert.True(context.Get<GameMainController>().SceneTranstionFinished);
 		}

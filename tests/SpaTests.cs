@@ -24,10 +24,8 @@ namespace Zenmenia.Tests
 				prefab.AddComponent<Image>();
 				prefab.AddComponent<GameSpaCategoryView>();
 			}
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Spa);
-			EngineHost.RunSeconds(10f);
+			ctx.Go(GameSceneID.Map);
+			ctx.Go(GameSceneID.Spa, 10f);
 			Camera ui = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
 			ui.orthographic = true;
 			ui.orthographicSize = Screen.height / 2f;
@@ -140,12 +138,10 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = OpenSpa();
 			ctx.Get<SpaCategoryOverSignal>().Dispatch(AssetCategoryType.Spa_Cleanser);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
+			ctx.Go(GameSceneID.Map);
 			Assert.True(ctx.Get<GamePlayerDressController>().mCharacterTrans.gameObject.activeSelf);
 			Assert.Null(ctx.Get<GameMakeupController>().MakeupTargetTrans);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Spa);
-			EngineHost.RunSeconds(10f);
+			ctx.Go(GameSceneID.Spa, 10f);
 			GameData data = ctx.Get<GameData>();
 			Assert.Equal(0, data.SPAScore);
 			Assert.Empty(data.listSpaOverCategory);
@@ -268,8 +264,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = OpenSpa(bought == "before");
 			if (bought == "inside") Own(ctx);
 			EngineHost.RunSeconds(1f);
-			ctx.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunSeconds(5f);
+			ctx.Go(GameSceneID.Map);
 			List<AnalyticsEvent> events = ((AnalyticsServiceStandIn)ctx.Get<IAnalyticsService>()).Events;
 			Assert.Contains(events, e => e.name == entry);
 			Assert.Equal(timing, string.Join(",", events.Where(e => e.name.StartsWith("SPA_duration_"))
