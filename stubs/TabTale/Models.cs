@@ -16,6 +16,7 @@ namespace TabTale
 	public interface IStateData
 	{
 		string GetStateName();
+		IStateData Clone();
 	}
 
 	// Player state kept in memory and saved as JSON to <EngineHost.DataFolder>/<state name>.json; loaded again on creation.
@@ -41,10 +42,10 @@ namespace TabTale
 			File.WriteAllText(path, JsonSerializer.Serialize(_data, DataJson.Options));
 		}
 
-		// A copy of the state; the model keeps its own until SetState.
+		// A copy of the state, made by the state's own Clone; the model keeps its own until SetState.
 		public T GetState()
 		{
-			return JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(_data, DataJson.Options), DataJson.Options);
+			return (T)_data.Clone();
 		}
 
 		// Replaces the state and saves it.
@@ -149,6 +150,13 @@ namespace TabTale
 		public string GetStateName()
 		{
 			return "InventoryState";
+		}
+
+		public IStateData Clone()
+		{
+			InventoryStateData state = new InventoryStateData();
+			state.quantities = new Dictionary<string, int>(quantities);
+			return state;
 		}
 	}
 
