@@ -1,11 +1,14 @@
 // The start: does the engine's part of starting the game and no more. It loads the main scene (its root holds the game's
 // context view) and the cover page, runs frames, and reads commands from standard input (see the README).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
+using TabTale;
 using TabTale.Zenmenia;
 
 public static class Program
@@ -21,7 +24,7 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = Words(line.Trim());
 			if (words.Length == 0) continue;
 			try
 			{
@@ -48,7 +51,29 @@ public static class Program
 		EngineHost.RegisterScene("Nail", typeof(GameNailSceneManager));
 		EngineHost.RegisterScene("Party", typeof(GamePartySceneManager));
 		EngineHost.RegisterScene("PhotoStudio", typeof(GamePhotoSceneManager));
+		EngineHost.ContentLoading = ApplyContent;
 	}
+
+	// What the scenes and prefabs that are not here hold that the game's code needs, in the tap line's own form (PATH Component
+	// field=value ...). PATH starts with a scene's name, or a prefab's Resources path or bundle file (* stands for any text).
+	public static readonly string[] Content =
+	{
+		// A model bundle holds one skinned part; the face parts that the role design morphs hold a morph.
+		"*.bdl/Model SkinnedMeshRenderer",
+		"model_basic_*_head_*.bdl/Model MegaMorph",
+		"makeup_eyecolor_*.bdl/Model MegaMorph",
+		"makeup_eyebrow_*.bdl/Model MegaMorph",
+		"makeup_eyelash_*.bdl/Model MegaMorph",
+		"Dressup GameDressupSceneManager selectRoleEffectObjs=Effect0,Effect1,Effect2,Effect3 \"targetAnimatorController=Idle,Blend Tree>Idle\"",
+		"Party/Canvas/PickTip active=false",
+		"Party/Canvas/CategoryTip0 active=false",
+		"Party/Canvas/CategoryTip1 active=false",
+		"Party/Canvas/CategoryTip2 active=false",
+		"Party/Canvas/CategoryTip3 active=false",
+		"Party/Canvas/CategoryTip4 active=false",
+		"Party/Canvas/CategoryTip5 active=false",
+		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+	};
 
 	static bool Run(string[] w)
 	{
@@ -57,20 +82,27 @@ public static class Program
 			case "quit":
 				return false;
 			case "wait":
-				EngineHost.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture));
+				EngineHost.RunSeconds(Num(w[1]));
 				Console.WriteLine("scene: " + EngineHost.CurrentScene);
 				break;
 			case "tap":
 				GameObject target = Find(w[1]);
-				if (w.Length > 2) AddComponent(target, w);
+				if (w.Length > 2) AddComponent(target, w, 2, false);
 				EngineHost.RunFrames(1);
 				EngineHost.Tap(target);
 				EngineHost.RunFrames(2);
 				Console.WriteLine("tapped " + w[1]);
 				break;
 			case "drag":
-				EngineHost.Drag(Find(w[1]), new Vector2(Num(w[2]), Num(w[3])), new Vector2(Num(w[4]), Num(w[5])), 10);
+				int steps = w.Length > 6 ? Math.Max(1, (int)Math.Ceiling(Num(w[6]) / EngineHost.FrameStep)) : 10;
+				EngineHost.Drag(Find(w[1]), new Vector2(Num(w[2]), Num(w[3])), new Vector2(Num(w[4]), Num(w[5])), steps);
 				Console.WriteLine("dragged " + w[1]);
+				break;
+			case "back":
+				GameContext context = (GameContext)EngineHost.FindByPath("Main").GetComponent<GameRoot>().context;
+				bool handled = context.injectionBinder.GetInstance<BackButtonService>().HandleBackButton();
+				EngineHost.RunFrames(2);
+				Console.WriteLine("back " + (handled ? "handled" : "not handled") + ", scene: " + EngineHost.CurrentScene);
 				break;
 			case "show":
 				StringBuilder sb = new StringBuilder();
@@ -79,7 +111,7 @@ public static class Program
 				Console.Write(sb);
 				break;
 			default:
-				Console.WriteLine("commands: tap PATH [Component field=value ...], drag PATH X1 Y1 X2 Y2, wait SECONDS, show [PATH], quit");
+				Console.WriteLine("commands: tap PATH [Component field=value ...], drag PATH X1 Y1 X2 Y2 [SECONDS], back, wait SECONDS, show [PATH], quit");
 				break;
 		}
 		return true;
@@ -94,25 +126,112 @@ public static class Program
 		return go;
 	}
 
-	// The component that the scene would hold on a placeholder, with its inspector fields, added as the scene would have.
-	static void AddComponent(GameObject go, string[] w)
+	// A line's words; a word may be quoted to hold spaces.
+	static string[] Words(string line)
 	{
-		Type type = FindType(w[2]);
-		if (type == null) throw new ArgumentException("no component " + w[2]);
-		Component c = go.GetComponent(type);
-		if (c == null) c = go.AddComponent(type);
-		for (int i = 3; i < w.Length; i++)
+		List<string> words = new List<string>();
+		StringBuilder word = new StringBuilder();
+		bool quoted = false, any = false;
+		foreach (char ch in line)
+		{
+			if (ch == '"') { quoted = !quoted; any = true; }
+			else if (ch == ' ' && !quoted) { if (any) words.Add(word.ToString()); word.Clear(); any = false; }
+			else { word.Append(ch); any = true; }
+		}
+		if (any) words.Add(word.ToString());
+		return words.ToArray();
+	}
+
+	// Applies the table's lines under a scene or prefab as it loads.
+	static void ApplyContent(string key, GameObject content)
+	{
+		foreach (string line in Content)
+		{
+			string[] w = Words(line);
+			string[] p = w[0].Split('/'), k = key.Split('/');
+			bool under = p.Length >= k.Length;
+			for (int i = 0; i < k.Length && under; i++) under = Regex.IsMatch(k[i], "^" + Regex.Escape(p[i]).Replace("\\*", ".*") + "$");
+			if (!under) continue;
+			string rest = string.Join("/", p, k.Length, p.Length - k.Length);
+			GameObject go = rest.Length == 0 ? content : content.transform.Find(rest).gameObject;
+			if (w[1] == "active=false") go.SetActive(false);
+			else AddComponent(go, w, 1, true);
+		}
+	}
+
+	// The component that the scene or prefab holds at an object, with its inspector fields, set before it wakes. A tap adds it
+	// only where the object lacks it; the table, as the content loads, also sets the fields of one already there (the scene's manager).
+	static void AddComponent(GameObject go, string[] w, int at, bool loading)
+	{
+		Type type = FindType(w[at]);
+		if (type == null) throw new ArgumentException("no component " + w[at]);
+		foreach (Component c in go.GetComponents<Component>())
+			if (type.IsInstanceOfType(c))
+			{
+				if (loading || c is Transform) SetFields(c, w, at + 1);
+				return;
+			}
+		EngineHost.AddComponent(go, type, c => SetFields(c, w, at + 1));
+	}
+
+	// Public or [SerializeField] fields of a script, public settable members of an engine component (its inspector values).
+	static void SetFields(Component c, string[] w, int at)
+	{
+		Type type = c.GetType();
+		for (int i = at; i < w.Length; i++)
 		{
 			string[] kv = w[i].Split(new[] { '=' }, 2);
 			FieldInfo f = type.GetField(kv[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f == null) throw new ArgumentException("no field " + kv[0] + " on " + type.Name);
-			f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, kv[1]) : Convert.ChangeType(kv[1], f.FieldType, CultureInfo.InvariantCulture));
+			PropertyInfo p = f == null && type.Namespace != null && type.Namespace.StartsWith("UnityEngine") ? type.GetProperty(kv[0]) : null;
+			if (f != null && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) f = null;
+			if (f == null && (p == null || !p.CanWrite)) throw new ArgumentException("no inspector field " + kv[0] + " on " + type.Name);
+			Type ft = f != null ? f.FieldType : p.PropertyType;
+			if (ft == typeof(UnityEngine.Events.UnityEvent))
+			{
+				// onClick=Component.Method wires a handler as the inspector does.
+				string[] call = kv[1].Split('.');
+				Component target = Array.Find(c.GetComponents<Component>(), x => x.GetType().Name == call[0]);
+				((UnityEngine.Events.UnityEvent)(f != null ? f.GetValue(c) : p.GetValue(c))).AddPersistentListener(target, call[1]);
+				continue;
+			}
+			object v = Value(ft, kv[1], c.transform.root);
+			if (f != null) f.SetValue(c, v);
+			else p.SetValue(c, v);
 		}
+	}
+
+	// A comma list fills an array or a vector; an object is named by its path under the scene's or prefab's root; a controller by its
+	// states (the first is where it starts; "A>B" plays A once, then B).
+	static object Value(Type t, string s, Transform root)
+	{
+		string[] parts = s.Split(',');
+		if (t.IsArray)
+		{
+			Array a = Array.CreateInstance(t.GetElementType(), s.Length == 0 ? 0 : parts.Length);
+			for (int i = 0; i < a.Length; i++) a.SetValue(Value(t.GetElementType(), parts[i], root), i);
+			return a;
+		}
+		if (t.IsEnum) return Enum.Parse(t, s);
+		if (t == typeof(Vector2)) return new Vector2(Num(parts[0]), Num(parts[1]));
+		if (t == typeof(Vector3)) return new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2]));
+		if (t == typeof(GameObject)) return root.Find(s).gameObject;
+		if (typeof(Component).IsAssignableFrom(t)) return root.Find(s).GetComponent(t);
+		if (t == typeof(RuntimeAnimatorController))
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			foreach (string state in parts)
+			{
+				string[] to = state.Split('>');
+				controller.AddState(to[0], Animation.DefaultLength, false, null, to.Length > 1 ? to[1] : null);
+			}
+			return controller;
+		}
+		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
 	static Type FindType(string name)
 	{
-		foreach (Assembly a in new[] { typeof(GameRoot).Assembly, typeof(GameObject).Assembly })
+		foreach (Assembly a in new[] { typeof(GameRoot).Assembly, typeof(GameObject).Assembly, typeof(MegaMorph).Assembly })
 			foreach (Type t in a.GetTypes())
 				if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return t;
 		return null;
@@ -131,6 +250,15 @@ public static class Program
 			if (c is Text) sb.Append(" text=\"").Append(((Text)c).text).Append('"');
 			if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite=").Append(((Image)c).sprite.name);
 			if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" texture=").Append(((RawImage)c).texture.name);
+			Material[] shown = c is Renderer ? ((Renderer)c).sharedMaterials : new Material[0];
+			if (shown.Length > 0 && shown[0] != null)
+			{
+				Color col = shown[0].color;
+				sb.Append(" material=").Append(shown[0].mainTexture != null ? shown[0].mainTexture.name : "none");
+				sb.Append(string.Format(CultureInfo.InvariantCulture, " color=({0:F2}, {1:F2}, {2:F2}, {3:F2})", col.r, col.g, col.b, col.a));
+			}
+			for (int ch = 0; c is MegaMorph && ch < 16; ch++)
+				if (((MegaMorph)c).GetPercent(ch) != 0f) sb.Append(" morph").Append(ch).Append('=').Append(((MegaMorph)c).GetPercent(ch));
 		}
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1, sb);

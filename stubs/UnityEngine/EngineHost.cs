@@ -15,6 +15,9 @@ namespace UnityEngine
 		public static SystemLanguage Language = ThisLanguage();
 		public static bool QuitRequested;
 		public static event Action<string> SceneLoaded;
+		// What scene and prefab content that is not here holds, as the engine would deserialize it: called with a scene's name and
+		// root as the scene loads, before its objects wake, and with a prefab's Resources path or bundle file when the game first loads it.
+		public static Action<string, GameObject> ContentLoading;
 		public static string CurrentScene { get; private set; }
 
 		internal static double sTime;
@@ -64,10 +67,16 @@ namespace UnityEngine
 			EngineHost.AddRoot(root);
 			Type[] types;
 			if (sScenes.TryGetValue(sceneName, out types)) foreach (Type t in types) root.AddComponent(t);
+			Loading(sceneName, root);
 			CurrentScene = sceneName;
 			root.SetActive(true);
 			if (SceneLoaded != null) SceneLoaded(sceneName);
 		}
+
+		internal static void Loading(string key, GameObject content) { if (ContentLoading != null && !Object.IsNull(content)) ContentLoading(key, content); }
+
+		// Adds a component as the engine deserializes one: its fields are set before it wakes.
+		public static Component AddComponent(GameObject go, Type type, Action<Component> setFields) { return go.AddComponent(type, setFields); }
 
 		public static GameObject FindByPath(string path)
 		{
@@ -219,7 +228,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Roots()) DestroyNow(g);
 			sRoots.Clear(); sScenes.Clear(); sDoomed.Clear(); sInvokes.Clear(); Coroutine.sAll.Clear();
-			SceneLoaded = null; CurrentScene = null;
+			SceneLoaded = null; ContentLoading = null; CurrentScene = null;
 			sTime = 0; sFrame = 0; QuitRequested = false;
 			Platform = ThisPlatform(); Language = ThisLanguage();
 			Resources.Clear(); Input.Clear();

@@ -78,7 +78,8 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type t)
+		public Component AddComponent(Type t) { return AddComponent(t, null); }
+		internal Component AddComponent(Type t, Action<Component> setFields)
 		{
 			if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return null;
 			if (typeof(Transform).IsAssignableFrom(t))
@@ -90,6 +91,7 @@ namespace UnityEngine
 			c.mGo = this;
 			mComps.Add(c);
 			Cloner.InitSerialized(c, mPlaceholder);
+			if (setFields != null) setFields(c);
 			if (activeInHierarchy) EngineHost.Wake(c);
 			return c;
 		}

@@ -137,7 +137,8 @@ namespace UnityEngine
 		}
 
 		// As the engine deserializes a script before Awake: null strings, arrays, lists and serializable classes become empty ones;
-		// on scene content that is not here (a placeholder) the object references the scene would have set become blank ones.
+		// on scene content that is not here (a placeholder) the object references the scene would have set become blank ones, and
+		// arrays stay empty unless the host's table gives them.
 		internal static void InitSerialized(Component c, bool placeholder)
 		{
 			for (Type t = c.GetType(); t != null && !Stop(t) && !IsEngineType(t); t = t.BaseType)
@@ -147,26 +148,13 @@ namespace UnityEngine
 					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !Serializable(ft) || f.GetValue(c) != null) continue;
 					object v = null;
 					if (ft == typeof(string)) v = "";
-					else if (ft.IsArray) v = BlankArray(c, f.Name, ft.GetElementType(), placeholder);
+					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft == typeof(GameObject)) v = placeholder ? c.transform.Find(f.Name).gameObject : null;
 					else if (typeof(Component).IsAssignableFrom(ft)) v = placeholder ? c.transform.Find(f.Name).gameObject.GetComponent(ft) : null;
 					else if (typeof(Object).IsAssignableFrom(ft)) v = placeholder ? Resources.Load(f.Name, ft) : null;
 					else if (!ft.IsValueType && !ft.IsAbstract) v = Activator.CreateInstance(ft, true);
 					if (v != null) f.SetValue(c, v);
 				}
-		}
-
-		// Scene content that is not here holds four blank scene objects in an array of them (the game lists up to four girls); other arrays are empty.
-		static Array BlankArray(Component c, string name, Type et, bool placeholder)
-		{
-			bool scene = placeholder && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et));
-			Array a = Array.CreateInstance(et, scene ? 4 : 0);
-			for (int i = 0; i < a.Length; i++)
-			{
-				GameObject g = c.transform.Find(name + i).gameObject;
-				a.SetValue(et == typeof(GameObject) ? (object)g : g.GetComponent(et), i);
-			}
-			return a;
 		}
 
 		static bool Serializable(Type t)
@@ -203,7 +191,7 @@ namespace UnityEngine
 				return d;
 			}
 			if (t.IsValueType) return v;
-			if (!engine && !t.IsDefined(typeof(SerializableAttribute), false)) return v;
+			if (!engine && !IsEngineType(t) && !t.IsDefined(typeof(SerializableAttribute), false)) return v;
 			if (map.TryGetValue(v, out m)) return m;
 			object n = Object.NewLike(v);
 			map[v] = n;

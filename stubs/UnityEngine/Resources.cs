@@ -29,7 +29,11 @@ namespace UnityEngine
 			if (path == null) return null;
 			string key = path + "|" + systemTypeInstance.FullName;
 			Object o;
-			if (!sCache.TryGetValue(key, out o) || Object.IsNull(o)) sCache[key] = o = Blank(systemTypeInstance, Path.GetFileName(path));
+			if (!sCache.TryGetValue(key, out o) || Object.IsNull(o))
+			{
+				sCache[key] = o = Blank(systemTypeInstance, Path.GetFileName(path));
+				EngineHost.Loading(path, o is Component ? ((Component)o).gameObject : o as GameObject);
+			}
 			return o;
 		}
 
@@ -69,8 +73,7 @@ namespace UnityEngine
 			string n = Path.GetFileName(file).ToLowerInvariant();
 			Type t = n.Contains("icon") || n.EndsWith(".png") || n.EndsWith(".jpg") ? typeof(Texture2D) : n.Contains("mat") ? typeof(Material) : typeof(GameObject);
 			mMain = Resources.Blank(t, mName);
-			// A prefab in a bundle is a model: a child of it holds a renderer of a blank mesh.
-			if (t == typeof(GameObject)) ((GameObject)mMain).transform.Find(mName).gameObject.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			EngineHost.Loading(Path.GetFileName(file), mMain as GameObject);
 		}
 
 		public Object mainAsset { get { return mDestroyed ? null : mMain; } }

@@ -1,9 +1,12 @@
-// Stand-in for Unity's UI components: Button, CanvasScaler, GridLayoutGroup, ScrollRect (engine not on this machine).
+// Stand-in for Unity's UI components: Button (with its onClick event), CanvasScaler, GridLayoutGroup, ScrollRect (engine not on this machine).
 using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
-	public class Button : MonoBehaviour
+	// A click fires onClick, which the prefab's inspector wires to its handlers.
+	public class Button : MonoBehaviour, IPointerClickHandler
 	{
+		public UnityEngine.Events.UnityEvent onClick = new UnityEngine.Events.UnityEvent();
+		public void OnPointerClick(PointerEventData eventData) { onClick.Invoke(); }
 	}
 
 	public class CanvasScaler : MonoBehaviour
