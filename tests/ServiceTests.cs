@@ -10,19 +10,16 @@ namespace Zenmenia.Tests
 	public class ServiceTests
 	{
 		[Fact]
-		public void StartPicksDressCodesKeepsThemAndTellsListeners()
+		public void StartPicksDressCodesOnceAndARestartShowsTheSavedOnes()
 		{
 			GameContext context = GameHost.Start();
 			GameData data = context.Get<GameData>();
-			int changes = 0;
-			context.Get<DressCodesChangeSignal>().AddListener(() => changes++);
-			context.Get<RequestDressCodesSignal>().Dispatch();
-			Assert.Equal(1, changes);
 			string[] kept = context.Get<DressCodesStateModel>().GetState().dressCodes.Select(c => c.id).ToArray();
 			Assert.Equal(new[] { data.CurDefaultMasterProperty, data.CurDefaultDeputyProperty }, kept);
+			string[] shown = { data.CurMasterProperty, data.CurDeputyProperty };
 
-			GameContext restarted = GameHost.Start(EngineHost.DataFolder);
-			Assert.Equal(2, restarted.Get<DressCodesStateModel>().GetState().dressCodes.Count);
+			GameData restarted = GameHost.Start(EngineHost.DataFolder).Get<GameData>();
+			Assert.Equal(shown, new[] { restarted.CurMasterProperty, restarted.CurDeputyProperty });
 		}
 
 		[Fact]

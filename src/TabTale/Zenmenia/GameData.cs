@@ -705,11 +705,13 @@ namespace TabTale.Zenmenia
 		public string CurDefaultMasterProperty
 		{
 			get { return mCurMasterProperty; }
+			set { mCurMasterProperty = value; }
 		}
 
 		public string CurDefaultDeputyProperty
 		{
 			get { return mCurDeputyProperty; }
+			set { mCurDeputyProperty = value; }
 		}
 		#endregion
 

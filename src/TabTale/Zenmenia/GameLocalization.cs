@@ -1,7 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
+using Boomlagoon.JSON;
 
 namespace TabTale.Zenmenia
 {
@@ -17,7 +16,7 @@ namespace TabTale.Zenmenia
 		public static bool localizationHasBeenSet = false;
 
 		private static string mLanguage = DefaultLanguage;
-		private static Dictionary<string, Dictionary<string, string>> mTable;
+		private static JSONObject mTable;
 
 		public static string language
 		{
@@ -41,21 +40,20 @@ namespace TabTale.Zenmenia
 
 		private static bool Lookup(string pLanguage, string pKey, out string pText)
 		{
-			Dictionary<string, string> tTexts;
-			pText = null;
-			return Table.TryGetValue(pLanguage, out tTexts) && tTexts.TryGetValue(pKey, out pText);
+			JSONValue tTexts = Table[pLanguage];
+			JSONValue tText = tTexts != null ? tTexts.Obj[pKey] : null;
+			pText = tText != null ? tText.Str : null;
+			return tText != null;
 		}
 
-		private static Dictionary<string, Dictionary<string, string>> Table
+		private static JSONObject Table
 		{
 			get
 			{
 				if (mTable == null)
 				{
 					string tPath = Path.Combine(Path.Combine(AppContext.BaseDirectory, "Data"), "Localization.json");
-					mTable = File.Exists(tPath)
-						? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(tPath))
-						: new Dictionary<string, Dictionary<string, string>>();
+					mTable = File.Exists(tPath) ? JSONObject.Parse(File.ReadAllText(tPath)) : new JSONObject();
 				}
 				return mTable;
 			}
