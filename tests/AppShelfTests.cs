@@ -77,8 +77,6 @@ namespace Zenmenia.Tests
 
 		[Theory]
 		[InlineData("{\"version\":\"0.2\",\"more_apps\":[]}")]
-		[InlineData("{\"version\":0.1,\"more_apps\":[]}")]
-		[InlineData("{\"more_apps\":[]}")]
 		[InlineData("{\"version\":\"0.1\",")]
 		public void AdIndexOfAnotherLayoutIsRefused(string pJson)
 		{

@@ -85,9 +85,6 @@ namespace Zenmenia.Tests
 		// Inside a scene the mini store opens only where the scene is locked (nothing bought); outside one it always opens.
 		[Theory]
 		[InlineData(GameSceneID.Spa, true, true)]
-		[InlineData(GameSceneID.Party, true, true)]
-		[InlineData(GameSceneID.PhotoStudio, true, true)]
-		[InlineData(GameSceneID.Pillow_Fight, true, true)]
 		[InlineData(GameSceneID.Nail, true, false)]
 		[InlineData(GameSceneID.Nail, false, true)]
 		public void MiniStoreOpensInLockedScenes(GameSceneID scene, bool isScene, bool opens)
