@@ -12,27 +12,29 @@ namespace Zenmenia.Tests
 	public class DressupTests
 	{
 		const string Items = "Gride_CategoryItems/";
+		const string Tabs = "Gride - BigCategory/";
 
-		// Starts the game and enters the dress-up scene; the item button prefab holds its button view, as the project's prefab would.
+		// Starts the game and enters the dress-up scene.
 		static GameContext EnterDressup()
 		{
 			GameContext ctx = GameHost.Start();
-			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
 			ctx.Go(GameSceneID.Dress, 3f);
 			return ctx;
 		}
 
-		// Picks Bella on the select screen; the scene's animator controller goes back to Idle after a pose, as the project's asset does.
-		static GameContext EnterDressupAndSelect()
+		// Picks a girl on the select screen.
+		static GameContext EnterDressupAndSelect(string girl = "Bella")
 		{
 			GameContext ctx = EnterDressup();
-			RuntimeAnimatorController poses = EngineHost.FindByPath("Dressup").GetComponent<GameDressupSceneManager>().targetAnimatorController;
-			poses.AddState("Idle", 2f, true, null, null);
-			poses.AddState("Blend Tree", 1f, false, null, "Idle");
-			ctx.Get<GameData>().selectCharacterByTypeSignal.Dispatch(GameCharacterTypes.Bella);
-			EngineHost.RunSeconds(3f);
+			Tap("Dressup/Canvas/Select" + girl, 3f);
 			Assert.Equal(SceneProgress.Dress, ctx.Get<GameData>().curSceneProcess);
 			return ctx;
+		}
+
+		static void Tap(string path, float seconds)
+		{
+			EngineHost.Tap(EngineHost.FindByPath(path));
+			EngineHost.RunSeconds(seconds);
 		}
 
 		static string Worn(GameContext ctx, AssetCategoryType category)
@@ -43,18 +45,12 @@ namespace Zenmenia.Tests
 
 		static void TapItem(string id)
 		{
-			EngineHost.Tap(EngineHost.FindByPath(Items + id));
-			EngineHost.RunSeconds(1f);
+			Tap(Items + id, 1f);
 		}
 
 		static bool Shown(string id, string part)
 		{
 			return EngineHost.FindByPath(Items + id + "/" + part).activeSelf;
-		}
-
-		static TallenorUICategoryData Category(GameContext ctx, string name)
-		{
-			return ctx.Get<GameData>().SceneUIBigCategoryGroup.First(c => c.categoryName == name);
 		}
 
 		static string[] Children(string path)
@@ -66,9 +62,6 @@ namespace Zenmenia.Tests
 		public void CategoryMenuIsRebuiltForTheScene()
 		{
 			GameContext ctx = GameHost.Start();
-			// The category prefabs hold their button, as the project's do.
-			foreach (TallenorUICategoryData c in ctx.Get<GameData>().SceneUIBigCategoryGroup)
-				((GameObject)Resources.Load(c.categoryPrefabName, typeof(GameObject))).AddComponent<Button>();
 			ctx.Get<CreateUICategorySignal>().Dispatch(GameSceneID.Dress);
 			EngineHost.RunFrames(2);
 			ctx.Get<CreateUICategorySignal>().Dispatch(GameSceneID.MakeUp);
@@ -113,9 +106,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = GameHost.Start();
 			if (owned == "bundle") ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.DressupItem), 1);
 			if (owned == "video") ((RewardedAdsStandIn)ctx.Get<IRewardedAds>()).MakeAdReady();
-			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
-			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Dress"));
-			EngineHost.RunFrames(3);
+			ctx.Go(GameSceneID.Dress, 3f);
 			Assert.Equal(locked, Shown("model_dressup_001_dress_005_01", "mLockekObj"));
 			Assert.Equal(getFree, Shown("model_dressup_001_dress_005_01", "mGetFreeObj"));
 		}
@@ -151,11 +142,33 @@ namespace Zenmenia.Tests
 		}
 
 		[Fact]
+		public void TappingATabListsItsItemsAndShowsTheTabSelected()
+		{
+			EnterDressupAndSelect();
+			Tap(Tabs + "Dressup_Hair", 1f);
+			string[] hair = Children("Gride_CategoryItems");
+			Assert.Equal(9, hair.Length);
+			Assert.All(hair, id => Assert.StartsWith("model_dressup_001_hair_", id));
+			GameDressupCategoryView tab = EngineHost.FindByPath(Tabs + "Dressup_Hair").GetComponent<GameDressupCategoryView>();
+			Assert.Same(tab.selectSpriteBG, tab.GetComponent<Image>().sprite);
+			Assert.Null(EngineHost.FindByPath(Tabs + "Dressup_Dress").GetComponent<Image>().sprite);
+		}
+
+		[Fact]
+		public void PickingAnotherGirlDressesHer()
+		{
+			GameContext ctx = EnterDressupAndSelect("Kelly");
+			TapItem("model_dressup_001_dress_003_01");
+			TallenorAssetData kelly = EngineHost.FindByPath("Stooge_2_Parent/Stooge_2").GetComponent<GameCharacterController>().GetDressupStatusRef(AssetCategoryType.Dressup_Dress);
+			Assert.Equal("model_dressup_001_dress_003_01", kelly.targetAssetId);
+			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
+		}
+
+		[Fact]
 		public void ATopReplacesTheDressAndBringsTheBasicBottom()
 		{
 			GameContext ctx = EnterDressupAndSelect();
-			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Tops"));
-			EngineHost.RunSeconds(1f);
+			Tap(Tabs + "Dressup_Tops", 1f);
 			Assert.Equal(4, Children("Gride_CategoryItems").Length);
 			TapItem("model_dressup_001_top_002_01");
 			Assert.Equal("model_dressup_001_top_002_01", Worn(ctx, AssetCategoryType.Dressup_Tops));
@@ -167,14 +180,12 @@ namespace Zenmenia.Tests
 		public void AnOutfitBringsItsOwnHairAndHairThenTakesTheOutfitOff()
 		{
 			GameContext ctx = EnterDressupAndSelect();
-			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Outfit"));
-			EngineHost.RunSeconds(1f);
+			Tap(Tabs + "Dressup_Outfit", 1f);
 			TapItem("model_dressup_001_outfit_001_01");
 			Assert.Equal("model_dressup_001_outfit_001_01", Worn(ctx, AssetCategoryType.Dressup_Outfit));
 			Assert.Equal("model_dressup_001_hair_004_01", Worn(ctx, AssetCategoryType.Dressup_Hair));
 			Assert.Null(Worn(ctx, AssetCategoryType.Dressup_Dress));
-			ctx.Get<CreateUICategoryItemsSignal>().Dispatch(Category(ctx, "Dressup_Hair"));
-			EngineHost.RunSeconds(1f);
+			Tap(Tabs + "Dressup_Hair", 1f);
 			TapItem("model_dressup_001_hair_006_01");
 			Assert.Equal("model_dressup_001_hair_006_01", Worn(ctx, AssetCategoryType.Dressup_Hair));
 			Assert.Null(Worn(ctx, AssetCategoryType.Dressup_Outfit));

@@ -78,6 +78,24 @@ namespace Zenmenia.Tests
 		}
 
 		[Fact]
+		public void TappingTwoEyebrowsSwapsTheWornOneAndTheLipstickTabListsLipsticks()
+		{
+			GameContext context = GameHost.Start();
+			context.Go(GameSceneID.MakeUp);
+			GameCharacterController girl = context.Get<GamePlayerDressController>().mCharacterController;
+			foreach (string id in new[] { "makeup_eyebrow_item_004", "makeup_eyebrow_item_015" })
+			{
+				EngineHost.Tap(EngineHost.FindByPath("Gride_CategoryItems/" + id));
+				EngineHost.RunSeconds(1f);
+				Assert.Equal(id, girl.GetDressupStatusRef(AssetCategoryType.Makeup_Eyebrow).targetAssetId);
+			}
+			EngineHost.Tap(EngineHost.FindByPath("Gride - BigCategory/Makeup_Lipstick"));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(5, EngineHost.FindByPath("Gride_CategoryItems").transform.childCount);
+			Assert.False(context.Get<GameData>().processNewCategoryItem);
+		}
+
+		[Fact]
 		public void SpaSetupMakesTheHeadThePaintTarget()
 		{
 			GameContext context = GameHost.Start();

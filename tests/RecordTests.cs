@@ -21,7 +21,6 @@ namespace Zenmenia.Tests
 		{
 			string folder = NewFolder();
 			GameContext ctx = GameHost.Start(folder);
-			((GameObject)Resources.Load("UIPrefabs/Dressup_Item_button", typeof(GameObject))).AddComponent<GameMakeupWearItemView>();
 			ctx.Go(GameSceneID.Dress, 3f);
 			EngineHost.Tap(EngineHost.FindByPath("Gride_CategoryItems/model_dressup_001_dress_003_01"));
 			EngineHost.RunSeconds(1f);
