@@ -51,6 +51,7 @@ public static class Program
 		EngineHost.RegisterScene("Nail", typeof(GameNailSceneManager));
 		EngineHost.RegisterScene("Party", typeof(GamePartySceneManager));
 		EngineHost.RegisterScene("PhotoStudio", typeof(GamePhotoSceneManager));
+		EngineHost.RegisterScene("CoverShoot", typeof(GameCoverShootSceneManager));
 		EngineHost.ContentLoading = ApplyContent;
 	}
 
@@ -73,6 +74,33 @@ public static class Program
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
 		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+		// Photo studio: backdrop panels on a canvas of the screen's size, the live-camera backdrops, the id buttons (found by name); its photo pop-up.
+		"PhotoStudio/Canvas CanvasScaler",
+		"PhotoStudio/Canvas RectTransform sizeDelta=1024,768",
+		"PhotoStudio/Canvas/Backdrop0 GamePhotoBgImageView selfBgIndex=0",
+		"PhotoStudio/Canvas/Backdrop1 GamePhotoBgImageView selfBgIndex=1",
+		"PhotoStudio/Canvas/Backdrop2 GamePhotoBgImageView selfBgIndex=2",
+		"PhotoStudio/Canvas/FrontCamera GamePhotoRealBgImageView selfBgType=RealBg_FrontCamera",
+		"PhotoStudio/Canvas/BackCamera GamePhotoRealBgImageView selfBgType=RealBg_BackCamera",
+		"\"PhotoStudio/Canvas/Button - SwitchToCameraImageBg\" GameIdButtonView targetButtonId=Photo_SwitchToCamera",
+		"\"PhotoStudio/Canvas/Button - ChangeFrontOrBackCamera\" GameIdButtonView targetButtonId=Photo_ChangeCamera",
+		"\"PhotoStudio/Canvas/Button - SwitchToImageBg\" GameIdButtonView targetButtonId=Photo_SwitchToImageBg",
+		"\"PhotoStudio/Canvas/Button - PickImageFromAlbum\" GameIdButtonView targetButtonId=Photo_PickImageByAlbum",
+		"\"PhotoStudio/Canvas/Button - ScreenShot\" GameIdButtonView targetButtonId=Photo_ScreenShot",
+		"UIPrefabs/PhotoStudio_Photo_Prefab GamePhotoStudioPhotoPopupView",
+		"UIPrefabs/PhotoStudio_Photo_Prefab/Save Button onClick=GamePhotoStudioPhotoPopupView.OnSaveClicked",
+		"UIPrefabs/PhotoStudio_Photo_Prefab/Close Button onClick=GamePhotoStudioPhotoPopupView.DisappearPopupView",
+		// Cover shoot: its camera, which the scene manager resets, and the cover picker's three covers and confirm button.
+		"CoverShoot/Camera Camera tag=MainCamera",
+		"CoverShoot/Camera CoverShootCameraAni mCameraPos=0,1,-10 mCameraAngel=0,0,0",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab GameCoverShootCoverPopupView",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover0 CoverView mCoverIndex=Visionplay_ID mPopupView=",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover0 Button onClick=CoverView.CoverClicked",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover1 CoverView mCoverIndex=Ella_ID mPopupView=",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover1 Button onClick=CoverView.CoverClicked",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 CoverView mCoverIndex=TallenorBook_ID mPopupView=",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 Button onClick=CoverView.CoverClicked",
+		"UIPrefabs/CoverShoot_SelectCover_Prefab/Confirm Button onClick=GameCoverShootCoverPopupView.OnConfirmClicked",
 	};
 
 	static bool Run(string[] w)
@@ -188,9 +216,10 @@ public static class Program
 			Type ft = f != null ? f.FieldType : p.PropertyType;
 			if (ft == typeof(UnityEngine.Events.UnityEvent))
 			{
-				// onClick=Component.Method wires a handler as the inspector does.
+				// onClick=Component.Method wires a handler as the inspector does: the component on the object or the nearest above it.
 				string[] call = kv[1].Split('.');
-				Component target = Array.Find(c.GetComponents<Component>(), x => x.GetType().Name == call[0]);
+				Component target = null;
+				for (Transform t = c.transform; t != null && target == null; t = t.parent) target = Array.Find(t.GetComponents<Component>(), x => x.GetType().Name == call[0]);
 				((UnityEngine.Events.UnityEvent)(f != null ? f.GetValue(c) : p.GetValue(c))).AddPersistentListener(target, call[1]);
 				continue;
 			}
@@ -207,8 +236,11 @@ public static class Program
 		string[] parts = s.Split(',');
 		if (t.IsArray)
 		{
-			Array a = Array.CreateInstance(t.GetElementType(), s.Length == 0 ? 0 : parts.Length);
-			for (int i = 0; i < a.Length; i++) a.SetValue(Value(t.GetElementType(), parts[i], root), i);
+			// An array of vectors takes the numbers in turn, three (or two) to each.
+			Type e = t.GetElementType();
+			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : 1;
+			Array a = Array.CreateInstance(e, s.Length == 0 ? 0 : parts.Length / n);
+			for (int i = 0; i < a.Length; i++) a.SetValue(Value(e, string.Join(",", parts, i * n, n), root), i);
 			return a;
 		}
 		if (t.IsEnum) return Enum.Parse(t, s);

@@ -1,4 +1,5 @@
 using System.IO;
+using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,32 +9,20 @@ namespace Zenmenia.Tests
 {
 	public class PhotoTests
 	{
-		// The photo studio opened through the game's own level load on the given platform. Its scene holds three
-		// backdrop panels side by side (-1 slot, centre, +1 slot) on a canvas, as the scene file would.
+		// The photo studio, bought by the test's own call, opened through the game's own level load on the given platform.
 		private static GameContext OpenPhotoStudio(RuntimePlatform pPlatform)
 		{
 			GameContext ctx = GameHost.Start();
 			EngineHost.Platform = pPlatform;
-			EngineHost.SceneLoaded += AddBackdropPanels;
+			ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photo), 1);
 			ctx.Go(GameSceneID.PhotoStudio, 8f);
 			Assert.Equal("PhotoStudio", EngineHost.CurrentScene);
 			return ctx;
 		}
 
-		private static void AddBackdropPanels(string pScene)
+		private static void TapButton(string pName)
 		{
-			if (pScene != "PhotoStudio") return;
-			GameObject tCanvas = EngineHost.FindByPath("PhotoStudio/Canvas");
-			tCanvas.AddComponent<CanvasScaler>();
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject tPanel = new GameObject("Backdrop" + i);
-				tPanel.transform.SetParent(tCanvas.transform);
-				tPanel.AddComponent<RectTransform>();
-				tPanel.AddComponent<RawImage>();
-				tPanel.transform.localPosition = new Vector3(1366f * (i - 1), 0f, 0f);
-				tPanel.AddComponent<GamePhotoBgImageView>().selfBgIndex = i;
-			}
+			EngineHost.Tap(EngineHost.FindByPath("PhotoStudio/Canvas/Button - " + pName));
 		}
 
 		private static RawImage CentrePanel()
@@ -59,7 +48,7 @@ namespace Zenmenia.Tests
 			int tCount = gameData.listPhotoImageData.Count;
 			Assert.NotNull(CentrePanel().texture);
 			string tPath = WritePicture();
-			ctx.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.Photo_PickImageByAlbum);
+			TapButton("PickImageFromAlbum");
 			EngineHost.RunSeconds(2f);
 			Assert.Equal(tCount, gameData.listPhotoImageData.Count);
 			Assert.True(EtceteraAndroidManager.albumChooserSucceeded(tPath));
@@ -78,7 +67,7 @@ namespace Zenmenia.Tests
 			Texture tShown = CentrePanel().texture;
 			string tResult = null;
 			ctx.Get<ResultPickImageByAlbumSignal>().AddListener(d => tResult = d.targetIconPaths[0]);
-			ctx.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.Photo_PickImageByAlbum);
+			TapButton("PickImageFromAlbum");
 			EngineHost.RunSeconds(1f);
 			Assert.True(EtceteraAndroidManager.albumChooserCancelled());
 			EngineHost.RunSeconds(1f);
@@ -93,13 +82,68 @@ namespace Zenmenia.Tests
 			GameContext ctx = OpenPhotoStudio(RuntimePlatform.LinuxPlayer);
 			GameData gameData = ctx.Get<GameData>();
 			int tCount = gameData.listPhotoImageData.Count;
-			ctx.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.Photo_PickImageByAlbum);
+			TapButton("PickImageFromAlbum");
 			EngineHost.RunSeconds(0.9f);
 			Assert.Equal(tCount, gameData.listPhotoImageData.Count);
 			EngineHost.RunSeconds(0.3f);
 			Assert.Equal(tCount + 1, gameData.listPhotoImageData.Count);
 			Assert.Equal(Application.dataPath + "/RenreRia/CommonTools/Textures/texture_loading_indicator.png",
 				gameData.listPhotoImageData[gameData.PhotoStudioCenterImageIndex].targetIconPaths[0]);
+		}
+
+		private static Transform OnCanvas(string pName)
+		{
+			return EngineHost.FindByPath("PhotoStudio/Canvas/" + pName).transform;
+		}
+
+		// The camera button hides the studio backdrops behind the back camera's and swaps the buttons; the change button
+		// turns to the front camera; the image button brings the studio back.
+		[Fact]
+		public void CameraButtonsSwitchTheBackdropAndTheButtons()
+		{
+			OpenPhotoStudio(RuntimePlatform.Android);
+			TapButton("SwitchToCameraImageBg");
+			Assert.Equal(1000f, CentrePanel().transform.localPosition.y);
+			Assert.Equal(0f, OnCanvas("BackCamera").localPosition.y);
+			Assert.False(OnCanvas("Button - PickImageFromAlbum").gameObject.activeSelf);
+			TapButton("ChangeFrontOrBackCamera");
+			Assert.Equal(0f, OnCanvas("FrontCamera").localPosition.y);
+			Assert.Equal(1000f, OnCanvas("BackCamera").localPosition.y);
+			TapButton("SwitchToImageBg");
+			Assert.Equal(0f, CentrePanel().transform.localPosition.y);
+			Assert.True(OnCanvas("Button - SwitchToCameraImageBg").gameObject.activeSelf);
+			Assert.False(OnCanvas("Button - ChangeFrontOrBackCamera").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void SavedScreenshotLeavesAPngOfTheScreensSizeInTheAlbum()
+		{
+			OpenPhotoStudio(RuntimePlatform.Android);
+			TapButton("ScreenShot");
+			EngineHost.RunSeconds(0.5f);
+			Transform tPopup = EngineHost.FindByPath("PhotoStudio_Photo_Prefab(Clone)").transform;
+			Assert.Equal(Screen.width, tPopup.Find("photoImage").GetComponent<RawImage>().texture.width);
+			EngineHost.Tap(tPopup.Find("Save").gameObject);
+			string[] tFiles = Directory.GetFiles(Path.Combine(EngineHost.DataFolder, "album"), "*.png");
+			Texture2D tPhoto = new Texture2D(1, 1);
+			Assert.True(tPhoto.LoadImage(File.ReadAllBytes(Assert.Single(tFiles))));
+			Assert.Equal(Screen.width, tPhoto.width);
+			Assert.Equal(Screen.height, tPhoto.height);
+		}
+
+		[Fact]
+		public void CoverShootOpensWithTheGirlAndShowsThePickedCover()
+		{
+			GameContext ctx = GameHost.Start();
+			ctx.Go(GameSceneID.Map);
+			ctx.Go(GameSceneID.CoverShoot);
+			Assert.Equal("CoverShoot", EngineHost.CurrentScene);
+			Assert.NotEmpty(EngineHost.FindByPath("MainCharacter_Parent/MainCharacter").GetComponentsInChildren<SkinnedMeshRenderer>());
+			Transform tPicker = EngineHost.FindByPath("CoverShoot_SelectCover_Prefab(Clone)").transform;
+			EngineHost.Tap(tPicker.Find("Cover1").gameObject);
+			Assert.Equal(CoverIndex.Ella_ID, ctx.Get<GameData>().CurSelectCoverIndex);
+			Assert.Equal("mBGSpr_Select", tPicker.Find("Cover1").GetComponent<Image>().sprite.name);
+			Assert.Equal("mBGSpr_Normal", tPicker.Find("Cover0").GetComponent<Image>().sprite.name);
 		}
 	}
 }

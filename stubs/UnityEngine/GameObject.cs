@@ -90,8 +90,8 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.mGo = this;
 			mComps.Add(c);
-			Cloner.InitSerialized(c, mPlaceholder);
 			if (setFields != null) setFields(c);
+			Cloner.InitSerialized(c, mPlaceholder);
 			if (activeInHierarchy) EngineHost.Wake(c);
 			return c;
 		}

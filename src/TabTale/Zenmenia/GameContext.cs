@@ -27,6 +27,7 @@ namespace TabTale.Zenmenia
 			commandBinder.Bind<RequestAssetMaterialSignal> ().To<RequestAssetMaterialCommand> ();
 			commandBinder.Bind<RequestClothAssetBundleSignal> ().To<RequestAssetBundleCommand> ();
 			commandBinder.Bind<RequestPickImageByAlbumSignal> ().To<RequestPickImageByAlbumCommand> ();
+			commandBinder.Bind<PhotoAlbumSaveImageSignal> ().To<PhotoAlbumSaveImageCommand> ();
 			commandBinder.Bind<GameMegaMorphSignal> ().To<GameMegaMorphCommand> ();
 			commandBinder.Bind<GameDesignSkinColorByColorSignal> ().To<GameDesignSkinColorByColorCommand> ();
 			commandBinder.Bind<GameShowMiniStoreSignal> ().To<GameShowMiniStoreCommand> ();

@@ -570,6 +570,7 @@ namespace TabTale.Zenmenia
 			targetSceneName.Add (GameSceneID.Pillow_Fight, "Pillow_Fight");
 			targetSceneName.Add (GameSceneID.Nail, "Nail");
 			targetSceneName.Add (GameSceneID.PaintPage,"PaintGame");
+			targetSceneName.Add (GameSceneID.CoverShoot,"CoverShoot");
 			#endregion
 		}
 

@@ -19,5 +19,6 @@ namespace TabTale.Zenmenia
 		Pillow_Fight,
 		PaintPage,
 		Store,
+		CoverShoot,
 	}
 }
