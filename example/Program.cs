@@ -28,7 +28,7 @@ public static class Program
 			if (words.Length == 0) continue;
 			try
 			{
-				if (!Run(words)) break;
+				if (!Run(words) || EngineHost.QuitRequested) break;
 			}
 			catch (Exception e)
 			{
