@@ -73,6 +73,29 @@ public static class Program
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
 		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+		// Party: the dance's girl pickers.
+		"Party/Canvas/PartyCharacater1 GamePartyCharacterToggleView",
+		"Party/Canvas/PartyCharacater2 GamePartyCharacterToggleView",
+		"Party/Canvas/PartyCharacater3 GamePartyCharacterToggleView",
+		"Party/Canvas/PartyCharacater4 GamePartyCharacterToggleView",
+		// The gesture view on the main scene; its two-finger drag recogniser follows two fingers.
+		"Main/FingerGestures GameFingerGestureView",
+		"Main/FingerGestures/twoFingerDragRecognizer DragRecognizer RequiredFingerCount=2",
+		// Home: the camera on the four girls (orthographic along +z, as the drag's line from the touch along +z needs), the UI root
+		// with one character view per girl, and the button that moves on once the picked girl is dressed.
+		"Home/mainCamera Transform tag=MainCamera localPosition=1000,0,-4",
+		"Home/mainCamera Camera orthographic=true orthographicSize=1.5",
+		"Home/Canvas Transform tag=sceneuiroot",
+		"Home/Canvas/Ada GameHomeCharacterView characterType=Ada",
+		"Home/Canvas/Bella GameHomeCharacterView characterType=Bella",
+		"Home/Canvas/Kelly GameHomeCharacterView characterType=Kelly",
+		"Home/Canvas/Regina GameHomeCharacterView characterType=Regina",
+		"Home/Canvas/Play GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
+		// Map: the tips of the teaching steps, hidden until their step comes.
+		"Map/Canvas/FirstTip active=false",
+		"Map/Canvas/SecondTip active=false",
+		"Map/Canvas/InvitationTip active=false",
+		"Map/Canvas GameMapTeachTipView teachTips=Canvas/FirstTip,Canvas/SecondTip,Canvas/InvitationTip",
 	};
 
 	static bool Run(string[] w)
@@ -86,17 +109,24 @@ public static class Program
 				Console.WriteLine("scene: " + EngineHost.CurrentScene);
 				break;
 			case "tap":
-				GameObject target = Find(w[1]);
-				if (w.Length > 2) AddComponent(target, w, 2, false);
+				GameObject target = IsNum(w[1]) ? null : Find(w[1]);
+				if (target != null && w.Length > 2) AddComponent(target, w, 2, false);
 				EngineHost.RunFrames(1);
-				EngineHost.Tap(target);
+				if (target != null) EngineHost.Tap(target);
+				else EngineHost.Tap(new Vector2(Num(w[1]), Num(w[2])));
 				EngineHost.RunFrames(2);
-				Console.WriteLine("tapped " + w[1]);
+				Console.WriteLine("tapped " + (IsNum(w[1]) ? "the screen" : w[1]) + " at " + Point(Input.mousePosition));
 				break;
 			case "drag":
-				int steps = w.Length > 6 ? Math.Max(1, (int)Math.Ceiling(Num(w[6]) / EngineHost.FrameStep)) : 10;
-				EngineHost.Drag(Find(w[1]), new Vector2(Num(w[2]), Num(w[3])), new Vector2(Num(w[4]), Num(w[5])), steps);
-				Console.WriteLine("dragged " + w[1]);
+				// On an object, or on the screen where no path is given.
+				int at = IsNum(w[1]) ? 1 : 2;
+				int steps = w.Length > at + 4 ? Steps(w[at + 4]) : 10;
+				EngineHost.Drag(at == 1 ? null : Find(w[1]), new Vector2(Num(w[at]), Num(w[at + 1])), new Vector2(Num(w[at + 2]), Num(w[at + 3])), steps);
+				Console.WriteLine("dragged " + (at == 1 ? "the screen" : w[1]));
+				break;
+			case "pinch":
+				EngineHost.Pinch(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), Num(w[5]), Num(w[6]), w.Length > 7 ? Steps(w[7]) : 10);
+				Console.WriteLine("pinched the screen");
 				break;
 			case "back":
 				GameContext context = (GameContext)EngineHost.FindByPath("Main").GetComponent<GameRoot>().context;
@@ -111,13 +141,16 @@ public static class Program
 				Console.Write(sb);
 				break;
 			default:
-				Console.WriteLine("commands: tap PATH [Component field=value ...], drag PATH X1 Y1 X2 Y2 [SECONDS], back, wait SECONDS, show [PATH], quit");
+				Console.WriteLine("commands: tap PATH [Component field=value ...], tap X Y, drag [PATH] X1 Y1 X2 Y2 [SECONDS], pinch X1 Y1 X2 Y2 GAP1 GAP2 [SECONDS], back, wait SECONDS, show [PATH], quit");
 				break;
 		}
 		return true;
 	}
 
 	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+	static bool IsNum(string s) { float f; return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f); }
+	static int Steps(string seconds) { return Math.Max(1, (int)Math.Ceiling(Num(seconds) / EngineHost.FrameStep)); }
+	static string Point(Vector3 p) { return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", p.x, p.y); }
 
 	static GameObject Find(string path)
 	{
@@ -241,6 +274,9 @@ public static class Program
 	{
 		sb.Append(' ', depth * 2).Append(t.gameObject.name);
 		if (!t.gameObject.activeSelf) sb.Append(" (inactive)");
+		// How a body of the scene is turned.
+		Vector3 angles = t.localEulerAngles;
+		if (angles != Vector3.zero && t.gameObject.GetComponents<Collider>().Length > 0) sb.Append(string.Format(CultureInfo.InvariantCulture, " angles=({0:F0}, {1:F0}, {2:F0})", angles.x + 0f, angles.y + 0f, angles.z + 0f));
 		sb.Append(" [");
 		Component[] comps = t.gameObject.GetComponents<Component>();
 		for (int i = 0; i < comps.Length; i++) sb.Append(i > 0 ? ", " : "").Append(comps[i].GetType().Name);

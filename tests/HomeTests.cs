@@ -11,31 +11,31 @@ namespace Zenmenia.Tests
 	{
 		static readonly GameCharacterTypes[] Roles = { GameCharacterTypes.Ada, GameCharacterTypes.Bella, GameCharacterTypes.Kelly, GameCharacterTypes.Regina };
 
-		// Opens the role-pick scene from the map. The scene holds its camera facing the four girls, a UI root with one
-		// character view per girl and the button that moves on once the outfit is done, as the project's scene does.
+		// Opens the role-pick scene from the map.
 		static GameContext EnterHome(string pDataFolder = null)
 		{
 			GameContext ctx = GameHost.Start(pDataFolder);
 			ctx.Go(GameSceneID.Map);
-			EngineHost.SceneLoaded += pName =>
-			{
-				if (pName != "Home") return;
-				EngineHost.FindByPath("Home").GetComponent<GameRoleSceneManager>().mainCamera.transform.position = new Vector3(1000f, 0f, -4f);
-				GameObject tUi = EngineHost.FindByPath("Home/Canvas");
-				tUi.tag = "sceneuiroot";
-				foreach (GameCharacterTypes tRole in Roles) tUi.transform.Find(tRole.ToString()).gameObject.AddComponent<GameHomeCharacterView>().characterType = tRole;
-				tUi.transform.Find("Play").gameObject.AddComponent<GameRoleDressAndLoadLevelButtonView>().targetSceneId = GameSceneID.Map;
-			};
 			ctx.Go(GameSceneID.Home, 10f);
 			return ctx;
 		}
 
-		// Taps the middle of a girl's body where the scene's camera sees it.
-		static void TapGirl(GameContext ctx, GameCharacterTypes pRole)
+		static GameObject Girl(GameCharacterTypes pRole)
 		{
-			CapsuleCollider tBody = EngineHost.FindByPath(pRole + "_Parent/" + pRole).GetComponent<CapsuleCollider>();
-			Camera tCamera = EngineHost.FindByPath("Home").GetComponent<GameRoleSceneManager>().mainCamera;
-			ctx.Get<TapGestureSignal>().Dispatch(new TapGesture { Position = tCamera.WorldToScreenPoint(tBody.transform.TransformPoint(tBody.center)) });
+			return EngineHost.FindByPath(pRole + "_Parent/" + pRole);
+		}
+
+		// Where the scene's camera sees the middle of a girl's body.
+		static Vector3 OnScreen(GameCharacterTypes pRole)
+		{
+			CapsuleCollider tBody = Girl(pRole).GetComponent<CapsuleCollider>();
+			return EngineHost.FindByPath("Home").GetComponent<GameRoleSceneManager>().mainCamera.WorldToScreenPoint(tBody.transform.TransformPoint(tBody.center));
+		}
+
+		static void TapGirl(GameCharacterTypes pRole)
+		{
+			EngineHost.Tap(Girl(pRole));
+			EngineHost.RunFrames(1);
 		}
 
 		static string Worn(GameCharacterController pDoll, AssetCategoryType pCategory)
@@ -51,9 +51,11 @@ namespace Zenmenia.Tests
 			GameData tData = ctx.Get<GameData>();
 			foreach (GameCharacterTypes tRole in Roles)
 			{
-				GameObject tGirl = EngineHost.FindByPath(tRole + "_Parent/" + tRole);
+				GameObject tGirl = Girl(tRole);
 				Assert.Equal(tRole, tGirl.GetComponent<GameRoleAnimControllerView>().gameCharacterTypes);
 				Assert.Equal(tData.GameDesignDressInfos(tRole)[2], Worn(tGirl.GetComponent<GameCharacterController>(), AssetCategoryType.Dressup_Hair));
+				Assert.InRange(OnScreen(tRole).x, 0f, Screen.width);
+				Assert.InRange(OnScreen(tRole).y, 0f, Screen.height);
 			}
 			Assert.Same(ctx.Get<GamePlayerDressController>().mCharacterController, ctx.Get<GamePlayerDressController>().mCurCharacterController);
 		}
@@ -64,7 +66,7 @@ namespace Zenmenia.Tests
 			string tFolder = Path.Combine(Path.GetTempPath(), "zenmenia-tests", Path.GetRandomFileName());
 			GameContext ctx = EnterHome(tFolder);
 			GameData tData = ctx.Get<GameData>();
-			TapGirl(ctx, GameCharacterTypes.Kelly);
+			TapGirl(GameCharacterTypes.Kelly);
 			Assert.Equal(GameCharacterTypes.Kelly, tData.curRole);
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("model_dressup_001_hair_001_01", Worn(ctx.Get<GamePlayerDressController>().mCharacterController, AssetCategoryType.Dressup_Hair));
@@ -77,13 +79,44 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = EnterHome();
 			string tRecord = ctx.Get<GameRecordStateModel>().GetCharacterRecordData.ToJsonString();
-			TapGirl(ctx, GameCharacterTypes.Bella);
+			TapGirl(GameCharacterTypes.Bella);
 			EngineHost.RunSeconds(5f);
 			Assert.Equal(GameCharacterTypes.Bella, ctx.Get<GameData>().curRole);
 			Assert.Equal("Home", EngineHost.CurrentScene);
 			Assert.Equal(tRecord, ctx.Get<GameRecordStateModel>().GetCharacterRecordData.ToJsonString());
-			TapGirl(ctx, GameCharacterTypes.Regina);
+			TapGirl(GameCharacterTypes.Regina);
 			Assert.Equal(GameCharacterTypes.Regina, ctx.Get<GameData>().curRole);
+		}
+
+		[Fact]
+		public void DraggingAGirlTurnsHerUntilReleasedWhileGesturesAreOn()
+		{
+			GameContext ctx = EnterHome();
+			Transform tKelly = Girl(GameCharacterTypes.Kelly).transform;
+			Vector2 tAt = OnScreen(GameCharacterTypes.Kelly);
+			EngineHost.Drag(tKelly.gameObject, tAt, tAt + new Vector2(200f, 0f), 10);
+			Assert.Equal(270f, tKelly.localEulerAngles.y, 1);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(0f, tKelly.localEulerAngles.y, 1);
+			ctx.Get<EnableFingerGestureSignal>().Dispatch(false);
+			EngineHost.Drag(tKelly.gameObject, tAt, tAt + new Vector2(200f, 0f), 10);
+			Assert.Equal(0f, tKelly.localEulerAngles.y, 1);
+		}
+
+		// The map's first visit shows the first tutorial tip; past the tutorial, a due invitation shows the invitation's tip.
+		[Fact]
+		public void MapShowsTheTutorialTipThenADueInvitation()
+		{
+			GameContext ctx = GameHost.Start();
+			System.Func<bool[]> tShown = () => EngineHost.FindByPath("Map/Canvas").GetComponent<GameMapTeachTipView>().teachTips.Select(t => t.activeSelf).ToArray();
+			ctx.Go(GameSceneID.Map);
+			Assert.Equal(new[] { true, false, false }, tShown());
+			ctx.Go(GameSceneID.Party);
+			ctx.Go(GameSceneID.Map);
+			Assert.Equal(new[] { false, false, false }, tShown());
+			ctx.Get<GameRecordStateModel>().nextDailyTime = System.DateTime.Now;
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(new[] { false, false, true }, tShown());
 		}
 
 		[Fact]

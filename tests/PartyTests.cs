@@ -11,29 +11,11 @@ namespace Zenmenia.Tests
 {
 	public class PartyTests
 	{
-		// Opens the party from the map. The scene starts at its design step and holds six hidden category tips, a hidden
-		// pick-a-girl tip and the girls' animator states, as the project's scene does.
+		// Opens the party from the map.
 		static GameContext EnterParty()
 		{
 			GameContext ctx = GameHost.Start();
 			ctx.Go(GameSceneID.Map);
-			EngineHost.SceneLoaded += pName =>
-			{
-				if (pName != "Party") return;
-				GamePartySceneManager tScene = Scene();
-				tScene.initDanceStep = SceneProgress.DesignScene;
-				tScene.tipCompleteCategoryObjs = Enumerable.Range(0, 6).Select(i => EngineHost.FindByPath("Party/Canvas/CategoryTip" + i)).ToArray();
-				foreach (GameObject tTip in tScene.tipCompleteCategoryObjs.Concat(tScene.tipSelectCharacterObjs)) tTip.SetActive(false);
-				RuntimeAnimatorController tStates = tScene.targetAnimController;
-				tStates.AddState("Idle", 2f, true, null, null);
-				for (int i = 1; i <= 4; i++)
-				{
-					tStates.AddState("PreEnter_" + i, 1f, true, null, null);
-					tStates.AddState("Enter_" + i, 2f, false, null, "Idle");
-				}
-				tStates.AddState("Exit_1_2", 2f, false, null, null);
-				tStates.AddState("Exit_3_4", 2f, false, null, null);
-			};
 			ctx.Go(GameSceneID.Party, 10f);
 			return ctx;
 		}
@@ -51,7 +33,7 @@ namespace Zenmenia.Tests
 		static string State(GameObject pGirl)
 		{
 			AnimatorStateInfo tInfo = pGirl.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
-			return new[] { "Idle", "PreEnter_3", "Enter_3", "Exit_3_4", "Spider_2" }.FirstOrDefault(s => tInfo.IsName(s));
+			return new[] { "Idle", "PreEnter_3", "Enter_3", "Enter_4", "Exit_3_4", "Spider_2" }.FirstOrDefault(s => tInfo.IsName(s));
 		}
 
 		static GameObject Hair(GameObject pGirl)
@@ -134,22 +116,26 @@ namespace Zenmenia.Tests
 			Assert.False(tHint.activeSelf);
 		}
 
+		// The player's own girl's picker is on; tapping two others' pickers in turn walks each in to her slot, and tapping a
+		// picker again sends its girl out.
 		[Fact]
-		public void PickedGirlWalksInToHerSlotAndLeavesWhenUnpicked()
+		public void PickedGirlsWalkInInTurnAndLeaveWhenUnpicked()
 		{
 			GameContext ctx = EnterParty();
 			StartDance(ctx);
-			GameObject tKelly = Girl("Stooge_2");
-			ctx.Get<GameData>().selectDanceCharacterSignal.Dispatch("PartyCharacater3", true);
+			Assert.True(EngineHost.FindByPath("Party/Canvas/PartyCharacater2").GetComponent<GamePartyCharacterToggleView>().isOn);
+			GameObject tKelly = Girl("Stooge_2"), tRegina = Girl("Stooge_3");
+			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/PartyCharacater3"));
+			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/PartyCharacater4"));
 			EngineHost.RunFrames(1);
 			Assert.Equal(new Vector3(-0.55f, 0.03f, -1.1f), tKelly.transform.localPosition);
 			Assert.Equal("Enter_3", State(tKelly));
-			ctx.Get<GameData>().selectDanceCharacterSignal.Dispatch("PartyCharacater3", false);
-			Assert.Equal("Enter_3", State(tKelly));
+			Assert.Equal("Enter_4", State(tRegina));
 			EngineHost.RunSeconds(3f);
 			Assert.Equal("Idle", State(tKelly));
-			Assert.Equal("2", Events(ctx).Last(e => e.name == "Party_Girls_Enter").parameters["Count"]);
-			ctx.Get<GameData>().selectDanceCharacterSignal.Dispatch("PartyCharacater3", false);
+			Assert.Equal("Idle", State(tRegina));
+			Assert.Equal("3", Events(ctx).Last(e => e.name == "Party_Girls_Enter").parameters["Count"]);
+			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/PartyCharacater3"));
 			Assert.Equal("Exit_3_4", State(tKelly));
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the FingerGestures plug-in's gesture types (not on this machine): plain values that a recogniser would report, for the host or a test to send through the gesture signals.
+// Stand-in for the FingerGestures plug-in's gesture types (not on this machine): the values that its recognisers (GestureRecognizers.cs) report.
 using UnityEngine;
 
 public enum ContinuousGesturePhase

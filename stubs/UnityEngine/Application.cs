@@ -64,26 +64,31 @@ namespace UnityEngine
 		public int fingerId;
 	}
 
-	// Pointer state comes from the host's taps and drags; there is no keyboard.
+	// Pointer state comes from the host's taps, drags and pinches: two fingers, the first of which is the mouse; there is no keyboard.
 	public static class Input
 	{
 		public static bool multiTouchEnabled = true;
-		static Vector3 sMouse;
+		// Where each finger is, whether it is down, and how often it has come down (a tap may come down and lift between two frames).
+		internal static readonly Vector3[] sFinger = new Vector3[2];
+		internal static readonly bool[] sDown = new bool[2];
+		internal static readonly int[] sPresses = new int[2];
 		static int sDownFrame = -1;
-		static bool sHeld;
-		public static Vector3 mousePosition { get { return sMouse; } }
+		public static Vector3 mousePosition { get { return sFinger[0]; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && sDownFrame == EngineHost.sFrame; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static Touch GetTouch(int index) { return new Touch { fingerId = index }; }
 
-		// Moves the pointer; a press shows as GetMouseButtonDown in the frame that runs next (or the current one).
-		internal static void SetPointer(Vector3 position, bool down)
+		// Moves a finger; a press of the first shows as GetMouseButtonDown in the frame that runs next (or the current one). Without
+		// multi-touch only the first finger counts.
+		internal static void SetPointer(Vector3 position, bool down) { SetFinger(0, position, down); }
+		internal static void SetFinger(int finger, Vector3 position, bool down)
 		{
-			sMouse = position;
-			if (down && !sHeld) sDownFrame = EngineHost.sFrame;
-			sHeld = down;
+			if (finger > 0 && !multiTouchEnabled) return;
+			sFinger[finger] = position;
+			if (down && !sDown[finger]) { sPresses[finger]++; if (finger == 0) sDownFrame = EngineHost.sFrame; }
+			sDown[finger] = down;
 		}
-		internal static void Clear() { sMouse = Vector3.zero; sDownFrame = -1; sHeld = false; multiTouchEnabled = true; }
+		internal static void Clear() { Array.Clear(sFinger, 0, 2); Array.Clear(sDown, 0, 2); sDownFrame = -1; multiTouchEnabled = true; }
 	}
 
 	public static class Handheld

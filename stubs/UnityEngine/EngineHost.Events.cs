@@ -1,4 +1,4 @@
-// Stand-in for Unity's input module: the host's taps and drags delivered to the UI event handlers (engine not on this machine).
+// Stand-in for Unity's input module: the host's taps, drags and pinches delivered to the UI event handlers and to Input's fingers (engine not on this machine).
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -6,20 +6,24 @@ namespace UnityEngine
 {
 	public static partial class EngineHost
 	{
-		// Press and release on go at its screen position, as a touch that does not move.
+		// Press and release on go at its screen position (a scene object's at its collider's middle), as a touch that does not move.
 		public static void Tap(GameObject go)
 		{
 			if (!Hit(go)) return;
-			Vector3 p = go.transform.position;
+			Collider[] col = go.GetComponents<Collider>();
+			Vector3 p = col.Length > 0 ? col[0].Centre : go.transform.position;
 			Camera cam = Camera.main;
 			if (cam != null) p = cam.WorldToScreenPoint(p);
 			Release(Press(go, new Vector2(p.x, p.y)), go);
 		}
 
-		// Press on go at from, move to to in steps (one frame each), release over go.
+		// A touch at a screen point with no object under it.
+		public static void Tap(Vector2 point) { Release(Press(null, point), null); }
+
+		// Press on go (or, with none, on the screen) at from, move to to in steps (one frame each), release over go.
 		public static void Drag(GameObject go, Vector2 from, Vector2 to, int steps)
 		{
-			if (!Hit(go)) return;
+			if (go != null && !Hit(go)) return;
 			PointerEventData e = Press(go, from);
 			if (steps < 1) steps = 1;
 			Frame();
@@ -65,7 +69,7 @@ namespace UnityEngine
 			e.eligibleForClick = true;
 			e.pointerEnter = go;
 			Input.SetPointer(pos, true);
-			EventSystem.pointer = e;
+			EventSystem.hover = go != null && go.GetComponents<Renderer>().Length == 0 && go.GetComponents<Collider>().Length == 0 ? go : null;
 			foreach (GameObject g in Chain(go)) Run<IPointerEnterHandler>(g, h => h.OnPointerEnter(e));
 			GameObject pressed = Hierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(e));
 			e.pointerPress = pressed != null ? pressed : Handler<IPointerClickHandler>(go);
@@ -89,7 +93,23 @@ namespace UnityEngine
 			e.pointerDrag = null;
 			foreach (GameObject g in Chain(e.pointerEnter)) Run<IPointerExitHandler>(g, h => h.OnPointerExit(e));
 			e.pointerEnter = null;
-			if (EventSystem.pointer == e) EventSystem.pointer = null;
+		}
+
+		// Two fingers on the screen: their middle moves from one point to another and their gap from one width to another, in
+		// steps (one frame each), then both lift.
+		public static void Pinch(Vector2 from, Vector2 to, float fromGap, float toGap, int steps)
+		{
+			EventSystem.hover = null;
+			for (int i = 0; i <= steps; i++)
+			{
+				float f = (float)i / Math.Max(steps, 1);
+				Vector2 c = from + (to - from) * f, h = new Vector2((fromGap + (toGap - fromGap) * f) / 2f, 0f);
+				Input.SetFinger(0, c - h, true);
+				Input.SetFinger(1, c + h, true);
+				Frame();
+			}
+			Input.SetFinger(0, Input.sFinger[0], false);
+			Input.SetFinger(1, Input.sFinger[1], false);
 		}
 
 		// go and its parents up to the root.

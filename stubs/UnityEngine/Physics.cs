@@ -37,6 +37,9 @@ namespace UnityEngine
 			return true;
 		}
 
+		// Its middle in the world (the engine's bounds.center), where the host taps it.
+		internal virtual Vector3 Centre { get { return transform.position; } }
+
 		// Two-sided quad: corners at local (+-0.5, +-0.5, 0).
 		internal virtual bool Hit(Ray ray, float max, ref RaycastHit hit)
 		{
@@ -69,6 +72,8 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f, height = 2f;
 		public int direction = 1;
+
+		internal override Vector3 Centre { get { return transform.TransformPoint(center); } }
 
 		internal override bool Hit(Ray ray, float max, ref RaycastHit hit)
 		{

@@ -5,10 +5,11 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : MonoBehaviour
 	{
 		static List<EventSystem> all = new List<EventSystem>();
-		// The pointer the host is pressing or dragging (EngineHost.Tap/Drag), null when none is down.
-		internal static PointerEventData pointer;
+		// The UI object under the host's pointer: the last one pressed, as a mouse stays over it after release; null after a press
+		// of the scene (a screen point, or an object with a renderer or collider, which the UI raycasters do not see).
+		internal static GameObject hover;
 		public int pixelDragThreshold = 10;
-		static EventSystem() { EngineHost.Resetting += () => pointer = null; }
+		static EventSystem() { EngineHost.Resetting += () => hover = null; }
 
 		// The last enabled one; a scene without one gets one, as every UI scene holds it.
 		public static EventSystem current
@@ -28,7 +29,7 @@ namespace UnityEngine.EventSystems
 		void OnEnable() { all.Remove(this); all.Add(this); }
 		void OnDisable() { all.Remove(this); }
 
-		public bool IsPointerOverGameObject() { return pointer != null && pointer.pointerEnter != null; }
+		public bool IsPointerOverGameObject() { return hover != null; }
 		public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
 	}
 

@@ -1,0 +1,66 @@
+using TabTale;
+
+namespace TabTale.Zenmenia
+{
+	/// <summary>
+	/// The main scene's gesture view: sends what the FingerGestures recognisers report on the game's gesture signals, and
+	/// turns the recognisers off while EnableFingerGestureSignal says false.
+	/// </summary>
+	public class GameFingerGestureView : GameView
+	{
+		public TapRecognizer tapRecognizer;
+		public DragRecognizer dragRecognizer;
+		public PinchRecognizer pinchRecognizer;
+		public SwipeRecognizer swipeRecognizer;
+		public DragRecognizer twoFingerDragRecognizer;
+
+		[Inject]
+		public TapGestureSignal tapGestureSignal { get; set; }
+
+		[Inject]
+		public DragGestureSignal dragGestureSignal { get; set; }
+
+		[Inject]
+		public PinchGestureSignal pinchGestureSignal { get; set; }
+
+		[Inject]
+		public SwipeGestureSignal swipeGestureSignal { get; set; }
+
+		[Inject]
+		public TwoFingerDragGestureSignal twoFingerDragGestureSignal { get; set; }
+
+		[Inject]
+		public EnableFingerGestureSignal enableFingerGestureSignal { get; set; }
+
+		protected override void OnRegister()
+		{
+			base.OnRegister();
+			tapRecognizer.OnGesture += tapGestureSignal.Dispatch;
+			dragRecognizer.OnGesture += dragGestureSignal.Dispatch;
+			pinchRecognizer.OnGesture += pinchGestureSignal.Dispatch;
+			swipeRecognizer.OnGesture += swipeGestureSignal.Dispatch;
+			twoFingerDragRecognizer.OnGesture += twoFingerDragGestureSignal.Dispatch;
+			enableFingerGestureSignal.AddListener(EnableFingerGesture);
+		}
+
+		protected override void OnUnRegister()
+		{
+			tapRecognizer.OnGesture -= tapGestureSignal.Dispatch;
+			dragRecognizer.OnGesture -= dragGestureSignal.Dispatch;
+			pinchRecognizer.OnGesture -= pinchGestureSignal.Dispatch;
+			swipeRecognizer.OnGesture -= swipeGestureSignal.Dispatch;
+			twoFingerDragRecognizer.OnGesture -= twoFingerDragGestureSignal.Dispatch;
+			enableFingerGestureSignal.RemoveListener(EnableFingerGesture);
+			base.OnUnRegister();
+		}
+
+		private void EnableFingerGesture(bool pEnable)
+		{
+			tapRecognizer.enabled = pEnable;
+			dragRecognizer.enabled = pEnable;
+			pinchRecognizer.enabled = pEnable;
+			swipeRecognizer.enabled = pEnable;
+			twoFingerDragRecognizer.enabled = pEnable;
+		}
+	}
+}
