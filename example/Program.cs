@@ -65,6 +65,16 @@ public static class Program
 		"makeup_eyebrow_*.bdl/Model MegaMorph",
 		"makeup_eyelash_*.bdl/Model MegaMorph",
 		"Dressup GameDressupSceneManager selectRoleEffectObjs=Effect0,Effect1,Effect2,Effect3 \"targetAnimatorController=Idle,Blend Tree>Idle\"",
+		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid); the item
+		// prefabs' drag view; the tabs' view with its Button wired.
+		"Nail GameNailSceneManager targetAnimController=hand_start",
+		"Nail/ItemScroll/Gride_CategoryItems GridLayoutGroup",
+		"Nail/ItemScroll ScrollRect",
+		"Nail/ItemScroll CCScrollControl m_Grid=ItemScroll/Gride_CategoryItems",
+		"UIPrefabs/Nail_Drag_Item_Prefab GameNailDragItemView",
+		"UIPrefabs/Nail_Drag_SmallItem_Prefab GameNailDragItemView",
+		"UIPrefabs/Nail_Category_* GameNailCategoryView",
+		"UIPrefabs/Nail_Category_* Button onClick=GameNailCategoryView.OnClick",
 		"Party/Canvas/PickTip active=false",
 		"Party/Canvas/CategoryTip0 active=false",
 		"Party/Canvas/CategoryTip1 active=false",
@@ -73,6 +83,35 @@ public static class Program
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
 		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+		// Spa: the tabs' view and their grid; the tool plate, each tool with the view that its category's code names (the cleanser,
+		// the pimple and its swab are held on the face as the steam is; the mask nozzle's spray is a shower head, and its run uses up
+		// the two masks).
+		"UIPrefabs/Spa_Category_* GameSpaCategoryView",
+		"\"Spa/Canvas/Gride - BigCategory\" GridLayoutGroup",
+		"Spa/Canvas/Plate/Spa_Cleanser GameSpaDragItemView targetCategoryType=Spa_Cleanser",
+		"Spa/Canvas/Plate/MaskA GameSpaDropItemView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/MaskB GameSpaDropItemView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Nozzle/targetParticleEffect TallenorMakeupShowerhead",
+		"Spa/Canvas/Plate/Nozzle/targetParticleEffect GameSpaNozzleView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Nozzle GameSpaDragItemView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Spa_Pimple GameSpaDragItemView targetCategoryType=Spa_Pimple",
+		"Spa/Canvas/Plate/Spa_PimpleSwab GameSpaDragItemView targetCategoryType=Spa_PimpleSwab",
+		"Spa/Canvas/Plate/StripA/Strip GameSpaDropPaintItemView targetCategoryType=Spa_Nosestrip",
+		"Spa/Canvas/Plate/StripB/Strip GameSpaDropPaintItemView targetCategoryType=Spa_Nosestrip",
+		"Spa/Canvas/Plate/Spa_Steam GameSpaDragItemView targetCategoryType=Spa_Steam",
+		"Spa/Canvas/Plate/Spa_Perfume GameSpaDragItemView targetCategoryType=Spa_Perfume",
+		// The scenes that can be locked: the lock mask, a full-screen image over the rest of the scene (so these lines come last),
+		// and the mini store that its tap opens, whose close clears it.
+		"UIPrefabs/MiniStorePrefab GameMiniStoreManager",
+		"Spa/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"Spa/LockMask Image",
+		"Spa/LockMask GameSceneLockMaskView",
+		"Party/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"Party/LockMask Image",
+		"Party/LockMask GameSceneLockMaskView",
+		"PhotoStudio/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"PhotoStudio/LockMask Image",
+		"PhotoStudio/LockMask GameSceneLockMaskView",
 	};
 
 	static bool Run(string[] w)

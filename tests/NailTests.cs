@@ -2,7 +2,6 @@ using System.Linq;
 using TabTale.Publishing;
 using TabTale.Zenmenia;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Zenmenia.Tests
@@ -12,21 +11,17 @@ namespace Zenmenia.Tests
 		const string Items = "Nail/ItemScroll/Gride_CategoryItems/";
 		static readonly Color32 Pink = new Color32(240, 150, 170, 255);
 
-		// Opens the nail salon from the map. The item and tab prefabs hold their views, as the project's prefabs do.
+		// Opens the nail salon from the map; the example's table gives its scene and prefabs what they hold.
 		static GameContext OpenNail()
 		{
 			GameContext ctx = GameHost.Start();
-			Prefab("UIPrefabs/Nail_Drag_Item_Prefab").AddComponent<GameNailDragItemView>();
-			Prefab("UIPrefabs/Nail_Drag_SmallItem_Prefab").AddComponent<GameNailDragItemView>();
-			foreach (TallenorUICategoryData c in ctx.Get<GameData>().SceneUIBigCategoryGroup.Where(c => c.targetSceneId == GameSceneID.Nail))
-			{
-				Prefab(c.categoryPrefabName).AddComponent<Image>();
-				Prefab(c.categoryPrefabName).AddComponent<GameNailCategoryView>();
-			}
-			EngineHost.SceneLoaded += AddSceneContent;
 			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Nail, 10f);
 			Assert.Equal("Nail", EngineHost.CurrentScene);
+			// The UI camera maps one unit to one screen pixel, as the scene's does.
+			Camera tUI = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
+			tUI.orthographic = true;
+			tUI.orthographicSize = 384f;
 			return ctx;
 		}
 
@@ -40,26 +35,6 @@ namespace Zenmenia.Tests
 			GameObject tChild = new GameObject(pName);
 			tChild.transform.SetParent(pParent, false);
 			return tChild;
-		}
-
-		// What the scene file holds: the hand's intro state, the item list (a scroll view whose control holds the grid)
-		// and a UI camera that maps one unit to one screen pixel.
-		static void AddSceneContent(string pScene)
-		{
-			if (pScene != "Nail") return;
-			Transform tRoot = EngineHost.FindByPath("Nail").transform;
-			RuntimeAnimatorController tAnim = tRoot.GetComponent<GameNailSceneManager>().targetAnimController;
-			tAnim.AddState("hand_start", 1f, true, null, null);
-			tAnim.AddTransition(null, "hand_start", "IsStart", 1f);
-			GameObject tScroll = Child(tRoot, "ItemScroll");
-			tScroll.AddComponent<RectTransform>();
-			tScroll.AddComponent<ScrollRect>();
-			GameObject tGrid = Child(tScroll.transform, "Gride_CategoryItems");
-			tGrid.AddComponent<RectTransform>();
-			tScroll.AddComponent<CCScrollControl>().m_Grid = tGrid.AddComponent<GridLayoutGroup>();
-			Camera tUI = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
-			tUI.orthographic = true;
-			tUI.orthographicSize = 384f;
 		}
 
 		// The hand model's five fingers, as its prefab holds them: one above another before the camera, each with its nail
@@ -104,7 +79,7 @@ namespace Zenmenia.Tests
 
 		static void ShowTab(string pName)
 		{
-			EngineHost.FindByPath("Gride - BigCategory/" + pName).GetComponent<GameNailCategoryView>().OnClick();
+			EngineHost.Tap(EngineHost.FindByPath("Gride - BigCategory/" + pName));
 			EngineHost.RunSeconds(2f);
 		}
 

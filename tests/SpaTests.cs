@@ -5,25 +5,20 @@ using TabTale;
 using TabTale.Analytics;
 using TabTale.Zenmenia;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Zenmenia.Tests
 {
 	public class SpaTests
 	{
-		// The spa opened from the map the game's way. Its category button prefabs hold their category view, as the prefabs
-		// would; the UI camera looks at a pixel-sized canvas (one world unit a screen pixel, centred), as the scene's would.
+		const string Plate = "Spa/Canvas/Plate/";
+
+		// The spa opened from the map the game's way; the example's table gives the scene and prefabs what they hold. The UI
+		// camera looks at a pixel-sized canvas (one world unit a screen pixel, centred), as the scene's would.
 		static GameContext OpenSpa(bool bought = false)
 		{
 			GameContext ctx = GameHost.Start();
 			if (bought) Own(ctx);
-			foreach (TallenorUICategoryData c in ctx.Get<GameData>().SceneUIBigCategoryGroup.Where(c => c.targetSceneId == GameSceneID.Spa))
-			{
-				GameObject prefab = (GameObject)Resources.Load(c.categoryPrefabName, typeof(GameObject));
-				prefab.AddComponent<Image>();
-				prefab.AddComponent<GameSpaCategoryView>();
-			}
 			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Spa, 10f);
 			Camera ui = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
@@ -37,15 +32,10 @@ namespace Zenmenia.Tests
 			ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Spa), 1);
 		}
 
-		// A tool of the spa's tool plate, set up before it wakes as the scene holds it.
-		static T Tool<T>(string path, Action<T> setup) where T : Component
+		// A tool of the spa's tool plate.
+		static T Tool<T>(string path) where T : Component
 		{
-			GameObject go = EngineHost.FindByPath("Spa/Canvas/Plate/" + path);
-			go.SetActive(false);
-			T tool = go.AddComponent<T>();
-			setup(tool);
-			go.SetActive(true);
-			return tool;
+			return EngineHost.FindByPath(Plate + path).GetComponent<T>();
 		}
 
 		// The placeholder head mesh is a unit quad at the head's origin; the real face is in front of the spa camera, so the quad goes there.
@@ -57,9 +47,28 @@ namespace Zenmenia.Tests
 			return Camera.main.WorldToScreenPoint(head.position);
 		}
 
+		// The face's colour at the middle of its texture.
+		static Color32 FaceCentre(GameContext ctx)
+		{
+			Texture2D face = (Texture2D)ctx.Get<GameMakeupController>().MakeupTargetTrans.GetComponent<Renderer>().material.mainTexture;
+			return face.GetPixels32()[face.height / 2 * face.width + face.width / 2];
+		}
+
+		static Texture2D Solid(Color32 colour)
+		{
+			Texture2D tex = new Texture2D(64, 64);
+			tex.SetPixels32(Enumerable.Repeat(colour, 64 * 64).ToArray());
+			return tex;
+		}
+
+		static GameObject Tab(string name)
+		{
+			return EngineHost.FindByPath("Spa/Canvas/Gride - BigCategory/" + name);
+		}
+
 		static GameSpaCategoryView Category(string name)
 		{
-			return EngineHost.FindByPath("Gride - BigCategory/" + name).GetComponent<GameSpaCategoryView>();
+			return Tab(name).GetComponent<GameSpaCategoryView>();
 		}
 
 		static bool Selected(string name)
@@ -100,7 +109,7 @@ namespace Zenmenia.Tests
 			Assert.Same(makeup.mMakeupKit, makeup.mMainMakeupKit);
 			Assert.False(ctx.Get<GamePlayerDressController>().mCharacterTrans.gameObject.activeSelf);
 			Assert.Equal("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam,Spa_Pouch,Spa_Concealer,Spa_Perfume",
-				string.Join(",", EngineHost.FindByPath("Gride - BigCategory").transform.Cast<Transform>().Select(t => t.name)));
+				string.Join(",", EngineHost.FindByPath("Spa/Canvas/Gride - BigCategory").transform.Cast<Transform>().Select(t => t.name)));
 			Assert.True(Selected("Spa_Cleanser"));
 			Assert.False(Selected("Spa_Mask"));
 		}
@@ -109,9 +118,9 @@ namespace Zenmenia.Tests
 		[Fact]
 		public void TappedCategoryButtonOpensItsPlate()
 		{
-			GameContext ctx = OpenSpa();
+			GameContext ctx = OpenSpa(true);
 			List<string> plates = Plates(ctx);
-			EngineHost.Tap(Category("Spa_Pimple").gameObject);
+			EngineHost.Tap(Tab("Spa_Pimple"));
 			Assert.True(Selected("Spa_Pimple"));
 			Assert.False(Selected("Spa_Cleanser"));
 			Assert.Equal("True Spa_Pimple", string.Join(",", plates));
@@ -149,28 +158,46 @@ namespace Zenmenia.Tests
 			Assert.Equal(300, data.SPAScore);
 		}
 
-		// The steam fills its bar only while it points at the face; the perfume fills anywhere. A full bar ends the step; letting go
-		// then moves on to the next category (the perfume, last, closes the plate).
+		// The steam, the cleanser and the pimple swab fill their bar only while they point at the face; the perfume fills anywhere.
+		// A full bar ends the step and asks to clean its paint off the face; letting go then moves on to the next category (the
+		// perfume, last, closes the plate).
 		[Theory]
 		[InlineData(AssetCategoryType.Spa_Steam, true, 4f, 300, "True Spa_Pouch")]
 		[InlineData(AssetCategoryType.Spa_Steam, false, 4f, 0, "")]
 		[InlineData(AssetCategoryType.Spa_Steam, true, 2f, 0, "")]
+		[InlineData(AssetCategoryType.Spa_Cleanser, true, 4f, 300, "True Spa_Mask")]
+		[InlineData(AssetCategoryType.Spa_PimpleSwab, true, 4f, 300, "True Spa_Nosestrip")]
 		[InlineData(AssetCategoryType.Spa_Perfume, false, 3f, 300, "False Spa_Perfume")]
 		public void SprayToolHeldUntilItsBarIsFullFinishesItsStep(AssetCategoryType type, bool onFace, float seconds, int score, string plate)
 		{
-			GameContext ctx = OpenSpa();
+			GameContext ctx = OpenSpa(true);
 			Vector3 face = FaceOnScreen(ctx);
-			GameSpaDragItemView tool = Tool<GameSpaDragItemView>(type.ToString(), t => t.targetCategoryType = type);
+			GameSpaDragItemView tool = Tool<GameSpaDragItemView>(type.ToString());
 			List<string> plates = Plates(ctx);
 			List<AssetCategoryType> cleans = Cleans(ctx);
-			// The steam tests the point 100 units above the tool.
+			// The face is tested at the point 100 units above the tool.
 			Hold(tool, onFace ? new Vector2(face.x, face.y - 100f) : new Vector2(30f, 30f), seconds);
 			EngineHost.RunSeconds(1f);
 			Assert.Equal(score, ctx.Get<GameData>().SPAScore);
 			Assert.Equal(plate, string.Join(",", plates));
-			Assert.Equal(score > 0 && type == AssetCategoryType.Spa_Steam ? "Spa_Steam" : "", string.Join(",", cleans));
-			Assert.Equal(plate == "True Spa_Pouch", Selected("Spa_Pouch"));
+			Assert.Equal(score > 0 && type != AssetCategoryType.Spa_Perfume ? type.ToString() : "", string.Join(",", cleans));
+			if (plate.StartsWith("True ")) Assert.True(Selected(plate.Substring(5)));
 			Assert.False(tool.processBarImage.gameObject.activeSelf);
+		}
+
+		// The cleaning that a finished step asks for takes that step's paint layer off the face.
+		[Fact]
+		public void FinishedSteamCleansItsPaintLayerOffTheFace()
+		{
+			GameContext ctx = OpenSpa(true);
+			Vector3 face = FaceOnScreen(ctx);
+			Color32 bare = FaceCentre(ctx);
+			// The steam's layer painted red in the middle of the face.
+			ctx.Get<GameMakeupSetupSignal>().Dispatch(AssetCategoryType.Spa_Steam, Solid(new Color32(255, 0, 0, 255)));
+			ctx.Get<GameMakeupController>().ProcessMakeupUpdate(face);
+			Assert.NotEqual(bare, FaceCentre(ctx));
+			Hold(Tool<GameSpaDragItemView>("Spa_Steam"), new Vector2(face.x, face.y - 100f), 4f);
+			Assert.Equal(bare, FaceCentre(ctx));
 		}
 
 		// A nose strip let go snaps on the nose, hides the other strips and asks to clean its part of the face; peeled off, it ends
@@ -178,16 +205,15 @@ namespace Zenmenia.Tests
 		[Fact]
 		public void NoseStripPutOnAndPeeledOffFinishesItsStep()
 		{
-			GameContext ctx = OpenSpa();
+			GameContext ctx = OpenSpa(true);
 			GameData data = ctx.Get<GameData>();
-			Func<string, GameSpaDropPaintItemView> strip = name => Tool<GameSpaDropPaintItemView>(name + "/Strip", t => { t.targetCategoryType = AssetCategoryType.Spa_Nosestrip; t.targetPutPos = new Vector3(-300f, 0f, 0f); });
-			GameSpaDropPaintItemView first = strip("StripA"), other = strip("StripB");
+			GameSpaDropPaintItemView first = Tool<GameSpaDropPaintItemView>("StripA/Strip"), other = Tool<GameSpaDropPaintItemView>("StripB/Strip");
 			Assert.True(data.isTipShow);
 			List<string> plates = Plates(ctx);
 			List<AssetCategoryType> cleans = Cleans(ctx);
 			Hold(first, new Vector2(500f, 400f), 0.2f);
 			EngineHost.RunSeconds(0.5f);
-			Assert.Equal(new Vector3(-300f, 303f, 0f), first.transform.localPosition);
+			Assert.Equal(new Vector3(0f, 303f, 0f), first.transform.localPosition);
 			Assert.Equal(Vector3.zero, other.transform.parent.localScale);
 			Assert.True(data.spaDropItemInUse);
 			Assert.False(data.isTipShow);
@@ -201,6 +227,11 @@ namespace Zenmenia.Tests
 			Assert.True(Selected("Spa_Steam"));
 		}
 
+		static GameSpaDropItemView[] Masks()
+		{
+			return new[] { Tool<GameSpaDropItemView>("MaskA"), Tool<GameSpaDropItemView>("MaskB") };
+		}
+
 		// Masks dropped by the face take the nearer free slot; a plate change hides them once both slots are used, else puts
 		// every mask back for another go.
 		[Theory]
@@ -208,9 +239,9 @@ namespace Zenmenia.Tests
 		[InlineData(2)]
 		public void MasksDropIntoFreeSlotsAndAPlateChangeClearsThem(int dropped)
 		{
-			GameContext ctx = OpenSpa();
+			GameContext ctx = OpenSpa(true);
 			GameData data = ctx.Get<GameData>();
-			GameSpaDropItemView[] masks = new[] { "MaskA", "MaskB" }.Select(n => Tool<GameSpaDropItemView>(n, t => t.targetCategoryType = AssetCategoryType.Spa_Mask)).ToArray();
+			GameSpaDropItemView[] masks = Masks();
 			Vector3 start = masks[1].transform.localPosition;
 			// Both dropped near the left slot (x -400 on the canvas): the second gets the one left.
 			for (int i = 0; i < dropped; i++) Hold(masks[i], new Vector2(100f, 700f), 0.1f);
@@ -218,10 +249,62 @@ namespace Zenmenia.Tests
 			Assert.Equal(new Vector3(-400f, 358f, 0f), masks[0].transform.localPosition);
 			Assert.Equal(dropped == 2 ? new Vector3(-240f, 358f, 0f) : start, masks[1].transform.localPosition);
 			Assert.True(data.spaDropItemInUse);
-			ctx.Get<ShowOrHideSpaPlateSignal>().Dispatch(true, AssetCategoryType.Spa_Pimple);
+			EngineHost.Tap(Tab("Spa_Pimple"));
 			Assert.False(data.spaDropItemInUse);
 			Assert.Equal(dropped == 2 ? Vector3.zero : Vector3.one, masks[0].transform.localScale);
 			Assert.Equal(dropped == 2 ? new Vector3(-400f, 358f, 0f) : start, masks[0].transform.localPosition);
+		}
+
+		// Holding the mask nozzle runs its shower head: the spa hears the nozzle run, and both masks in their slots are used up.
+		[Fact]
+		public void RunningNozzleUsesUpTheMasksInTheirSlots()
+		{
+			GameContext ctx = OpenSpa(true);
+			GameSpaDropItemView[] masks = Masks();
+			foreach (GameSpaDropItemView mask in masks) Hold(mask, new Vector2(100f, 700f), 0.1f);
+			EngineHost.RunSeconds(0.5f);
+			Hold(Tool<GameSpaDragItemView>("Nozzle"), new Vector2(30f, 30f), 0.5f);
+			Assert.False(ctx.Get<GameData>().spaDropItemInUse);
+			Assert.Equal(new[] { Vector3.zero, Vector3.zero }, masks.Select(m => m.transform.localScale));
+		}
+
+		// The nozzle's spray, where it lands on the face, paints its layer with the nozzle's paint.
+		[Fact]
+		public void NozzleSprayPaintsTheFaceWhereItLands()
+		{
+			GameContext ctx = OpenSpa(true);
+			FaceOnScreen(ctx);
+			Color32 bare = FaceCentre(ctx);
+			// The particle camera sees from the main camera's place, and the spray points the way that camera looks.
+			Transform cam = Camera.main.transform, particles = GameObject.FindWithTag("Camera_Particel").transform;
+			particles.position = cam.position;
+			particles.rotation = cam.rotation;
+			Transform spray = EngineHost.FindByPath(Plate + "Nozzle/targetParticleEffect").transform;
+			spray.localRotation = cam.rotation;
+			spray.GetComponent<GameSpaNozzleView>().paintTexture = Solid(new Color32(0, 0, 255, 255));
+			Hold(Tool<GameSpaDragItemView>("Nozzle"), new Vector2(30f, 30f), 0.5f);
+			Color32 painted = FaceCentre(ctx);
+			Assert.True(painted.b > painted.r, "the blue spray lands mid-face: " + painted + " on " + bare);
+		}
+
+		// An unpaid spa is masked: its tools take no touch, and a tap on the mask opens the mini store; once the spa is bought and the
+		// store closes, the mask clears and the tools work.
+		[Fact]
+		public void LockMaskKeepsAnUnpaidSpaFromItsStepsUntilItIsBought()
+		{
+			GameContext ctx = OpenSpa();
+			GameObject mask = EngineHost.FindByPath("Spa/LockMask");
+			GameSpaDragItemView perfume = Tool<GameSpaDragItemView>("Spa_Perfume");
+			Assert.True(mask.activeSelf);
+			Hold(perfume, new Vector2(30f, 30f), 3f);
+			Assert.Equal(0, ctx.Get<GameData>().SPAScore);
+			EngineHost.Tap(mask);
+			Assert.Equal("MiniStorePrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
+			Own(ctx);
+			ctx.Get<StorePopupCloseSignal>().Dispatch();
+			Assert.False(mask.activeSelf);
+			Hold(perfume, new Vector2(30f, 30f), 3f);
+			Assert.Equal(300, ctx.Get<GameData>().SPAScore);
 		}
 
 		// A drag beside her turns the stooge, except while a drop tool sits on her face.

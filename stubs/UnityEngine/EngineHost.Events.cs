@@ -101,7 +101,7 @@ namespace UnityEngine
 			return l;
 		}
 
-		// Active object whose canvas groups let pointer events through.
+		// Active object whose canvas groups let pointer events through, and that no full-screen image above covers.
 		static bool Hit(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
@@ -111,6 +111,31 @@ namespace UnityEngine
 					CanvasGroup cg = c as CanvasGroup;
 					if (cg != null && cg.enabled && !cg.blocksRaycasts) return false;
 				}
+			return !Covered(go);
+		}
+
+		// The engine gives the pointer to the graphic on top: an enabled image drawn after go (later in the hierarchy, roots in
+		// load order), not under it, and stretched over its whole root (a root stands for a screen-sized canvas) takes it.
+		static bool Covered(GameObject go)
+		{
+			List<Component> live = Live();
+			for (int i = live.IndexOf(go.transform) + 1; i < live.Count; i++)
+			{
+				UI.Image image = live[i] as UI.Image;
+				if (image != null && image.isActiveAndEnabled && !Chain(image.gameObject).Contains(go) && Stretched(image.transform)) return true;
+			}
+			return false;
+		}
+
+		// Under a root, and stretched over its parent (anchors at its corners) at each level up to it.
+		static bool Stretched(Transform t)
+		{
+			if (t.parent == null) return false;
+			for (; t.parent != null; t = t.parent)
+			{
+				RectTransform r = t as RectTransform;
+				if (r == null || r.anchorMin != Vector2.zero || r.anchorMax != new Vector2(1f, 1f)) return false;
+			}
 			return true;
 		}
 

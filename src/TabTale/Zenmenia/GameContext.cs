@@ -38,6 +38,7 @@ namespace TabTale.Zenmenia
 			commandBinder.Bind<RequestRewardedAdsSignal> ().To<ShowRewardedAdCommand> ();
 			commandBinder.Bind<GameMakeupSetupSignal> ().To<GameMakeupSetupCommand> ();
 			commandBinder.Bind<GameSpaSetupSignal> ().To<GameSpaSetupCommand> ();
+			commandBinder.Bind<SpaCleanMainPaintSignal> ().To<SpaCleanMainPaintCommand> ();
 			commandBinder.Bind<GameRoleSignal> ().To<GameRoleCommand> ();
 			commandBinder.Bind<GameDesignFaceliftSignal> ().To<GameDesignFaceliftCommand> ();
 			commandBinder.Bind<GameDesignSkinColorByTextureSignal> ().To<GameDesignSkinColorByTextureCommand> ();

@@ -148,6 +148,9 @@ namespace TabTale.Zenmenia
                              spaCategoryOverSignal.Dispatch(targetCategoryType);
                         }
                         break;
+                    case AssetCategoryType.Spa_Cleanser:
+                    case AssetCategoryType.Spa_Pimple:
+                    case AssetCategoryType.Spa_PimpleSwab:
                     case AssetCategoryType.Spa_Steam:
                         if (GetProcessBarValue != 1f)
                         {
