@@ -79,6 +79,16 @@ public static class Program
 		"UIPrefabs/Dressup_Category_* Button onClick=GameDressupCategoryView.OnClick",
 		"UIPrefabs/Makeup_Category_* GameDressupCategoryView",
 		"UIPrefabs/Makeup_Category_* Button onClick=GameDressupCategoryView.OnClick",
+		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid); the item
+		// prefabs' drag view; the tabs' view with its Button wired.
+		"Nail GameNailSceneManager targetAnimController=hand_start",
+		"Nail/ItemScroll/Gride_CategoryItems GridLayoutGroup",
+		"Nail/ItemScroll ScrollRect",
+		"Nail/ItemScroll CCScrollControl m_Grid=ItemScroll/Gride_CategoryItems",
+		"UIPrefabs/Nail_Drag_Item_Prefab GameNailDragItemView",
+		"UIPrefabs/Nail_Drag_SmallItem_Prefab GameNailDragItemView",
+		"UIPrefabs/Nail_Category_* GameNailCategoryView",
+		"UIPrefabs/Nail_Category_* Button onClick=GameNailCategoryView.OnClick",
 		"Party/Canvas/PickTip active=false",
 		"Party/Canvas/CategoryTip0 active=false",
 		"Party/Canvas/CategoryTip1 active=false",
@@ -137,6 +147,35 @@ public static class Program
 		"Map/Canvas/SecondTip active=false",
 		"Map/Canvas/InvitationTip active=false",
 		"Map/Canvas GameMapTeachTipView teachTips=Canvas/FirstTip,Canvas/SecondTip,Canvas/InvitationTip",
+		// Spa: the tabs' view and their grid; the tool plate, each tool with the view that its category's code names (the cleanser,
+		// the pimple and its swab are held on the face as the steam is; the mask nozzle's spray is a shower head, and its run uses up
+		// the two masks).
+		"UIPrefabs/Spa_Category_* GameSpaCategoryView",
+		"\"Spa/Canvas/Gride - BigCategory\" GridLayoutGroup",
+		"Spa/Canvas/Plate/Spa_Cleanser GameSpaDragItemView targetCategoryType=Spa_Cleanser",
+		"Spa/Canvas/Plate/MaskA GameSpaDropItemView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/MaskB GameSpaDropItemView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Nozzle/targetParticleEffect TallenorMakeupShowerhead",
+		"Spa/Canvas/Plate/Nozzle/targetParticleEffect GameSpaNozzleView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Nozzle GameSpaDragItemView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Spa_Pimple GameSpaDragItemView targetCategoryType=Spa_Pimple",
+		"Spa/Canvas/Plate/Spa_PimpleSwab GameSpaDragItemView targetCategoryType=Spa_PimpleSwab",
+		"Spa/Canvas/Plate/StripA/Strip GameSpaDropPaintItemView targetCategoryType=Spa_Nosestrip",
+		"Spa/Canvas/Plate/StripB/Strip GameSpaDropPaintItemView targetCategoryType=Spa_Nosestrip",
+		"Spa/Canvas/Plate/Spa_Steam GameSpaDragItemView targetCategoryType=Spa_Steam",
+		"Spa/Canvas/Plate/Spa_Perfume GameSpaDragItemView targetCategoryType=Spa_Perfume",
+		// The scenes that can be locked: the lock mask, a full-screen image over the rest of the scene (so these lines come last),
+		// and the mini store that its tap opens, whose close clears it.
+		"UIPrefabs/MiniStorePrefab GameMiniStoreManager",
+		"Spa/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"Spa/LockMask Image",
+		"Spa/LockMask GameSceneLockMaskView",
+		"Party/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"Party/LockMask Image",
+		"Party/LockMask GameSceneLockMaskView",
+		"PhotoStudio/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"PhotoStudio/LockMask Image",
+		"PhotoStudio/LockMask GameSceneLockMaskView",
 	};
 
 	static bool Run(string[] w)
