@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Boomlagoon.JSON;
 using RenreRia.EmbeddedAdvertising;
 using UnityEngine;
@@ -11,11 +14,28 @@ namespace Zenmenia.Tests
 {
 	public class AppShelfTests
 	{
-		private static string WriteIcon(string pFolder, string pName, int pWidth)
+		// Plays the app-shelf server on this machine: each path is answered with its bytes, others with 404.
+		private static HttpListener Serve(Dictionary<string, byte[]> pFiles, out string pUrl)
 		{
-			string tPath = Path.Combine(pFolder, pName);
-			File.WriteAllBytes(tPath, new Texture2D(pWidth, 2).EncodeToPNG());
-			return tPath;
+			TcpListener tPort = new TcpListener(IPAddress.Loopback, 0);
+			tPort.Start();
+			pUrl = "http://127.0.0.1:" + ((IPEndPoint)tPort.LocalEndpoint).Port + "/";
+			tPort.Stop();
+			HttpListener tServer = new HttpListener();
+			tServer.Prefixes.Add(pUrl);
+			tServer.Start();
+			Task.Run(() =>
+			{
+				while (true)
+				{
+					HttpListenerContext tAsk = tServer.GetContext();
+					byte[] tBytes;
+					if (pFiles.TryGetValue(tAsk.Request.Url.AbsolutePath, out tBytes)) tAsk.Response.OutputStream.Write(tBytes, 0, tBytes.Length);
+					else tAsk.Response.StatusCode = 404;
+					tAsk.Response.Close();
+				}
+			});
+			return tServer;
 		}
 
 		// The ad index with the given platform and device language, restored afterwards.
@@ -40,28 +60,32 @@ namespace Zenmenia.Tests
 		public void AppShelfShowsTheIconsOfItsIndexInTurn()
 		{
 			GameHost.Start();
-			string tFolder = Path.Combine(EngineHost.DataFolder, "moreapps");
-			Directory.CreateDirectory(tFolder);
-			string tIcon1 = WriteIcon(tFolder, "icon1.png", 3);
-			string tIcon2 = WriteIcon(tFolder, "icon2.png", 5);
-			// The second app has its own icon for this platform; its plain icon is not there.
-			string tIndex = Path.Combine(tFolder, "index.json");
-			File.WriteAllText(tIndex, "{\"version\":\"0.1\",\"loop_delay\":1,\"more_apps\":[{\"icon\":\"" + tIcon1 + "\"},7,"
-				+ "{\"icon\":\"" + tFolder + "/missing.png\",\"icon_googleplay\":\"" + tIcon2 + "\"}]}");
-			GameObject tShelf = new GameObject("AppShelf");
-			tShelf.transform.SetParent(EngineHost.FindByPath("CoverPage/Canvas").transform);
-			RawImage tImage = tShelf.AddComponent<RawImage>();
-			tShelf.AddComponent<TallenorAppShelfFadeDisplay>();
-			// The test plays the app-shelf server: the index is a local file, loaded before the display asks for its own.
-			TallenorAppShelfIconController.InitAd(tIndex);
-			HashSet<int> tShown = new HashSet<int>();
-			for (int i = 0; i < 30 * 25; i++)
+			Dictionary<string, byte[]> tFiles = new Dictionary<string, byte[]>();
+			string tUrl;
+			using (HttpListener tServer = Serve(tFiles, out tUrl))
 			{
-				EngineHost.Frame();
-				if (tImage.texture != null) tShown.Add(tImage.texture.width);
+				tFiles["/icon1.png"] = new Texture2D(3, 2).EncodeToPNG();
+				tFiles["/icon2.png"] = new Texture2D(5, 2).EncodeToPNG();
+				// The second app has its own icon for this platform; its plain icon is not there.
+				tFiles["/index.json"] = Encoding.UTF8.GetBytes("{\"version\":\"0.1\",\"loop_delay\":1,\"more_apps\":[{\"icon\":\"" + tUrl + "icon1.png\"},7,"
+					+ "{\"icon\":\"" + tUrl + "missing.png\",\"icon_googleplay\":\"" + tUrl + "icon2.png\"}]}");
+				GameObject tShelf = new GameObject("AppShelf");
+				tShelf.transform.SetParent(EngineHost.FindByPath("CoverPage/Canvas").transform);
+				RawImage tImage = tShelf.AddComponent<RawImage>();
+				tShelf.AddComponent<TallenorAppShelfFadeDisplay>();
+				// The shelf is pointed at this machine: the first index asked for is the one loaded, before the display asks for its own.
+				TallenorAppShelfIconController.InitAd(tUrl + "index.json");
+				HashSet<int> tShown = new HashSet<int>();
+				for (int i = 0; i < 30 * 25; i++)
+				{
+					EngineHost.Frame();
+					if (tImage.texture != null) tShown.Add(tImage.texture.width);
+				}
+				Assert.Equal(new HashSet<int> { 3, 5 }, tShown);
+				// The waits are random, so the last frame may fall in a fade; a fade and its return take half a second.
+				for (int i = 0; i < 30 && tImage.color.a < 1f; i++) EngineHost.Frame();
+				Assert.Equal(1f, tImage.color.a);
 			}
-			Assert.Equal(new HashSet<int> { 3, 5 }, tShown);
-			Assert.Equal(1f, tImage.color.a);
 		}
 
 		[Theory]

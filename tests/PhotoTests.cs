@@ -34,6 +34,11 @@ namespace Zenmenia.Tests
 				tPanel.transform.localPosition = new Vector3(1366f * (i - 1), 0f, 0f);
 				tPanel.AddComponent<GamePhotoBgImageView>().selfBgIndex = i;
 			}
+			GameObject tCamera = new GameObject("FrontCameraBackdrop");
+			tCamera.transform.SetParent(tCanvas.transform);
+			tCamera.AddComponent<RectTransform>();
+			tCamera.AddComponent<RawImage>();
+			tCamera.AddComponent<GamePhotoRealBgImageView>();
 		}
 
 		private static RawImage CentrePanel()
@@ -69,6 +74,23 @@ namespace Zenmenia.Tests
 			Assert.Equal(6, CentrePanel().texture.width);
 		}
 	
+		// This machine's one camera faces front: the camera button finds no back camera, the change button shows the front one.
+		[Fact]
+		public void FrontCameraBackdropPlaysTheCameraFrames()
+		{
+			GameContext ctx = OpenPhotoStudio(RuntimePlatform.Android);
+			RawImage tImage = EngineHost.FindByPath("PhotoStudio/Canvas/FrontCameraBackdrop").GetComponent<RawImage>();
+			ctx.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.Photo_SwitchToCamera);
+			Assert.Null(tImage.texture);
+			ctx.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.Photo_ChangeCamera);
+			EngineHost.RunFrames(3);
+			WebCamTexture tFrames = Assert.IsType<WebCamTexture>(tImage.texture);
+			Assert.True(tFrames.isPlaying);
+			Assert.Equal(new Vector2(1024, 768), new Vector2(tFrames.width, tFrames.height));
+			Assert.Equal(0f, tImage.transform.localPosition.y);
+			Assert.NotEqual(new Rect(0f, 0f, 1f, 1f), tImage.uvRect);
+		}
+
 		[Fact]
 		public void CancelledPickLeavesTheBackdropsAsTheyWere()
 		{

@@ -28,5 +28,19 @@ namespace Zenmenia.Tests
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
 		}
+
+		[Fact]
+		public void LevelButtonWithoutTargetLeavesTheSceneAndEndsItsTransition()
+		{
+			GameContext context = GameHost.Start();
+			GameObject play = EngineHost.FindByPath("CoverPage/Canvas/Play");
+			play.AddComponent<GameLoadLevelButtonView>();
+			EngineHost.RunFrames(1);
+			EngineHost.Tap(play);
+			EngineHost.RunSeconds(5f);
+			Assert.Equal("CoverPage", EngineHost.CurrentScene);
+			Assert.Same(play, EngineHost.FindByPath("CoverPage/Canvas/Play"));
+			Assert.True(context.Get<GameMainController>().SceneTranstionFinished);
+		}
 	}
 }

@@ -31,44 +31,48 @@ namespace TabTale
 		public AppSceneManager SceneManager { get { return _sceneManager; } }
 		public AssetManager AssetManager { get { return _assetManager; } }
 
-		void Update()
-		{
-			_sceneManager.Tick();
-		}
-
 		void OnDestroy()
 		{
 			if (_instance == this) _instance = null;
 		}
 	}
 
-	// SwitchScene loads the scene through the engine on the next frame, as the engine defers a scene load;
-	// SceneLoaded is raised with the scene's name once the engine reports it loaded.
+	// SwitchScene runs the exit sequences of every ISceneExit that is live, then every ISceneLoadAction, then loads the
+	// scene through the engine on the next frame, as the engine defers a scene load; SceneLoaded is raised with the
+	// scene's name once every ISceneEntry then live is done. The hooks are components on scene objects, found as the
+	// engine finds objects of a type. A load the engine refuses leaves its scene, and SceneLoaded still comes.
 	public class AppSceneManager
 	{
-		string _pending;
-
 		public event Action<string> SceneLoaded;
 
 		public void SwitchScene(string sceneName)
 		{
-			_pending = sceneName;
+			GameApplication.Instance.StartCoroutine(Switch(sceneName));
 		}
 
-		internal void Tick()
+		IEnumerator Switch(string sceneName)
 		{
-			if (_pending == null) return;
-			string name = _pending;
-			_pending = null;
-			EngineHost.SceneLoaded -= OnEngineSceneLoaded;
-			EngineHost.SceneLoaded += OnEngineSceneLoaded;
-			EngineHost.LoadScene(name);
-		}
-
-		void OnEngineSceneLoaded(string sceneName)
-		{
-			EngineHost.SceneLoaded -= OnEngineSceneLoaded;
+			yield return RunAll(Live<TabTale.SceneManager.ISceneExit>().Select(e => e.ExitSequence));
+			yield return RunAll(Live<TabTale.SceneManager.ISceneLoadAction>().Select(a => a.Action));
+			yield return null;
+			EngineHost.LoadScene(sceneName);
+			List<TabTale.SceneManager.ISceneEntry> entries = Live<TabTale.SceneManager.ISceneEntry>();
+			while (!entries.TrueForAll(e => e.Done)) yield return null;
 			if (SceneLoaded != null) SceneLoaded(sceneName);
+		}
+
+		// Starts the coroutines together and waits until all have ended.
+		static IEnumerator RunAll(IEnumerable<Func<IEnumerator>> bodies)
+		{
+			List<Coroutine> running = bodies.Select(b => GameApplication.Instance.StartCoroutine(b())).ToList();
+			foreach (Coroutine c in running) yield return c;
+		}
+
+		static List<T> Live<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject root in EngineHost.Roots()) found.AddRange(root.GetComponentsInChildren<T>());
+			return found;
 		}
 	}
 

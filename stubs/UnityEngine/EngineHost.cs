@@ -56,8 +56,10 @@ namespace UnityEngine
 
 		public static void RegisterScene(string sceneName, params Type[] rootComponents) { sScenes[sceneName] = rootComponents ?? new Type[0]; }
 
+		// An empty name is refused as the engine refuses it: an error is logged and the current scene stays.
 		public static void LoadScene(string sceneName)
 		{
+			if (string.IsNullOrEmpty(sceneName)) { Debug.LogError("Cannot load scene: Invalid scene name (empty string) and invalid build index -1"); return; }
 			foreach (GameObject g in Roots()) if (!g.mKeep) DestroyNow(g);
 			GameObject root = GameObject.Placeholder(sceneName, null, false);
 			root.mActive = false;

@@ -61,6 +61,7 @@ namespace UnityEngine
 		internal int mFrame;
 		internal double mTime;
 		internal Coroutine mWait, mChild;
+		internal WWW mWww;
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
 		{
@@ -90,13 +91,14 @@ namespace UnityEngine
 		{
 			if (mDone || mEof != endOfFrame || EngineHost.sFrame < mFrame) return false;
 			if (mWait != null && !mWait.mDone) return false;
+			if (mWww != null && !mWww.WaitAFrame()) return false;
 			return EngineHost.sTime + 1e-6 >= mTime;
 		}
 
 		// Runs the routine to its next yield and works out when it resumes.
 		internal void Step()
 		{
-			mWait = mChild = null; mEof = false; mTime = 0;
+			mWait = mChild = null; mWww = null; mEof = false; mTime = 0;
 			bool more;
 			try { more = mRoutine.MoveNext(); }
 			catch (Exception e) { Debug.LogException(e); more = false; }
@@ -118,6 +120,7 @@ namespace UnityEngine
 			else if (y is WaitForSeconds) mTime = EngineHost.sTime + ((WaitForSeconds)y).mSeconds;
 			else if (y is Coroutine) mWait = (Coroutine)y;
 			else if (y is IEnumerator) mWait = mChild = Start(mOwner, (IEnumerator)y, null);
+			else if (y is WWW) mWww = (WWW)y;
 		}
 	}
 }

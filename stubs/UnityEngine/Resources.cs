@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 namespace UnityEngine
 {
 	public class ScriptableObject : Object
@@ -95,19 +97,49 @@ namespace UnityEngine
 		}
 	}
 
-	// Reads local files (file:// or a plain path); there is no network, so other URLs report an error.
+	// Reads local files (file:// or a plain path) at once; http and https are fetched with System.Net.Http (the machine's
+	// proxy settings apply) while frames run. A coroutine that yields the request waits until it is done.
 	public sealed class WWW : IDisposable
 	{
-		public string error { get; private set; }
-		public byte[] bytes { get; private set; }
+		static readonly HttpClient sHttp = new HttpClient();
+		Task mFetch;
+		string mError;
+		byte[] mBytes;
+
+		public string error { get { return isDone ? mError : null; } private set { mError = value; } }
+		public byte[] bytes { get { return isDone ? mBytes : null; } private set { mBytes = value; } }
 		public AssetBundle assetBundle { get; private set; }
+		public bool isDone { get { return mFetch == null || mFetch.IsCompleted; } }
 
 		public WWW(string url)
 		{
+			if (url.StartsWith("http://") || url.StartsWith("https://")) { mFetch = Fetch(url); return; }
 			string path = LocalPath(url);
-			if (path == null) error = "Cannot connect to destination host (no network): " + url;
+			if (path == null) error = "Cannot connect to destination host: " + url;
 			else if (!File.Exists(path)) error = "Couldn't open file " + path;
 			else bytes = File.ReadAllBytes(path);
+		}
+
+		async Task Fetch(string url)
+		{
+			try
+			{
+				using (HttpResponseMessage r = await sHttp.GetAsync(url).ConfigureAwait(false))
+				{
+					if (r.IsSuccessStatusCode) mBytes = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+					else mError = (int)r.StatusCode + " " + r.ReasonPhrase;
+				}
+			}
+			catch (Exception)
+			{
+				mError = "Cannot connect to destination host: " + url;
+			}
+		}
+
+		// A frame of the engine lasts a while; a frame of the host waits for the request at most that long.
+		internal bool WaitAFrame()
+		{
+			return isDone || mFetch.Wait(TimeSpan.FromSeconds(EngineHost.FrameStep));
 		}
 
 		WWW() { }

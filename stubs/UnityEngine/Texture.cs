@@ -92,11 +92,11 @@ namespace UnityEngine
 		public bool isFrontFacing;
 	}
 
-	// This machine has no camera device; a texture made for a name shows blank frames of the asked size while playing.
+	// This machine has one front-facing stand-in camera; a texture made for a name shows black frames of the asked size while playing.
 	public class WebCamTexture : Texture
 	{
 		int mReqW, mReqH;
-		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Front Camera", isFrontFacing = true } }; } }
 		public bool isPlaying { get; private set; }
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
 		{
