@@ -97,7 +97,7 @@ namespace Zenmenia.Tests
 		}
 
 		// The camera button hides the studio backdrops behind the back camera's and swaps the buttons; the change button
-		// turns to the front camera; the image button brings the studio back.
+		// turns to the front camera, the one camera of this machine, which plays its frames; the image button brings the studio back.
 		[Fact]
 		public void CameraButtonsSwitchTheBackdropAndTheButtons()
 		{
@@ -106,8 +106,12 @@ namespace Zenmenia.Tests
 			Assert.Equal(1000f, CentrePanel().transform.localPosition.y);
 			Assert.Equal(0f, OnCanvas("BackCamera").localPosition.y);
 			Assert.False(OnCanvas("Button - PickImageFromAlbum").gameObject.activeSelf);
+			Assert.Null(OnCanvas("BackCamera").GetComponent<RawImage>().texture);
 			TapButton("ChangeFrontOrBackCamera");
+			EngineHost.RunFrames(3);
 			Assert.Equal(0f, OnCanvas("FrontCamera").localPosition.y);
+			WebCamTexture tFrames = Assert.IsType<WebCamTexture>(OnCanvas("FrontCamera").GetComponent<RawImage>().texture);
+			Assert.True(tFrames.isPlaying);
 			Assert.Equal(1000f, OnCanvas("BackCamera").localPosition.y);
 			TapButton("SwitchToImageBg");
 			Assert.Equal(0f, CentrePanel().transform.localPosition.y);
