@@ -361,6 +361,7 @@ public static class Program
 		// How a body of the scene is turned.
 		Vector3 angles = t.localEulerAngles;
 		if (angles != Vector3.zero && t.gameObject.GetComponents<Collider>().Length > 0) sb.Append(string.Format(CultureInfo.InvariantCulture, " angles=({0:F0}, {1:F0}, {2:F0})", angles.x + 0f, angles.y + 0f, angles.z + 0f));
+		if (t.gameObject.GetComponents<Camera>().Length > 0) sb.Append(string.Format(CultureInfo.InvariantCulture, " position=({0:F3}, {1:F3}, {2:F3})", t.position.x, t.position.y, t.position.z));
 		sb.Append(" [");
 		Component[] comps = t.gameObject.GetComponents<Component>();
 		for (int i = 0; i < comps.Length; i++) sb.Append(i > 0 ? ", " : "").Append(comps[i].GetType().Name);

@@ -148,6 +148,11 @@ namespace Zenmenia.Tests
 			Assert.Equal(CoverIndex.Ella_ID, ctx.Get<GameData>().CurSelectCoverIndex);
 			Assert.Equal("mBGSpr_Select", tPicker.Find("Cover1").GetComponent<Image>().sprite.name);
 			Assert.Equal("mBGSpr_Normal", tPicker.Find("Cover0").GetComponent<Image>().sprite.name);
+			// The scene reset its camera to its first place as it opened, and the camera drifts from there.
+			Vector3 tPlace = EngineHost.FindByPath("CoverShoot/Camera").transform.position;
+			EngineHost.RunSeconds(2f);
+			Assert.NotEqual(tPlace, EngineHost.FindByPath("CoverShoot/Camera").transform.position);
+			Assert.True((tPlace - new Vector3(0f, 1f, -10f)).magnitude < 0.01f);
 		}
 	}
 }

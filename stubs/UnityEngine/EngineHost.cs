@@ -71,7 +71,11 @@ namespace UnityEngine
 			if (sScenes.TryGetValue(sceneName, out types)) foreach (Type t in types) root.AddComponent(t);
 			Loading(sceneName, root);
 			CurrentScene = sceneName;
-			root.SetActive(true);
+			// The engine wakes a scene's objects in no set order: here the scene's objects wake before its root, the scene manager,
+			// so that what the manager sends as it registers reaches the views of its scene.
+			root.mActive = true;
+			foreach (Transform ch in root.transform.mChildren.ToArray()) if (ch.mGo.mActive) GameObject.Activate(ch.mGo, true);
+			foreach (Component c in root.mComps.ToArray()) if (!c.mDestroyed) Wake(c);
 			if (SceneLoaded != null) SceneLoaded(sceneName);
 		}
 
