@@ -154,6 +154,16 @@ namespace Zenmenia.Tests
 			Assert.Null(EngineHost.FindByPath(Tabs + "Dressup_Dress").GetComponent<Image>().sprite);
 		}
 
+		// A tap on a worn garment, through the gesture plug-in's tap, opens the garment's category.
+		[Fact]
+		public void TappingAWornGarmentSwitchesToItsCategory()
+		{
+			EnterDressupAndSelect();
+			Tap("MainCharacter_Parent/MainCharacter/model_dressup_001_shoes_001_01", 2f);
+			Assert.Contains("model_dressup_001_shoes_001_01", Children("Gride_CategoryItems"));
+			Assert.All(Children("Gride_CategoryItems"), id => Assert.StartsWith("model_dressup_001_shoes_", id));
+		}
+
 		[Fact]
 		public void PickingAnotherGirlDressesHer()
 		{

@@ -59,6 +59,9 @@ namespace UnityEngine
 			Release(e, go);
 		}
 
+		// The object under the host's finger at its last press.
+		internal static GameObject sPointed;
+
 		static PointerEventData Press(GameObject go, Vector2 pos)
 		{
 			PointerEventData e = new PointerEventData(EventSystem.current);
@@ -69,6 +72,7 @@ namespace UnityEngine
 			e.eligibleForClick = true;
 			e.pointerEnter = go;
 			Input.SetPointer(pos, true);
+			sPointed = go;
 			EventSystem.hover = go != null && go.GetComponents<Renderer>().Length == 0 && go.GetComponents<Collider>().Length == 0 ? go : null;
 			foreach (GameObject g in Chain(go)) Run<IPointerEnterHandler>(g, h => h.OnPointerEnter(e));
 			GameObject pressed = Hierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(e));

@@ -127,7 +127,8 @@ namespace UnityEngine
 			{
 				RaycastHit h;
 				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.Raycast(ray, out h, maxDistance)) continue;
-				if (!any || h.distance < hitInfo.distance) hitInfo = h;
+				// Placeholder meshes have no shape: where colliders lie at the same depth, the one the host's finger is on is in front.
+				if (!any || h.distance < hitInfo.distance || (h.distance == hitInfo.distance && c.gameObject == EngineHost.sPointed)) hitInfo = h;
 				any = true;
 			}
 			return any;
