@@ -167,6 +167,7 @@ public static class Program
 		// The scenes that can be locked: the lock mask, a full-screen image over the rest of the scene (so these lines come last),
 		// and the mini store that its tap opens, whose close clears it.
 		"UIPrefabs/MiniStorePrefab GameMiniStoreManager",
+		"UIPrefabs/MiniStorePrefab/GoStore GameIdButtonView targetButtonId=GoStore",
 		"Spa/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
 		"Spa/LockMask Image",
 		"Spa/LockMask GameSceneLockMaskView",

@@ -232,9 +232,7 @@ namespace Zenmenia.Tests
 			bool? mask = null;
 			context.Get<GameSceneLockMaskSignal>().AddListener(on => mask = on);
 			context.Get<GameShowMiniStoreSignal>().Dispatch(false);
-			GameObject mini = EngineHost.FindByPath("MiniStorePrefab(Clone)");
-			mini.AddComponent<GameMiniStoreManager>();
-			context.Get<GameCommonIdButtonSignal>().Dispatch(GameButtonID.GoStore);
+			EngineHost.Tap(EngineHost.FindByPath("MiniStorePrefab(Clone)/GoStore"));
 			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
 			context.Get<StorePopupCloseSignal>().Dispatch();
 			EngineHost.RunFrames(1);

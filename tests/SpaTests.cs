@@ -307,9 +307,9 @@ namespace Zenmenia.Tests
 			Assert.Equal(300, ctx.Get<GameData>().SPAScore);
 		}
 
-		// A drag beside her turns the stooge, except while a drop tool sits on her face.
+		// A drag beside her turns the stooge, half a degree a pixel once the drag has started, except while a drop tool sits on her face.
 		[Theory]
-		[InlineData(false, 50f)]
+		[InlineData(false, 40f)]
 		[InlineData(true, 0f)]
 		public void DraggingBesideTheStoogeTurnsHer(bool toolOnFace, float turned)
 		{
@@ -317,10 +317,8 @@ namespace Zenmenia.Tests
 			ctx.Get<GameData>().spaDropItemInUse = toolOnFace;
 			Transform stooge = EngineHost.FindByPath("Stooge_0_Parent/Stooge_0").transform;
 			float before = stooge.eulerAngles.y;
-			DragGestureSignal drag = ctx.Get<DragGestureSignal>();
-			drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = new Vector2(5f, 5f) });
-			drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = new Vector2(-95f, 5f), DeltaMove = new Vector2(-100f, 0f) });
-			drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = new Vector2(-95f, 5f) });
+			EngineHost.Drag(null, new Vector2(900f, 400f), new Vector2(800f, 400f), 10);
+			EngineHost.RunFrames(2);
 			Assert.Equal(turned, (stooge.eulerAngles.y - before + 540f) % 360f - 180f, 2);
 		}
 
