@@ -164,6 +164,7 @@ public static class Program
 		"Spa/Canvas/Plate/StripB/Strip GameSpaDropPaintItemView targetCategoryType=Spa_Nosestrip",
 		"Spa/Canvas/Plate/Spa_Steam GameSpaDragItemView targetCategoryType=Spa_Steam",
 		"Spa/Canvas/Plate/Spa_Perfume GameSpaDragItemView targetCategoryType=Spa_Perfume",
+		"Spa/Canvas/NextButton TallenorNameButtonView selfButtonName=NextButton",
 		// The scenes that can be locked: the lock mask, a full-screen image over the rest of the scene (so these lines come last),
 		// and the mini store that its tap opens, whose close clears it.
 		"UIPrefabs/MiniStorePrefab GameMiniStoreManager",
@@ -177,6 +178,10 @@ public static class Program
 		"PhotoStudio/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
 		"PhotoStudio/LockMask Image",
 		"PhotoStudio/LockMask GameSceneLockMaskView",
+		// Above the mask, the button that leaves each of these scenes for the map.
+		"Spa/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
+		"Party/HomeButton TallenorNameButtonView selfButtonName=PartyBackToMap",
+		"PhotoStudio/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 	};
 
 	static bool Run(string[] w)

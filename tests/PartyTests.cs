@@ -166,7 +166,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = EnterParty();
 			ctx.Get<GameData>().alreadyFinishedCategoryList.Add("party_sofa");
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyBackToMap");
+			EngineHost.Tap(EngineHost.FindByPath("Party/HomeButton"));
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			GameRecordStateModel tRecord = ctx.Get<GameRecordStateModel>();
@@ -201,7 +201,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = EnterParty();
 			StartDance(ctx);
 			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyBackToMap");
+			EngineHost.Tap(EngineHost.FindByPath("Party/HomeButton"));
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.True(Hair(Girl("MainCharacter")).activeSelf);

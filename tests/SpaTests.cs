@@ -322,14 +322,14 @@ namespace Zenmenia.Tests
 			Assert.Equal(turned, (stooge.eulerAngles.y - before + 540f) % 360f - 180f, 2);
 		}
 
-		// Home goes back to the map, Next on to the dress scene.
+		// Home, above the lock mask of an unpaid spa, goes back to the map; Next, in a bought spa, on to the dress scene.
 		[Theory]
-		[InlineData("HomeButton", "Map", EnteySceneClickType.From_Other)]
-		[InlineData("NextButton", "Dressup", EnteySceneClickType.From_Done_Click)]
-		public void NameButtonsLeaveTheSpa(string button, string scene, EnteySceneClickType click)
+		[InlineData("Spa/HomeButton", false, "Map", EnteySceneClickType.From_Other)]
+		[InlineData("Spa/Canvas/NextButton", true, "Dressup", EnteySceneClickType.From_Done_Click)]
+		public void NameButtonsLeaveTheSpa(string button, bool bought, string scene, EnteySceneClickType click)
 		{
-			GameContext ctx = OpenSpa();
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch(button);
+			GameContext ctx = OpenSpa(bought);
+			EngineHost.Tap(EngineHost.FindByPath(button));
 			EngineHost.RunSeconds(5f);
 			Assert.Equal(scene, EngineHost.CurrentScene);
 			Assert.Equal(click, ctx.Get<GameData>().ClickEnteySceneType);
