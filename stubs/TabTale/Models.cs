@@ -180,15 +180,11 @@ namespace TabTale
 
 	public class GameElementData
 	{
-		public GameElementType type;
 		public string key;
-		public int value;
 
 		public GameElementData(GameElementType type, string key, int value = 0)
 		{
-			this.type = type;
 			this.key = key;
-			this.value = value;
 		}
 	}
 

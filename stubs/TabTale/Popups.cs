@@ -6,16 +6,14 @@ namespace TabTale
 {
 	public enum IModalMaskType { Masked, NonMasked }
 
-	// Which pop-up to open: a prefab path under Resources, and whether a mask covers what is behind it.
+	// Which pop-up to open: a prefab path under Resources.
 	public class AppModalHandle
 	{
 		public string path;
-		public IModalMaskType maskType;
 
 		public AppModalHandle(string path, IModalMaskType maskType = IModalMaskType.Masked)
 		{
 			this.path = path;
-			this.maskType = maskType;
 		}
 	}
 
@@ -28,7 +26,6 @@ namespace TabTale
 	public class AppModalView : MonoBehaviour
 	{
 		internal ModalityManager manager;
-		internal AppModalHandle handle;
 
 		public void Close()
 		{
@@ -67,7 +64,6 @@ namespace TabTale
 			AppModalView view = go.GetComponent<AppModalView>();
 			if (view == null) view = go.AddComponent<AppModalView>();
 			view.manager = this;
-			view.handle = handle;
 			_open.Add(view);
 		}
 

@@ -135,12 +135,11 @@ namespace TabTale
 	{
 		class EnumerableTask : ITask
 		{
-			public Func<IEnumerator> action;
 		}
 
 		public ITask FromEnumerableAction(Func<IEnumerator> action)
 		{
-			return new EnumerableTask { action = action };
+			return new EnumerableTask();
 		}
 	}
 
@@ -188,7 +187,6 @@ namespace TabTale.Analytics
 	{
 		public string name;
 		public Dictionary<string, object> parameters;
-		public bool timed;
 		public bool isEnd;
 	}
 
@@ -199,7 +197,7 @@ namespace TabTale.Analytics
 
 		public void LogEvent(string name, Dictionary<string, object> parameters, bool timed)
 		{
-			Events.Add(new AnalyticsEvent { name = name, parameters = parameters, timed = timed });
+			Events.Add(new AnalyticsEvent { name = name, parameters = parameters });
 		}
 
 		public void EndLogEvent(string name, Dictionary<string, object> parameters)

@@ -64,10 +64,5 @@ namespace TabTale
 		{
 			return Of(_loops, layer).Concat(Of(_shots, layer)).ToList();
 		}
-
-		public bool IsPlaying(string sound)
-		{
-			return _loops.Values.Any(l => l.Contains(sound)) || _shots.Values.Any(l => l.Contains(sound));
-		}
 	}
 }

@@ -25,25 +25,18 @@ namespace UnityEngine
 		public int fullPathHash { get { return mName == null ? 0 : Animator.StringToHash("Base Layer." + mName); } }
 	}
 
-	// What a controller asset holds: states (length, loop, tag, the state it leaves to when done) and parameter transitions.
+	// What a controller asset holds: states (length, loop, tag, the state it leaves to when done).
 	// A blank controller has none: any state played runs for the default length and then holds its last frame.
 	public class RuntimeAnimatorController : Object
 	{
 		internal class State { public string name, tag, exitTo; public float length; public bool loop; }
-		internal class Transition { public string from, to, param; public float value; }
 		internal Dictionary<string, State> mStates = new Dictionary<string, State>();
-		internal List<Transition> mTransitions = new List<Transition>();
 		public string defaultState;
 
 		public void AddState(string name, float length, bool loop, string tag, string exitTo)
 		{
 			mStates[name] = new State { name = name, length = length, loop = loop, tag = tag, exitTo = exitTo };
 			if (defaultState == null) defaultState = name;
-		}
-		// from null = any state; taken when the parameter equals value (a bool true is 1).
-		public void AddTransition(string from, string to, string parameter, float value)
-		{
-			mTransitions.Add(new Transition { from = from, to = to, param = parameter, value = value });
 		}
 		internal State Get(string name)
 		{
@@ -59,7 +52,6 @@ namespace UnityEngine
 		RuntimeAnimatorController mCtrl;
 		RuntimeAnimatorController.State mState;
 		float mTime, mLast;
-		Dictionary<string, float> mParams = new Dictionary<string, float>();
 		public float speed = 1f;
 
 		internal static int StringToHash(string s)
@@ -75,36 +67,27 @@ namespace UnityEngine
 			set
 			{
 				if (value == mCtrl) return;
-				mCtrl = value; mParams.Clear();
+				mCtrl = value;
 				Enter(value == null ? null : value.Get(value.defaultState), 0f);
 			}
 		}
 
 		void Enter(RuntimeAnimatorController.State s, float t) { mState = s; mTime = t; mLast = Time.time; }
 
-		// Brings the state up to the current time: time runs while enabled, finished states leave, parameter transitions fire.
+		// Brings the state up to the current time: time runs while enabled, finished states leave.
 		void Step()
 		{
 			float dt = (Time.time - mLast) * speed;
 			mLast = Time.time;
 			if (mState == null) return;
 			if (enabled && gameObject != null && gameObject.activeInHierarchy && dt > 0 && mState.length > 0) mTime += dt / mState.length;
-			for (int guard = 0; guard < 16; guard++)
+			for (int guard = 0; guard < 16 && !mState.loop && mTime >= 1f && mState.exitTo != null; guard++)
 			{
-				if (!mState.loop && mTime >= 1f && mState.exitTo != null)
-				{
-					float over = (mTime - 1f) * mState.length;
-					RuntimeAnimatorController.State n = mCtrl.Get(mState.exitTo);
-					Enter(n, n.length > 0 ? over / n.length : 0f);
-					continue;
-				}
-				RuntimeAnimatorController.Transition tr = mCtrl.mTransitions.Find(x => (x.from == null || x.from == mState.name) && x.to != mState.name && Param(x.param) == x.value);
-				if (tr == null) break;
-				Enter(mCtrl.Get(tr.to), 0f);
+				float over = (mTime - 1f) * mState.length;
+				RuntimeAnimatorController.State n = mCtrl.Get(mState.exitTo);
+				Enter(n, n.length > 0 ? over / n.length : 0f);
 			}
 		}
-
-		float Param(string n) { float v; return mParams.TryGetValue(n, out v) ? v : 0f; }
 
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
@@ -113,7 +96,7 @@ namespace UnityEngine
 			Enter(mCtrl.Get(stateName), Math.Max(normalizedTime, 0f));
 		}
 
-		public void SetFloat(string name, float value) { Step(); mParams[name] = value; Step(); }
+		public void SetFloat(string name, float value) { Step(); }
 		public void SetInteger(string name, int value) { SetFloat(name, value); }
 		public void SetBool(string name, bool value) { SetFloat(name, value ? 1f : 0f); }
 
@@ -144,7 +127,6 @@ namespace UnityEngine
 		public AnimationClip clip
 		{
 			get { if (mClip == null) mClip = new AnimationClip { name = gameObject != null ? gameObject.name : "clip" }; return mClip; }
-			set { mClip = value; }
 		}
 		public bool Play() { return Play(clip.name); }
 		public bool Play(string name)
@@ -154,7 +136,5 @@ namespace UnityEngine
 			return true;
 		}
 		public bool isPlaying { get { return mPlaying != null && Time.time < mEnd; } }
-		public bool IsPlaying(string name) { return isPlaying && mPlaying == name; }
-		public void Stop() { mPlaying = null; }
 	}
 }

@@ -6,15 +6,14 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WP8Player = 20 }
 	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, Russian = 30, Unknown = 42 }
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, Small = 2 }
+	public enum ScreenOrientation { Unknown = 0, LandscapeLeft = 3, LandscapeRight = 4 }
+	public enum AndroidActivityIndicatorStyle { Large = 0, Small = 2 }
 	public enum KeyCode { None = 0, E = 101, R = 114, T = 116, W = 119 }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.Language; } }
-		public static string persistentDataPath { get { return Folder("persistent"); } }
 		public static string temporaryCachePath { get { return Folder("cache"); } }
 		public static string dataPath { get { return Folder("data"); } }
 		public static string streamingAssetsPath { get { return Folder("streaming"); } }
@@ -32,13 +31,11 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)EngineHost.sTime; } }
 		public static float deltaTime { get { return EngineHost.FrameStep; } }
-		public static int frameCount { get { return EngineHost.sFrame; } }
 	}
 
 	public static class Debug
 	{
 		static readonly bool sQuiet = Environment.GetEnvironmentVariable("ZENMENIA_QUIET") == "1";
-		public static void Log(object message) { if (!sQuiet) Console.Error.WriteLine(message); }
 		public static void LogWarning(object message) { if (!sQuiet) Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
@@ -93,10 +90,8 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		internal static AndroidActivityIndicatorStyle sStyle = AndroidActivityIndicatorStyle.DontShow;
-		internal static bool sIndicator;
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { sStyle = style; }
-		public static void StartActivityIndicator() { sIndicator = sStyle != AndroidActivityIndicatorStyle.DontShow; }
-		public static void StopActivityIndicator() { sIndicator = false; }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
 	}
 }

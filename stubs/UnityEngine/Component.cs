@@ -14,7 +14,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return mGo.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return mGo.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return mGo.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGo.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return mGo.GetComponentInParent<T>(); }
 	}
 }

@@ -66,9 +66,6 @@ namespace UnityEngine
 		{
 			PointerEventData e = new PointerEventData(EventSystem.current);
 			e.position = e.pressPosition = pos;
-			RaycastResult r = new RaycastResult();
-			r.gameObject = go;
-			e.pointerCurrentRaycast = r;
 			e.eligibleForClick = true;
 			e.pointerEnter = go;
 			Input.SetPointer(pos, true);

@@ -227,7 +227,6 @@ namespace UnityEngine
 			if ((object)m != null) { m.StopAllCoroutines(); m.CancelInvoke(); }
 		}
 
-		public static void SendApplicationFocus(bool focus) { foreach (Component c in Live()) if (Runs(c)) Send(c, "OnApplicationFocus", focus); }
 		public static void SendApplicationQuit() { foreach (Component c in Live()) if (Runs(c)) Send(c, "OnApplicationQuit"); }
 
 		public static void Reset()

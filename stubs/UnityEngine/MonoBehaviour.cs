@@ -31,14 +31,11 @@ namespace UnityEngine
 			return r is IEnumerator ? Coroutine.Start(this, (IEnumerator)r, methodName) : null;
 		}
 		public void StopCoroutine(string methodName) { Coroutine.StopWhere(c => c.mOwner == this && c.mMethod == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutine.StopWhere(c => c.mOwner == this && c.mRoutine == routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines() { Coroutine.StopWhere(c => c.mOwner == this); }
 
 		public void Invoke(string methodName, float time) { EngineHost.sInvokes.Add(new EngineHost.Call { owner = this, method = methodName, due = Time.time + time }); }
 		public void CancelInvoke() { EngineHost.sInvokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { EngineHost.sInvokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return EngineHost.sInvokes.Exists(i => i.owner == this && i.method == methodName); }
 	}
 
 	public class YieldInstruction { }

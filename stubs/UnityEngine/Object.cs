@@ -39,7 +39,6 @@ namespace UnityEngine
 			if (t <= 0f) obj.mDestroyQueued = true;
 			EngineHost.QueueDestroy(obj, Time.time + Math.Max(t, 0f));
 		}
-		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject g = obj as GameObject;

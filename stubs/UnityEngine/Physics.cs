@@ -9,7 +9,7 @@ namespace UnityEngine
 		Vector3 mOrigin, mDir;
 		public Ray(Vector3 origin, Vector3 direction) { mOrigin = origin; mDir = direction.normalized; }
 		public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
-		public Vector3 direction { get { return mDir; } set { mDir = value.normalized; } }
+		public Vector3 direction { get { return mDir; } }
 		public Vector3 GetPoint(float distance) { return mOrigin + mDir * distance; }
 	}
 
@@ -115,7 +115,6 @@ namespace UnityEngine
 		const int DefaultRaycastLayers = ~4;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
 		// Nearest hit among live, enabled colliders on the masked layers.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)

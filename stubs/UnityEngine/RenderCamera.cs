@@ -7,7 +7,7 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		static List<Camera> sAll = new List<Camera>();
-		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f, depth;
 		public bool orthographic;
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;

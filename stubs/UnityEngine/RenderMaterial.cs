@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material[] mShared = new Material[0];
 		bool mOwn;
 
@@ -96,7 +95,6 @@ namespace UnityEngine
 		public bool HasProperty(string n) { return mProps.ContainsKey(n); }
 		public void SetColor(string n, Color c) { mProps[n] = c; }
 		Color GetColor(string n) { object o; return mProps.TryGetValue(n, out o) && o is Color ? (Color)o : Color.white; }
-		public void SetFloat(string n, float f) { mProps[n] = f; }
 		public void SetTexture(string n, Texture t) { mProps[n] = t; }
 		public Texture GetTexture(string n) { object o; return mProps.TryGetValue(n, out o) ? o as Texture : null; }
 	}

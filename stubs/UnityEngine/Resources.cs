@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources, AssetBundle, WWW, ScriptableObject and PlayerPrefs (engine not on this machine): assets that are not here come back blank.
+// Stand-in for Unity's Resources, AssetBundle, WWW and ScriptableObject (engine not on this machine): assets that are not here come back blank.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,8 +24,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
 		internal static void Clear() { sCache.Clear(); }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null) return null;
@@ -174,62 +172,5 @@ namespace UnityEngine
 			}
 		}
 		public void Dispose() { }
-	}
-
-	// Kept in <DataFolder>/playerprefs.txt, one "kind<TAB>key<TAB>value" line each, written on every change.
-	public static class PlayerPrefs
-	{
-		static Dictionary<string, object> sPrefs;
-		static string sFile;
-
-		static Dictionary<string, object> Prefs
-		{
-			get
-			{
-				string f = Path.Combine(EngineHost.DataFolder, "playerprefs.txt");
-				if (sPrefs != null && f == sFile) return sPrefs;
-				sFile = f;
-				sPrefs = new Dictionary<string, object>();
-				if (File.Exists(f))
-					foreach (string line in File.ReadAllLines(f))
-					{
-						string[] p = line.Split('\t');
-						if (p.Length != 3) continue;
-						string k = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-						if (p[0] == "i") sPrefs[k] = int.Parse(v);
-						else if (p[0] == "f") sPrefs[k] = float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-						else sPrefs[k] = v;
-					}
-				return sPrefs;
-			}
-		}
-
-		static void Set(string key, object value) { Prefs[key] = value; Save(); }
-		static T Get<T>(string key, T def) { object o; return Prefs.TryGetValue(key, out o) && o is T ? (T)o : def; }
-
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static int GetInt(string key) { return Get(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static string GetString(string key) { return Get(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-
-		public static void Save()
-		{
-			StringBuilder sb = new StringBuilder();
-			foreach (var kv in Prefs)
-			{
-				string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float ? ((float)kv.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
-				sb.Append(kind).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(v)).Append('\n');
-			}
-			Directory.CreateDirectory(EngineHost.DataFolder);
-			File.WriteAllText(sFile, sb.ToString());
-		}
 	}
 }

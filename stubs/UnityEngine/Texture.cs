@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public class Texture : Object
 	{
@@ -39,19 +39,7 @@ namespace UnityEngine
 			if (px.Length != mPx.Length) throw new ArgumentException("SetPixels32: wrong pixel count");
 			Array.Copy(px, mPx, px.Length);
 		}
-		public Color[] GetPixels()
-		{
-			Color[] r = new Color[mPx.Length];
-			for (int i = 0; i < r.Length; i++) r[i] = mPx[i];
-			return r;
-		}
-		public void SetPixels(Color[] px)
-		{
-			if (px.Length != mPx.Length) throw new ArgumentException("SetPixels: wrong pixel count");
-			for (int i = 0; i < px.Length; i++) mPx[i] = px[i];
-		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		// Copies from RenderTexture.active (the screen when none: blank).
 		public void ReadPixels(Rect src, int dx, int dy)
@@ -109,12 +97,11 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Sprite() { }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
+			return new Sprite { rect = rect, name = texture != null ? texture.name : "" };
 		}
 	}
 

@@ -34,7 +34,7 @@ namespace UnityEngine
 			get { return mParent == null ? mLocalRot : mParent.rotation * mLocalRot; }
 			set { mLocalRot = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		internal Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -121,7 +121,6 @@ namespace UnityEngine
 
 		public Vector2 anchorMin { get { return mAnchorMin; } set { Vector2 a = anchoredPosition; mAnchorMin = value; anchoredPosition = a; } }
 		public Vector2 anchorMax { get { return mAnchorMax; } set { Vector2 a = anchoredPosition; mAnchorMax = value; anchoredPosition = a; } }
-		public Vector2 pivot { get { return mPivot; } set { mPivot = value; } }
 		public Vector2 sizeDelta { get { return mSize; } set { mSize = value; } }
 
 		Rect ParentRect

@@ -23,9 +23,6 @@ namespace strange.extensions.command.impl
 			retain = false;
 			if (binder != null) binder.Done(this);
 		}
-
-		// Gives up: the command is released.
-		public void Fail() { Release(); }
 	}
 
 	public class CommandBinding

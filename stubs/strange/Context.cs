@@ -11,7 +11,6 @@ namespace strange.extensions.context.api
 	public interface IContext
 	{
 		IContext Start();
-		void Launch();
 		void AddView(object view);
 		void RemoveView(object view);
 		void OnRemove();

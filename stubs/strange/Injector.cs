@@ -18,7 +18,6 @@ namespace strange.extensions.injector.api
 		InjectionBinding Bind<T>();
 		InjectionBinding Bind(Type key);
 		T GetInstance<T>();
-		object GetInstance(Type key);
 	}
 
 	public class InjectionException : Exception
@@ -33,7 +32,7 @@ namespace strange.extensions.injector.impl
 
 	public class InjectionBinding
 	{
-		internal Type key, type;
+		internal Type type;
 		internal object value;
 		internal bool hasValue, singleton, injected;
 
@@ -73,7 +72,7 @@ namespace strange.extensions.injector.impl
 		public InjectionBinding Bind(Type key)
 		{
 			InjectionBinding b;
-			if (!bindings.TryGetValue(key, out b)) bindings[key] = b = new InjectionBinding { key = key };
+			if (!bindings.TryGetValue(key, out b)) bindings[key] = b = new InjectionBinding();
 			return b;
 		}
 

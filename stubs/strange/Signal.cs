@@ -16,7 +16,7 @@ namespace strange.extensions.signal.impl
 
 	public class BaseSignal : IBaseSignal
 	{
-		protected class Entry { public Delegate d; public bool once, dead; }
+		protected class Entry { public Delegate d; public bool dead; }
 		readonly List<Entry> entries = new List<Entry>();
 		Type[] types;
 		// Set by the command binder: called after the listeners with the dispatch's arguments.
@@ -31,12 +31,12 @@ namespace strange.extensions.signal.impl
 			return types = Type.EmptyTypes;
 		}
 
-		protected void Add(Delegate d, bool once)
+		protected void Add(Delegate d)
 		{
 			if (d == null) return;
 			foreach (Entry e in entries)
-				if (!e.dead && e.once == once && e.d.Equals(d)) return;
-			entries.Add(new Entry { d = d, once = once });
+				if (!e.dead && e.d.Equals(d)) return;
+			entries.Add(new Entry { d = d });
 		}
 
 		protected void Remove(Delegate d)
@@ -48,13 +48,6 @@ namespace strange.extensions.signal.impl
 		// Listeners of this dispatch: those added during it wait for the next one, those removed during it are skipped.
 		protected Entry[] Snapshot() { return entries.ToArray(); }
 
-		protected bool Take(Entry e)
-		{
-			if (e.dead) return false;
-			if (e.once) { e.dead = true; entries.Remove(e); }
-			return true;
-		}
-
 		protected void Finish(object[] args)
 		{
 			if (baseListener != null) baseListener(this, args);
@@ -63,60 +56,51 @@ namespace strange.extensions.signal.impl
 
 	public class Signal : BaseSignal
 	{
-		public void AddListener(Action l) { Add(l, false); }
-		public void AddOnce(Action l) { Add(l, true); }
+		public void AddListener(Action l) { Add(l); }
 		public void RemoveListener(Action l) { Remove(l); }
 		public void Dispatch()
 		{
-			foreach (Entry e in Snapshot()) if (Take(e)) ((Action)e.d)();
+			foreach (Entry e in Snapshot()) if (!e.dead) ((Action)e.d)();
 			Finish(new object[0]);
 		}
 	}
 
 	public class Signal<T> : BaseSignal
 	{
-		public void AddListener(Action<T> l) { Add(l, false); }
-		public void AddOnce(Action<T> l) { Add(l, true); }
+		public void AddListener(Action<T> l) { Add(l); }
 		public void RemoveListener(Action<T> l) { Remove(l); }
 		public void Dispatch(T a)
 		{
-			foreach (Entry e in Snapshot()) if (Take(e)) ((Action<T>)e.d)(a);
+			foreach (Entry e in Snapshot()) if (!e.dead) ((Action<T>)e.d)(a);
 			Finish(new object[] { a });
 		}
 	}
 
 	public class Signal<T, U> : BaseSignal
 	{
-		public void AddListener(Action<T, U> l) { Add(l, false); }
-		public void AddOnce(Action<T, U> l) { Add(l, true); }
+		public void AddListener(Action<T, U> l) { Add(l); }
 		public void RemoveListener(Action<T, U> l) { Remove(l); }
 		public void Dispatch(T a, U b)
 		{
-			foreach (Entry e in Snapshot()) if (Take(e)) ((Action<T, U>)e.d)(a, b);
+			foreach (Entry e in Snapshot()) if (!e.dead) ((Action<T, U>)e.d)(a, b);
 			Finish(new object[] { a, b });
 		}
 	}
 
 	public class Signal<T, U, V> : BaseSignal
 	{
-		public void AddListener(Action<T, U, V> l) { Add(l, false); }
-		public void AddOnce(Action<T, U, V> l) { Add(l, true); }
-		public void RemoveListener(Action<T, U, V> l) { Remove(l); }
 		public void Dispatch(T a, U b, V c)
 		{
-			foreach (Entry e in Snapshot()) if (Take(e)) ((Action<T, U, V>)e.d)(a, b, c);
+			foreach (Entry e in Snapshot()) if (!e.dead) ((Action<T, U, V>)e.d)(a, b, c);
 			Finish(new object[] { a, b, c });
 		}
 	}
 
 	public class Signal<T, U, V, W> : BaseSignal
 	{
-		public void AddListener(Action<T, U, V, W> l) { Add(l, false); }
-		public void AddOnce(Action<T, U, V, W> l) { Add(l, true); }
-		public void RemoveListener(Action<T, U, V, W> l) { Remove(l); }
 		public void Dispatch(T a, U b, V c, W d)
 		{
-			foreach (Entry e in Snapshot()) if (Take(e)) ((Action<T, U, V, W>)e.d)(a, b, c, d);
+			foreach (Entry e in Snapshot()) if (!e.dead) ((Action<T, U, V, W>)e.d)(a, b, c, d);
 			Finish(new object[] { a, b, c, d });
 		}
 	}

@@ -43,16 +43,10 @@ namespace UnityEngine.EventSystems
 		public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
-	public struct RaycastResult
-	{
-		public GameObject gameObject;
-	}
-
 	public class PointerEventData : BaseEventData
 	{
 		public Vector2 position, delta, pressPosition;
 		public GameObject pointerEnter, pointerPress, pointerDrag;
-		public RaycastResult pointerCurrentRaycast;
 		public bool dragging, eligibleForClick;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
