@@ -124,7 +124,9 @@ public static class Program
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 CoverView mCoverIndex=TallenorBook_ID mPopupView=",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 Button onClick=CoverView.CoverClicked",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Confirm Button onClick=GameCoverShootCoverPopupView.OnConfirmClicked",
-		// Party: the dance's girl pickers.
+		// Party: the dance's girl pickers; the spider and mouse effects, whose animation the girls' fright lasts.
+		"Show/party_effect_spider Animation",
+		"Show/party_effect_mouse Animation",
 		"Party/Canvas/PartyCharacater1 GamePartyCharacterToggleView",
 		"Party/Canvas/PartyCharacater2 GamePartyCharacterToggleView",
 		"Party/Canvas/PartyCharacater3 GamePartyCharacterToggleView",

@@ -15,7 +15,6 @@ namespace Zenmenia.Tests
 			{
 				GameObject tPart = new GameObject(tName);
 				tPart.AddComponent<SkinnedMeshRenderer>().sharedMaterial = tShared;
-				tPart.AddComponent<MegaMorph>();
 				tPart.transform.SetParent(tCharacter.mCharacterTrans);
 			}
 			EngineHost.RunFrames(1);
@@ -33,7 +32,9 @@ namespace Zenmenia.Tests
 		public void MorphSignalSetsTheChannelOfTheMatchingFacePart()
 		{
 			GameContext ctx = GameHost.Start();
-			GameCharacterController tCharacter = CharacterWith(ctx, "model_basic_001_head_001", "makeup_eyecolor_item_001");
+			// The main character as her bundles give her: the head and the eye colour each hold a morph.
+			GameCharacterController tCharacter = ctx.Get<GamePlayerDressController>().CreateMainCharacter(true);
+			EngineHost.RunSeconds(2f);
 			ctx.Get<GameMegaMorphSignal>().Dispatch(tCharacter, RoleMegaTypes.Eye, 2, 75f);
 			Assert.Equal(75f, Part(tCharacter, "makeup_eyecolor_item_001").GetComponent<MegaMorph>().GetPercent(2));
 			Assert.Equal(0f, Part(tCharacter, "model_basic_001_head_001").GetComponent<MegaMorph>().GetPercent(2));

@@ -211,7 +211,6 @@ namespace Zenmenia.Tests
 		public void SpiderScaresTheIdleGirlsAndHidesTheEffectButtonsUntilItGoes()
 		{
 			GameContext ctx = EnterParty();
-			((GameObject)Resources.Load("Show/party_effect_spider", typeof(GameObject))).AddComponent<Animation>();
 			StartDance(ctx);
 			List<bool> tButtons = new List<bool>();
 			ctx.Get<GameData>().showPlayDanceEffectUISignal.AddListener(tButtons.Add);

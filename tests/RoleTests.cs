@@ -13,14 +13,12 @@ namespace Zenmenia.Tests
 			int finished = 0;
 			context.Get<GameDesignCharacterFinishedSignal>().AddListener(() => finished++);
 			GameCharacterController doll = context.Get<GamePlayerDressController>().CreateNewCharaterTrans("Stooge_1", DressPersonType.tallenor, 0);
-			GameObject face = new GameObject("model_basic_001_head_001");
-			face.transform.SetParent(doll.mCharacterTrans);
-			MegaMorph morph = face.AddComponent<MegaMorph>();
 
 			context.Get<GameRoleSignal>().Dispatch(GameCharacterTypes.Kelly, doll, false);
 			EngineHost.RunSeconds(3f);
 			Assert.True(doll.IsAllClothReady);
 			Assert.Equal("model_dressup_001_hair_001_01", doll.GetDressupStatusRef(AssetCategoryType.Dressup_Hair).targetAssetId);
+			MegaMorph morph = System.Array.Find(doll.mCharacterTrans.GetComponentsInChildren<MegaMorph>(), m => m.name == "model_basic_001_head_001");
 			Assert.Equal(100f, morph.GetPercent(1));
 			Assert.Equal(0, finished);
 
