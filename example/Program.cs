@@ -186,6 +186,9 @@ public static class Program
 		"PhotoStudio/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 	};
 
+	// The table's lines in words, split once.
+	static readonly string[][] sTable = Array.ConvertAll(Content, Words);
+
 	static bool Run(string[] w)
 	{
 		switch (w[0])
@@ -266,9 +269,8 @@ public static class Program
 	// Applies the table's lines under a scene or prefab as it loads.
 	static void ApplyContent(string key, GameObject content)
 	{
-		foreach (string line in Content)
+		foreach (string[] w in sTable)
 		{
-			string[] w = Words(line);
 			string[] p = w[0].Split('/'), k = key.Split('/');
 			bool under = p.Length >= k.Length;
 			for (int i = 0; i < k.Length && under; i++) under = Regex.IsMatch(k[i], "^" + Regex.Escape(p[i]).Replace("\\*", ".*") + "$");
@@ -354,12 +356,17 @@ public static class Program
 		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
+	static readonly Dictionary<string, Type> sTypes = new Dictionary<string, Type>();
+
+	// A component type by its name, looked up once.
 	static Type FindType(string name)
 	{
+		Type found;
+		if (sTypes.TryGetValue(name, out found)) return found;
 		foreach (Assembly a in new[] { typeof(GameRoot).Assembly, typeof(GameObject).Assembly, typeof(MegaMorph).Assembly })
 			foreach (Type t in a.GetTypes())
-				if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return t;
-		return null;
+				if (found == null && (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) found = t;
+		return sTypes[name] = found;
 	}
 
 	static void Show(Transform t, int depth, StringBuilder sb)

@@ -10,7 +10,8 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		ParticleCollisionEvent[] mCollisions = new ParticleCollisionEvent[0];
+		static readonly ParticleCollisionEvent[] sNone = new ParticleCollisionEvent[0];
+		ParticleCollisionEvent[] mCollisions = sNone;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
@@ -27,7 +28,7 @@ namespace UnityEngine
 		void Update()
 		{
 			RaycastHit hit;
-			mCollisions = new ParticleCollisionEvent[0];
+			mCollisions = sNone;
 			if (!isPlaying || !Physics.Raycast(new Ray(transform.position, transform.rotation * Vector3.forward), out hit)) return;
 			mCollisions = new ParticleCollisionEvent[] { new ParticleCollisionEvent { intersection = hit.point } };
 			foreach (Component c in gameObject.GetComponents<Component>()) EngineHost.Send(c, "OnParticleCollision", hit.collider.gameObject);
