@@ -261,5 +261,13 @@ namespace Zenmenia.Tests
 			Assert.Single(result.targetTempBones);
 			Assert.Empty(ctx.Get<GamePlayerDressController>().GetListDownloadIds);
 		}
+
+		[Fact]
+		public void ATabTappedBeforeAnyPickListsItsItems()
+		{
+			EnterDressup();
+			Tap(Tabs + "Dressup_Hair", 1f);
+			Assert.Equal(9, Children("Gride_CategoryItems").Length);
+		}
 	}
 }

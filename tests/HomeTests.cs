@@ -135,5 +135,21 @@ namespace Zenmenia.Tests
 			ctx.Go(GameSceneID.Map);
 			Assert.Same(tHeads[3].sprite, tHead.overrideSprite);
 		}
+
+		// A pick after a visit to the dress-up scene moves on with the new girl.
+		[Fact]
+		public void APickAfterDressupMovesOnWithTheNewGirl()
+		{
+			GameContext ctx = EnterHome();
+			TapGirl(GameCharacterTypes.Kelly);
+			EngineHost.RunSeconds(5f);
+			ctx.Go(GameSceneID.Dress);
+			ctx.Go(GameSceneID.Map);
+			ctx.Go(GameSceneID.Home, 10f);
+			TapGirl(GameCharacterTypes.Regina);
+			EngineHost.RunSeconds(5f);
+			Assert.Equal("Map", EngineHost.CurrentScene);
+			Assert.Equal(GameCharacterTypes.Regina, ctx.Get<GameData>().curRole);
+		}
 	}
 }

@@ -375,10 +375,10 @@ namespace TabTale.Zenmenia
             characterAnimators = new Animator[4];
             characterControllers = new GameCharacterController[4];
             GameCharacterTypes[] pAllCharacterTypes = { GameCharacterTypes.Ada, GameCharacterTypes.Bella, GameCharacterTypes.Kelly, GameCharacterTypes.Regina };
-            // If recordRole matches none of the four types, the index keeps its previous value.
+            // If recordCharacterType matches none of the four types, the index keeps its previous value.
             for (int i = 0; i < pAllCharacterTypes.Length; i++)
             {
-                if (pAllCharacterTypes[i] == gameData.recordRole)
+                if (pAllCharacterTypes[i] == recordCharacterType)
                 {
                     curCharacterIndex = i;
                     break;
@@ -389,6 +389,7 @@ namespace TabTale.Zenmenia
             characterControllers[curCharacterIndex] = dressController.CreateMainCharacter(true);
             mRecordScale = dressController.mCharacterTrans.localScale;
             dressController.mCharacterTrans.localScale = Vector3.one;
+            mSceneRootTrans = dressController.mCharacterRootTrans;
             dressController.mCharacterRootTrans.localPosition = Vector3.zero;
             characterControllers[curCharacterIndex].MakeCharacterFaceToCamera(mMainCamera.transform);
 
@@ -444,7 +445,7 @@ namespace TabTale.Zenmenia
                 // Update's null check keeps the idle variations off.
                 characterAnimators[i].runtimeAnimatorController = targetAnimatorController;
                 // The entry girl is skipped for the face and skin design.
-                if (pAllCharacterTypes[i] == gameData.recordRole)
+                if (pAllCharacterTypes[i] == recordCharacterType)
                 {
                     continue;
                 }
