@@ -33,7 +33,7 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Coroutine.StopWhere(c => c.mOwner == this && c.mMethod == methodName); }
 		public void StopAllCoroutines() { Coroutine.StopWhere(c => c.mOwner == this); }
 
-		public void Invoke(string methodName, float time) { EngineHost.sInvokes.Add(new EngineHost.Call { owner = this, method = methodName, due = Time.time + time }); }
+		public void Invoke(string methodName, float time) { EngineHost.sInvokes.Add(new EngineHost.Call { owner = this, method = methodName, due = EngineHost.sTime + time }); }
 		public void CancelInvoke() { EngineHost.sInvokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { EngineHost.sInvokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 	}
