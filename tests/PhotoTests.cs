@@ -154,5 +154,25 @@ namespace Zenmenia.Tests
 			Assert.NotEqual(tPlace, EngineHost.FindByPath("CoverShoot/Camera").transform.position);
 			Assert.True((tPlace - new Vector3(0f, 1f, -10f)).magnitude < 0.01f);
 		}
+
+		// Screen gestures under the lock mask of an unpaid studio change nothing; in a bought one a drag hides its tip and a pinch
+		// moves the camera.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ScreenGesturesReachOnlyABoughtStudio(bool pBought)
+		{
+			GameContext ctx = GameHost.Start();
+			if (pBought)
+			{
+				ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photo), 1);
+			}
+			ctx.Go(GameSceneID.PhotoStudio, 8f);
+			Vector3 tCamera = Camera.main.transform.localPosition;
+			EngineHost.Drag(null, new Vector2(300f, 300f), new Vector2(600f, 300f), 10);
+			EngineHost.Pinch(new Vector2(500f, 400f), new Vector2(500f, 400f), 100f, 300f, 10);
+			Assert.Equal(pBought, !EngineHost.FindByPath("PhotoStudio").GetComponent<GamePhotoSceneManager>().oneFingerDragTip.activeSelf);
+			Assert.Equal(pBought, tCamera != Camera.main.transform.localPosition);
+		}
 	}
 }

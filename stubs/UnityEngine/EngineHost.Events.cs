@@ -70,7 +70,7 @@ namespace UnityEngine
 			e.pointerEnter = go;
 			Input.SetPointer(pos, true);
 			sPointed = go;
-			EventSystem.hover = go != null && go.GetComponents<Renderer>().Length == 0 && go.GetComponents<Collider>().Length == 0 ? go : null;
+			EventSystem.hover = go == null ? Cover(null) : go.GetComponents<Renderer>().Length == 0 && go.GetComponents<Collider>().Length == 0 ? go : null;
 			foreach (GameObject g in Chain(go)) Run<IPointerEnterHandler>(g, h => h.OnPointerEnter(e));
 			GameObject pressed = Hierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(e));
 			e.pointerPress = pressed != null ? pressed : Handler<IPointerClickHandler>(go);
@@ -100,7 +100,7 @@ namespace UnityEngine
 		// steps (one frame each), then both lift.
 		public static void Pinch(Vector2 from, Vector2 to, float fromGap, float toGap, int steps)
 		{
-			EventSystem.hover = null;
+			EventSystem.hover = Cover(null);
 			for (int i = 0; i <= steps; i++)
 			{
 				float f = (float)i / Math.Max(steps, 1);
@@ -132,20 +132,21 @@ namespace UnityEngine
 					CanvasGroup cg = c as CanvasGroup;
 					if (cg != null && cg.enabled && !cg.blocksRaycasts) return false;
 				}
-			return !Covered(go);
+			return Cover(go) == null;
 		}
 
 		// The engine gives the pointer to the graphic on top: an enabled image drawn after go (later in the hierarchy, roots in
-		// load order), not under it, and stretched over its whole root (a root stands for a screen-sized canvas) takes it.
-		static bool Covered(GameObject go)
+		// load order; with no go, anywhere), not under it, and stretched over its whole root (a root stands for a screen-sized
+		// canvas) takes it. The image's object, or null.
+		static GameObject Cover(GameObject go)
 		{
 			List<Component> live = Live();
-			for (int i = live.IndexOf(go.transform) + 1; i < live.Count; i++)
+			for (int i = go == null ? 0 : live.IndexOf(go.transform) + 1; i < live.Count; i++)
 			{
 				UI.Image image = live[i] as UI.Image;
-				if (image != null && image.isActiveAndEnabled && !Chain(image.gameObject).Contains(go) && Stretched(image.transform)) return true;
+				if (image != null && image.isActiveAndEnabled && !Chain(image.gameObject).Contains(go) && Stretched(image.transform)) return image.gameObject;
 			}
-			return false;
+			return null;
 		}
 
 		// Under a root, and stretched over its parent (anchors at its corners) at each level up to it.

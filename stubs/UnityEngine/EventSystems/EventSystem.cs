@@ -5,8 +5,9 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : MonoBehaviour
 	{
 		static List<EventSystem> all = new List<EventSystem>();
-		// The UI object under the host's pointer: the last one pressed, as a mouse stays over it after release; null after a press
-		// of the scene (a screen point, or an object with a renderer or collider, which the UI raycasters do not see).
+		// The UI object under the host's pointer: the last one pressed, as a mouse stays over it after release; after a press of a
+		// screen point, the full-screen image over it; else null (the scene, or an object with a renderer or collider, which the UI
+		// raycasters do not see).
 		internal static GameObject hover;
 		public int pixelDragThreshold = 10;
 		static EventSystem() { EngineHost.Resetting += () => hover = null; }
