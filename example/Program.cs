@@ -167,10 +167,16 @@ public static class Program
 		"Spa/Canvas/Plate/Spa_Steam GameSpaDragItemView targetCategoryType=Spa_Steam",
 		"Spa/Canvas/Plate/Spa_Perfume GameSpaDragItemView targetCategoryType=Spa_Perfume",
 		"Spa/Canvas/NextButton TallenorNameButtonView selfButtonName=NextButton",
+		// The store and rate-us pop-ups, each closed by its Close button.
+		"UIPrefabs/NormalStorePrefab StorePopupView",
+		"UIPrefabs/NormalStorePrefab/Close Button onClick=StorePopupView.Close",
+		"UIPrefabs/RateUsPrefab RateUsPopupView",
+		"UIPrefabs/RateUsPrefab/Close Button onClick=RateUsPopupView.Close",
 		// The scenes that can be locked: the lock mask, a full-screen image over the rest of the scene (so these lines come last),
 		// and the mini store that its tap opens, whose close clears it.
 		"UIPrefabs/MiniStorePrefab GameMiniStoreManager",
 		"UIPrefabs/MiniStorePrefab/GoStore GameIdButtonView targetButtonId=GoStore",
+		"UIPrefabs/MiniStorePrefab/Close Button onClick=GameMiniStoreManager.OnCloseBtnClicked",
 		"Spa/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
 		"Spa/LockMask Image",
 		"Spa/LockMask GameSceneLockMaskView",

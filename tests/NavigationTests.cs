@@ -65,6 +65,7 @@ namespace Zenmenia.Tests
 			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
 			Assert.Equal("CoverPage", EngineHost.CurrentScene);
 			Assert.NotEqual(GameSceneID.Store, context.Get<GameData>().currentSceneId);
+			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			context.Go(GameSceneID.Map);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 		}
@@ -82,31 +83,34 @@ namespace Zenmenia.Tests
 			Assert.Equal("Dressup", EngineHost.CurrentScene);
 		}
 
-		// Inside a scene the mini store opens only where the scene is locked (nothing bought); outside one it always opens.
+		// A lock mask's tap opens the mini store only while its scene is locked (a purchase inside leaves the mask up until the
+		// mini store closes); a locked item's tap always opens it.
 		[Theory]
-		[InlineData(GameSceneID.Spa, true, true)]
-		[InlineData(GameSceneID.Nail, true, false)]
-		[InlineData(GameSceneID.Nail, false, true)]
-		public void MiniStoreOpensInLockedScenes(GameSceneID scene, bool isScene, bool opens)
+		[InlineData(GameSceneID.Spa, "Spa/LockMask", false, true)]
+		[InlineData(GameSceneID.Spa, "Spa/LockMask", true, false)]
+		[InlineData(GameSceneID.Dress, "Gride_CategoryItems/model_dressup_001_dress_004_01", false, true)]
+		public void MiniStoreOpensInLockedScenes(GameSceneID scene, string tapped, bool bought, bool opens)
 		{
 			GameContext context = GameHost.Start();
 			context.Go(scene);
-			context.Get<GameShowMiniStoreSignal>().Dispatch(isScene);
+			if (bought)
+			{
+				Own(context, GameProductId.Spa);
+			}
+			EngineHost.Tap(EngineHost.FindByPath(tapped));
 			Assert.Equal(opens ? "MiniStorePrefab(Clone)" : null, TopPopup(context));
 		}
 
 		[Theory]
-		[InlineData(GameProductId.Spa, GameSceneID.Spa)]
-		[InlineData(GameProductId.Party, GameSceneID.Party)]
-		[InlineData(GameProductId.Photo, GameSceneID.PhotoStudio)]
-		[InlineData(GameProductId.Pillow, GameSceneID.Pillow_Fight)]
-		public void BoughtProductUnlocksItsScene(GameProductId product, GameSceneID scene)
+		[InlineData(GameProductId.Spa, GameSceneID.Spa, "Spa/LockMask")]
+		[InlineData(GameProductId.Party, GameSceneID.Party, "Party/LockMask")]
+		[InlineData(GameProductId.Photo, GameSceneID.PhotoStudio, "PhotoStudio/LockMask")]
+		public void BoughtProductUnlocksItsScene(GameProductId product, GameSceneID scene, string mask)
 		{
 			GameContext context = GameHost.Start();
 			Own(context, product);
 			context.Go(scene);
-			context.Get<GameShowMiniStoreSignal>().Dispatch(true);
-			Assert.Null(TopPopup(context));
+			Assert.False(EngineHost.FindByPath(mask).activeSelf);
 		}
 
 		// The map greys each paid scene and updates when the store closes after a purchase.
@@ -121,8 +125,9 @@ namespace Zenmenia.Tests
 			GameMapSceneManager map = EngineHost.FindByPath("Map").GetComponent<GameMapSceneManager>();
 			Func<string, GameObject> grey = name => (GameObject)typeof(GameMapSceneManager).GetField(name).GetValue(map);
 			Assert.True(grey(bought).activeSelf);
+			context.Go(GameSceneID.Store);
 			Own(context, product);
-			context.Get<StorePopupCloseSignal>().Dispatch();
+			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			Assert.False(grey(bought).activeSelf);
 			Assert.True(grey(other).activeSelf);
 		}
@@ -195,6 +200,8 @@ namespace Zenmenia.Tests
 			Assert.False(ads.IsReady(ApplicationLocation.SceneTransitions));
 		}
 
+		// Three scenes after the tutorial bring the map's rate-us pop-up (one that must never show counts as closed at once); a due
+		// invitation waits for its Close.
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
@@ -204,9 +211,19 @@ namespace Zenmenia.Tests
 			((RateUsService)context.Get<IRateUsService>()).NeverShow = neverShow;
 			bool closed = false;
 			context.Get<RateUsCloseSignal>().AddListener(() => closed = true);
-			context.Get<GameShowRateUsSignal>().Dispatch();
+			context.Get<GameRecordStateModel>().teachStepIndex = 2;
+			context.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now;
+			context.Go(GameSceneID.Dress);
+			context.Go(GameSceneID.Nail);
+			context.Go(GameSceneID.MakeUp);
+			context.Go(GameSceneID.Map);
+			GameObject invitation = EngineHost.FindByPath("Map/Canvas/InvitationTip");
 			Assert.Equal(neverShow ? null : "RateUsPrefab(Clone)", TopPopup(context));
 			Assert.Equal(neverShow, closed);
+			Assert.Equal(neverShow, invitation.activeSelf);
+			EngineHost.Tap(EngineHost.FindByPath("RateUsPrefab(Clone)/Close"));
+			EngineHost.RunSeconds(1f);
+			Assert.True(invitation.activeSelf);
 		}
 
 		// After the tutorial, the map asks for a rating once three open play scenes were visited; locked scenes do not count.
@@ -229,15 +246,32 @@ namespace Zenmenia.Tests
 		public void MiniStoreLeadsToTheStoreAndClosesWithIt()
 		{
 			GameContext context = GameHost.Start();
+			context.Go(GameSceneID.Spa);
 			bool? mask = null;
 			context.Get<GameSceneLockMaskSignal>().AddListener(on => mask = on);
-			context.Get<GameShowMiniStoreSignal>().Dispatch(false);
+			EngineHost.Tap(EngineHost.FindByPath("Spa/LockMask"));
 			EngineHost.Tap(EngineHost.FindByPath("MiniStorePrefab(Clone)/GoStore"));
 			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
-			context.Get<StorePopupCloseSignal>().Dispatch();
+			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			EngineHost.RunFrames(1);
 			Assert.Null(EngineHost.FindByPath("MiniStorePrefab(Clone)"));
 			Assert.False(mask.Value);
+		}
+
+		// The open mini store catches taps outside it; its Close leaves an unpaid scene masked.
+		[Fact]
+		public void MiniStoreTakesOneMaskTapAndItsCloseLeavesTheMask()
+		{
+			GameContext context = GameHost.Start();
+			context.Go(GameSceneID.Spa);
+			GameObject mask = EngineHost.FindByPath("Spa/LockMask");
+			EngineHost.Tap(mask);
+			EngineHost.Tap(mask);
+			Assert.Single(EngineHost.Roots(), r => r.name == "MiniStorePrefab(Clone)");
+			EngineHost.Tap(EngineHost.FindByPath("MiniStorePrefab(Clone)/Close"));
+			EngineHost.RunFrames(1);
+			Assert.Null(TopPopup(context));
+			Assert.True(mask.activeSelf);
 		}
 	}
 }

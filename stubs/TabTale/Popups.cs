@@ -1,6 +1,8 @@
-// Stand-in for the maker's shared framework pop-up (modal) manager (framework not on this machine).
+// Stand-in for the maker's shared framework pop-up (modal) manager and its store and rate-us pop-ups (framework not on this machine).
 using System.Collections.Generic;
+using strange.extensions.signal.impl;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace TabTale
 {
@@ -10,10 +12,12 @@ namespace TabTale
 	public class AppModalHandle
 	{
 		public string path;
+		public IModalMaskType maskType;
 
 		public AppModalHandle(string path, IModalMaskType maskType = IModalMaskType.Masked)
 		{
 			this.path = path;
+			this.maskType = maskType;
 		}
 	}
 
@@ -38,6 +42,23 @@ namespace TabTale
 		}
 	}
 
+	// The framework's store and rate-us pop-ups: their Close button closes the pop-up and tells the game.
+	public class ClosingPopupView<T> : GameView where T : Signal
+	{
+		[Inject]
+		public T closeSignal { get; set; }
+
+		public void Close()
+		{
+			GetComponent<AppModalView>().Close();
+			closeSignal.Dispatch();
+		}
+	}
+
+	public class StorePopupView : ClosingPopupView<StorePopupCloseSignal> { }
+
+	public class RateUsPopupView : ClosingPopupView<RateUsCloseSignal> { }
+
 	// Opens pop-ups from their prefabs. With overlay a pop-up opens on top of any open one; otherwise it waits
 	// until the open ones have closed.
 	public class ModalityManager : IModalityManager
@@ -61,6 +82,16 @@ namespace TabTale
 		{
 			GameObject prefab = Resources.Load(handle.path, typeof(GameObject)) as GameObject;
 			GameObject go = Object.Instantiate(prefab);
+			// A masked pop-up lies on a full-screen image, its first child, that catches the taps outside it.
+			if (handle.maskType == IModalMaskType.Masked)
+			{
+				RectTransform mask = new GameObject("Mask").AddComponent<RectTransform>();
+				mask.anchorMin = Vector2.zero;
+				mask.anchorMax = new Vector2(1f, 1f);
+				mask.SetParent(go.transform, false);
+				mask.SetSiblingIndex(0);
+				mask.gameObject.AddComponent<Image>();
+			}
 			AppModalView view = go.GetComponent<AppModalView>();
 			if (view == null) view = go.AddComponent<AppModalView>();
 			view.manager = this;
