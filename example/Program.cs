@@ -65,12 +65,15 @@ public static class Program
 		"makeup_eyecolor_*.bdl/Model MegaMorph",
 		"makeup_eyebrow_*.bdl/Model MegaMorph",
 		"makeup_eyelash_*.bdl/Model MegaMorph",
-		// Dress-up and make-up: the scene's pose states and girl pickers; the item prefabs' item views; the tabs' view, its Button wired.
+		// Dress-up and make-up: the scene's pose states, girl pickers and buttons back to the map; the item prefabs' item views; the
+		// tabs' view, its Button wired.
 		"Dressup GameDressupSceneManager selectRoleEffectObjs=Effect0,Effect1,Effect2,Effect3 \"targetAnimatorController=Idle,Blend Tree>Idle\"",
 		"Dressup/Canvas/SelectAda GameSelectCharacterView characterType=Ada",
 		"Dressup/Canvas/SelectBella GameSelectCharacterView characterType=Bella",
 		"Dressup/Canvas/SelectKelly GameSelectCharacterView characterType=Kelly",
 		"Dressup/Canvas/SelectRegina GameSelectCharacterView characterType=Regina",
+		"Dressup/Canvas/DressupHome TallenorNameButtonView selfButtonName=DressupHome",
+		"MakeUp/Canvas/MakeupHomeButton TallenorNameButtonView selfButtonName=MakeupHomeButton",
 		"UIPrefabs/Dressup_Item_button GameMakeupWearItemView",
 		"UIPrefabs/Makeup_Click_Item_Prefab GameMakeupWearItemView",
 		"UIPrefabs/Makeup_*Drag_Item_Prefab GameMakeupPaintItemView",
@@ -79,9 +82,10 @@ public static class Program
 		"UIPrefabs/Dressup_Category_* Button onClick=GameDressupCategoryView.OnClick",
 		"UIPrefabs/Makeup_Category_* GameDressupCategoryView",
 		"UIPrefabs/Makeup_Category_* Button onClick=GameDressupCategoryView.OnClick",
-		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid); the item
-		// prefabs' drag view; the tabs' view with its Button wired.
+		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid), its button
+		// back to the map; the item prefabs' drag view; the tabs' view with its Button wired.
 		"Nail GameNailSceneManager targetAnimController=hand_start",
+		"Nail/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 		"Nail/ItemScroll/Gride_CategoryItems GridLayoutGroup",
 		"Nail/ItemScroll ScrollRect",
 		"Nail/ItemScroll CCScrollControl m_Grid=ItemScroll/Gride_CategoryItems",
@@ -144,11 +148,26 @@ public static class Program
 		"Home/Canvas/Kelly GameHomeCharacterView characterType=Kelly",
 		"Home/Canvas/Regina GameHomeCharacterView characterType=Regina",
 		"Home/Canvas/Play GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
-		// Map: the tips of the teaching steps, hidden until their step comes.
+		// Cover page: the button that opens the map.
+		"CoverPage/Canvas/Play GameLoadLevelButtonView targetSceneId=Map",
+		// Map: the tips of the teaching steps, hidden until their step comes; the places, each a button that zooms the map (its root
+		// holds the UI camera) toward it and opens its scene; the store and the way back to the cover page.
 		"Map/Canvas/FirstTip active=false",
 		"Map/Canvas/SecondTip active=false",
 		"Map/Canvas/InvitationTip active=false",
 		"Map/Canvas GameMapTeachTipView teachTips=Canvas/FirstTip,Canvas/SecondTip,Canvas/InvitationTip",
+		"Map Camera",
+		"Map/Canvas/Home GameLoadWithAnimationView targetSceneId=Home",
+		"Map/Canvas/Dress GameLoadWithAnimationView targetSceneId=Dress",
+		"Map/Canvas/MakeUp GameLoadWithAnimationView targetSceneId=MakeUp",
+		"Map/Canvas/Spa GameLoadWithAnimationView targetSceneId=Spa",
+		"Map/Canvas/Nail GameLoadWithAnimationView targetSceneId=Nail",
+		"Map/Canvas/Party GameLoadWithAnimationView targetSceneId=Party",
+		"Map/Canvas/Photo GameLoadWithAnimationView targetSceneId=PhotoStudio",
+		"Map/Canvas/CoverShoot GameLoadWithAnimationView targetSceneId=CoverShoot",
+		"Map/Canvas/PillowFight GameLoadWithAnimationView targetSceneId=Pillow_Fight",
+		"Map/Canvas/Store GameLoadLevelButtonView targetSceneId=Store",
+		"Map/Canvas/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 		// Spa: the tabs' view and their grid; the tool plate, each tool with the view that its category's code names (the cleanser,
 		// the pimple and its swab are held on the face as the steam is; the mask nozzle's spray is a shower head, and its run uses up
 		// the two masks).

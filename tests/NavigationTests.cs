@@ -63,7 +63,7 @@ namespace Zenmenia.Tests
 			GameContext context = GameHost.Start();
 			context.Go(GameSceneID.Store);
 			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
-			Assert.Equal("CoverPage", EngineHost.CurrentScene);
+			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.NotEqual(GameSceneID.Store, context.Get<GameData>().currentSceneId);
 			context.Go(GameSceneID.Map);
 			Assert.Equal("Map", EngineHost.CurrentScene);
@@ -73,13 +73,14 @@ namespace Zenmenia.Tests
 		public void RequestDuringATransitionIsDropped()
 		{
 			GameContext context = GameHost.Start();
-			context.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunFrames(1);
-			context.Go(GameSceneID.Dress);
-			Assert.Equal("Map", EngineHost.CurrentScene);
-			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
-			context.Go(GameSceneID.Dress);
-			Assert.Equal("Dressup", EngineHost.CurrentScene);
+			EngineHost.Tap(EngineHost.FindByPath("CoverPage/Canvas/Play"));
+			for (int i = 0; i < 100 && EngineHost.CurrentScene != "Map"; i++) EngineHost.RunFrames(1);
+			Assert.False(context.Get<GameMainController>().SceneTranstionFinished);
+			EngineHost.Tap(EngineHost.FindByPath("Map/Canvas/Store"));
+			EngineHost.RunSeconds(5f);
+			Assert.Null(TopPopup(context));
+			EngineHost.Tap(EngineHost.FindByPath("Map/Canvas/Store"));
+			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
 		}
 
 		// Inside a scene the mini store opens only where the scene is locked (nothing bought); outside one it always opens.
