@@ -100,7 +100,7 @@ public static class Program
 		"Party/Canvas/CategoryTip3 active=false",
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
-		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryShield=Canvas/CategoryTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
 		// Photo studio: backdrop panels on a canvas of the screen's size, the live-camera backdrops, the id buttons (found by name); its photo pop-up.
 		"PhotoStudio/Canvas CanvasScaler",
 		"PhotoStudio/Canvas RectTransform sizeDelta=1024,768",
@@ -128,7 +128,12 @@ public static class Program
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 CoverView mCoverIndex=TallenorBook_ID mPopupView=",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 Button onClick=CoverView.CoverClicked",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Confirm Button onClick=GameCoverShootCoverPopupView.OnConfirmClicked",
-		// Party: the dance's girl pickers; the spider and mouse effects, whose animation the girls' fright lasts.
+		// Party: the shield under the category tip, which a tap clears; the button that starts the dance, the dance's girl pickers and
+		// effect buttons; the spider and mouse effects, whose animation the girls' fright lasts.
+		"Party/Canvas/CategoryTip TallenorNameButtonView selfButtonName=CategoryTip",
+		"Party/Canvas/SwitchToPlayDance TallenorNameButtonView selfButtonName=SwitchToPlayDance",
+		"Party/Canvas/PartyEffectApple TallenorNameButtonView selfButtonName=PartyEffectApple",
+		"Party/Canvas/PartyEffectSpider TallenorNameButtonView selfButtonName=PartyEffectSpider",
 		"Show/party_effect_spider Animation",
 		"Show/party_effect_mouse Animation",
 		"Party/Canvas/PartyCharacater1 GamePartyCharacterToggleView",

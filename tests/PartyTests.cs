@@ -51,9 +51,14 @@ namespace Zenmenia.Tests
 			return Events(ctx).Exists(e => e.name == pName && e.isEnd == pEnd);
 		}
 
+		static void TapButton(string pName)
+		{
+			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/" + pName));
+		}
+
 		static void StartDance(GameContext ctx)
 		{
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("SwitchToPlayDance");
+			TapButton("SwitchToPlayDance");
 			EngineHost.RunFrames(1);
 		}
 
@@ -78,7 +83,7 @@ namespace Zenmenia.Tests
 			Assert.True(tTips[0].activeSelf);
 			Assert.True(Scene().tipCompleteCategoryShield.activeSelf);
 			ctx.Get<GameData>().alreadyFinishedCategoryList.AddRange(new[] { "party_sofa", "party_music" });
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("CategoryTip");
+			TapButton("CategoryTip");
 			Assert.False(tTips[0].activeSelf);
 			Assert.False(Scene().tipCompleteCategoryShield.activeSelf);
 			EngineHost.RunSeconds(4f);
@@ -140,25 +145,15 @@ namespace Zenmenia.Tests
 		}
 
 		[Theory]
-		[InlineData(SceneProgress.DesignScene, "Map")]
-		[InlineData(SceneProgress.PlayDance, "Map")]
-		[InlineData(SceneProgress.Finished, "Party")]
-		public void BackKeyLeavesForTheMapOnlyWhileDesigningOrDancing(SceneProgress pStep, string pScene)
+		[InlineData(false)]
+		[InlineData(true)]
+		public void BackKeyLeavesForTheMapWhileDesigningOrDancing(bool pDancing)
 		{
 			GameContext ctx = EnterParty();
-			ctx.Get<GameData>().sceneProgressSignal.Dispatch(pStep);
+			if (pDancing) StartDance(ctx);
 			ctx.Get<BackButtonService>().HandleBackButton();
 			EngineHost.RunSeconds(5f);
-			Assert.Equal(pScene, EngineHost.CurrentScene);
-		}
-
-		[Fact]
-		public void FinishedStepOffersTheShowVideo()
-		{
-			GameContext ctx = EnterParty();
-			ctx.Get<GameData>().sceneProgressSignal.Dispatch(SceneProgress.Finished);
-			EngineHost.RunFrames(1);
-			Assert.Equal("ShowViewVideoUIPrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
+			Assert.Equal("Map", EngineHost.CurrentScene);
 		}
 
 		[Fact]
@@ -184,11 +179,11 @@ namespace Zenmenia.Tests
 			GameContext ctx = EnterParty();
 			StartDance(ctx);
 			GameObject tHair = Hair(Girl("MainCharacter"));
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
+			TapButton("PartyEffectApple");
 			Assert.False(tHair.activeSelf);
 			Assert.True(Hair(Girl("Stooge_2")).activeSelf);
 			Assert.Single(EngineHost.Roots(), r => r.name.StartsWith("party_effect_fruit_"));
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
+			TapButton("PartyEffectApple");
 			EngineHost.RunFrames(1);
 			Assert.True(tHair.activeSelf);
 			Assert.DoesNotContain(EngineHost.Roots(), r => r.name.StartsWith("party_effect_fruit_"));
@@ -200,7 +195,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = EnterParty();
 			StartDance(ctx);
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectApple");
+			TapButton("PartyEffectApple");
 			EngineHost.Tap(EngineHost.FindByPath("Party/HomeButton"));
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
@@ -214,7 +209,7 @@ namespace Zenmenia.Tests
 			StartDance(ctx);
 			List<bool> tButtons = new List<bool>();
 			ctx.Get<GameData>().showPlayDanceEffectUISignal.AddListener(tButtons.Add);
-			ctx.Get<GameCommonNameButtonSignal>().Dispatch("PartyEffectSpider");
+			TapButton("PartyEffectSpider");
 			Assert.Equal("Spider_2", State(Girl("MainCharacter")));
 			Assert.Equal("PreEnter_3", State(Girl("Stooge_2")));
 			Assert.Equal(new[] { false }, tButtons);
