@@ -155,12 +155,14 @@ public static class Program
 		"Home/Canvas/Play GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
 		// Cover page: the button that opens the map.
 		"CoverPage/Canvas/Play GameLoadLevelButtonView targetSceneId=Map",
-		// Map: the tips of the teaching steps, hidden until their step comes; the places, each a button that zooms the map (its root
-		// holds the UI camera) toward it and opens its scene; the store and the way back to the cover page.
+		// Map: the tips of the teaching steps, hidden until their step comes; the picked girl's portrait; the places, each a button that
+		// zooms the map (its root holds the UI camera) toward it and opens its scene; the store and the way back to the cover page.
 		"Map/Canvas/FirstTip active=false",
 		"Map/Canvas/SecondTip active=false",
 		"Map/Canvas/InvitationTip active=false",
 		"Map/Canvas GameMapTeachTipView teachTips=Canvas/FirstTip,Canvas/SecondTip,Canvas/InvitationTip",
+		"Map/Canvas/Head Image",
+		"Map/Canvas/Head GameMapCharacterChooseView roleDatas=Ada,map_head_ada,Bella,map_head_bella,Kelly,map_head_kelly,Regina,map_head_regina",
 		"Map Camera",
 		"Map/Canvas/Home GameLoadWithAnimationView targetSceneId=Home",
 		"Map/Canvas/Dress GameLoadWithAnimationView targetSceneId=Dress",
@@ -348,16 +350,17 @@ public static class Program
 		}
 	}
 
-	// A comma list fills an array or a vector; an object is named by its path under the scene's or prefab's root; a controller by its
-	// states (the first is where it starts; "A>B" plays A once, then B).
+	// A comma list fills an array, a vector or a record of the game's; an object is named by its path under the scene's or prefab's
+	// root, a sprite by its name (blank, as assets that are not here are); a controller by its states (the first is where it starts;
+	// "A>B" plays A once, then B).
 	static object Value(Type t, string s, Transform root)
 	{
 		string[] parts = s.Split(',');
 		if (t.IsArray)
 		{
-			// An array of vectors takes the numbers in turn, three (or two) to each.
+			// An array of vectors or records takes the values in turn, three (or two, or a record's fields) to each.
 			Type e = t.GetElementType();
-			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : 1;
+			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : Record(e) != null ? Record(e).Length : 1;
 			Array a = Array.CreateInstance(e, s.Length == 0 ? 0 : parts.Length / n);
 			for (int i = 0; i < a.Length; i++) a.SetValue(Value(e, string.Join(",", parts, i * n, n), root), i);
 			return a;
@@ -365,6 +368,13 @@ public static class Program
 		if (t.IsEnum) return Enum.Parse(t, s);
 		if (t == typeof(Vector2)) return new Vector2(Num(parts[0]), Num(parts[1]));
 		if (t == typeof(Vector3)) return new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2]));
+		if (Record(t) != null)
+		{
+			object o = Activator.CreateInstance(t);
+			for (int i = 0; i < parts.Length; i++) Record(t)[i].SetValue(o, Value(Record(t)[i].FieldType, parts[i], root));
+			return o;
+		}
+		if (t == typeof(Sprite)) return Resources.Load(s, t);
 		if (t == typeof(GameObject)) return root.Find(s).gameObject;
 		if (typeof(Component).IsAssignableFrom(t)) return root.Find(s).GetComponent(t);
 		if (t == typeof(RuntimeAnimatorController))
@@ -378,6 +388,12 @@ public static class Program
 			return controller;
 		}
 		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+	}
+
+	// The public fields of a plain class of the game that an inspector shows (a record such as a portrait's role and sprite), or null.
+	static FieldInfo[] Record(Type t)
+	{
+		return t.IsClass && t.Assembly == typeof(GameRoot).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(t) ? t.GetFields() : null;
 	}
 
 	static readonly Dictionary<string, Type> sTypes = new Dictionary<string, Type>();

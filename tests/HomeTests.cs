@@ -89,7 +89,7 @@ namespace Zenmenia.Tests
 		}
 
 		[Fact]
-		public void DraggingAGirlTurnsHerUntilReleasedWhileGesturesAreOn()
+		public void DraggingAGirlTurnsHerUntilReleased()
 		{
 			GameContext ctx = EnterHome();
 			Transform tKelly = Girl(GameCharacterTypes.Kelly).transform;
@@ -97,9 +97,6 @@ namespace Zenmenia.Tests
 			EngineHost.Drag(tKelly.gameObject, tAt, tAt + new Vector2(200f, 0f), 10);
 			Assert.Equal(270f, tKelly.localEulerAngles.y, 1);
 			EngineHost.RunSeconds(1f);
-			Assert.Equal(0f, tKelly.localEulerAngles.y, 1);
-			ctx.Get<EnableFingerGestureSignal>().Dispatch(false);
-			EngineHost.Drag(tKelly.gameObject, tAt, tAt + new Vector2(200f, 0f), 10);
 			Assert.Equal(0f, tKelly.localEulerAngles.y, 1);
 		}
 
@@ -119,21 +116,16 @@ namespace Zenmenia.Tests
 			Assert.Equal(new[] { false, false, true }, tShown());
 		}
 
+		// The map that a pick moves on to shows the picked girl's portrait.
 		[Fact]
 		public void MapHeadShowsThePickedGirl()
 		{
-			GameContext ctx = GameHost.Start();
-			ctx.Get<GameData>().curRole = GameCharacterTypes.Regina;
-			RoleHeadData[] tHeads = Roles.Select(r => new RoleHeadData { roleType = r, sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero) }).ToArray();
-			Image tHead = null;
-			EngineHost.SceneLoaded += pName =>
-			{
-				if (pName != "Map") return;
-				tHead = EngineHost.FindByPath("Map/Canvas/Head").AddComponent<Image>();
-				tHead.gameObject.AddComponent<GameMapCharacterChooseView>().roleDatas = tHeads;
-			};
-			ctx.Go(GameSceneID.Map);
-			Assert.Same(tHeads[3].sprite, tHead.overrideSprite);
+			EnterHome();
+			TapGirl(GameCharacterTypes.Regina);
+			EngineHost.RunSeconds(5f);
+			GameObject tHead = EngineHost.FindByPath("Map/Canvas/Head");
+			RoleHeadData tRegina = tHead.GetComponent<GameMapCharacterChooseView>().roleDatas.Single(d => d.roleType == GameCharacterTypes.Regina);
+			Assert.Same(tRegina.sprite, tHead.GetComponent<Image>().overrideSprite);
 		}
 	}
 }

@@ -3,8 +3,7 @@ using TabTale;
 namespace TabTale.Zenmenia
 {
 	/// <summary>
-	/// The main scene's gesture view: sends what the FingerGestures recognisers report on the game's gesture signals, and
-	/// turns the recognisers off while EnableFingerGestureSignal says false.
+	/// The main scene's gesture view: sends what the FingerGestures recognisers report on the game's gesture signals.
 	/// </summary>
 	public class GameFingerGestureView : GameView
 	{
@@ -29,9 +28,6 @@ namespace TabTale.Zenmenia
 		[Inject]
 		public TwoFingerDragGestureSignal twoFingerDragGestureSignal { get; set; }
 
-		[Inject]
-		public EnableFingerGestureSignal enableFingerGestureSignal { get; set; }
-
 		protected override void OnRegister()
 		{
 			base.OnRegister();
@@ -40,7 +36,6 @@ namespace TabTale.Zenmenia
 			pinchRecognizer.OnGesture += pinchGestureSignal.Dispatch;
 			swipeRecognizer.OnGesture += swipeGestureSignal.Dispatch;
 			twoFingerDragRecognizer.OnGesture += twoFingerDragGestureSignal.Dispatch;
-			enableFingerGestureSignal.AddListener(EnableFingerGesture);
 		}
 
 		protected override void OnUnRegister()
@@ -50,17 +45,7 @@ namespace TabTale.Zenmenia
 			pinchRecognizer.OnGesture -= pinchGestureSignal.Dispatch;
 			swipeRecognizer.OnGesture -= swipeGestureSignal.Dispatch;
 			twoFingerDragRecognizer.OnGesture -= twoFingerDragGestureSignal.Dispatch;
-			enableFingerGestureSignal.RemoveListener(EnableFingerGesture);
 			base.OnUnRegister();
-		}
-
-		private void EnableFingerGesture(bool pEnable)
-		{
-			tapRecognizer.enabled = pEnable;
-			dragRecognizer.enabled = pEnable;
-			pinchRecognizer.enabled = pEnable;
-			swipeRecognizer.enabled = pEnable;
-			twoFingerDragRecognizer.enabled = pEnable;
 		}
 	}
 }
