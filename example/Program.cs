@@ -153,8 +153,9 @@ public static class Program
 		"Home/Canvas/Kelly GameHomeCharacterView characterType=Kelly",
 		"Home/Canvas/Regina GameHomeCharacterView characterType=Regina",
 		"Home/Canvas/Play GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
-		// Cover page: the button that opens the map.
+		// Cover page: the button that opens the map and logs its click.
 		"CoverPage/Canvas/Play GameLoadLevelButtonView targetSceneId=Map",
+		"CoverPage/Canvas/Play GameButtonFlurryView eventName=Cover_Page parameterNams=Clicks parameterValues=Play",
 		// Map: the tips of the teaching steps, hidden until their step comes; the picked girl's portrait; the places, each a button that
 		// zooms the map (its root holds the UI camera) toward it and opens its scene; the store and the way back to the cover page.
 		"Map/Canvas/FirstTip active=false",

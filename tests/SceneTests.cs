@@ -1,4 +1,3 @@
-using System.Reflection;
 using TabTale;
 using TabTale.SceneManager;
 using TabTale.Zenmenia;
@@ -9,6 +8,12 @@ namespace Zenmenia.Tests
 {
 	public class SceneTests
 	{
+		// A scene's own exit, which ends its sequence when its work is done.
+		class Exit : SceneExit
+		{
+			public void Done() { _done = true; }
+		}
+
 		[Theory]
 		[InlineData(GameSceneID.Home, "Home")]
 		[InlineData(GameSceneID.Dress, "Dressup")]
@@ -25,12 +30,35 @@ namespace Zenmenia.Tests
 			Assert.True(context.Get<GameMainController>().SceneTranstionFinished);
 		}
 
+		// A pinch apart on the screen brings the camera nearer: in dress-up once a girl is picked, in the photo studio once bought.
+		[Theory]
+		[InlineData(GameSceneID.Dress)]
+		[InlineData(GameSceneID.PhotoStudio)]
+		public void PinchZoomsTheCameraIn(GameSceneID pScene)
+		{
+			GameContext context = GameHost.Start();
+			if (pScene == GameSceneID.PhotoStudio)
+			{
+				context.Get<InventoryStateModel>().SetQuantity(context.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photo), 1);
+			}
+			context.Go(pScene, 8f);
+			if (pScene == GameSceneID.Dress)
+			{
+				EngineHost.Tap(EngineHost.FindByPath("Dressup/Canvas/SelectBella"));
+				EngineHost.RunSeconds(3f);
+			}
+			Transform tCamera = Camera.main.transform;
+			float tZ = tCamera.localPosition.z;
+			EngineHost.Pinch(new Vector2(512f, 384f), new Vector2(512f, 384f), 100f, 400f, 10);
+			Assert.True(tCamera.localPosition.z < tZ - 0.1f);
+		}
+
 		// The cover page holds an exit and a load action, the map a preloader, as scenes would.
 		[Fact]
 		public void SwitchRunsTheExitThenTheLoadActionsAndWaitsForTheEntries()
 		{
 			GameContext context = GameHost.Start();
-			SceneExit tExit = EngineHost.FindByPath("CoverPage").AddComponent<SceneExit>();
+			Exit tExit = EngineHost.FindByPath("CoverPage").AddComponent<Exit>();
 			ResourcesLoader tLoader = EngineHost.FindByPath("CoverPage").AddComponent<ResourcesLoader>();
 			StringListAsset tList = (StringListAsset)ScriptableObject.CreateInstance(typeof(StringListAsset));
 			tList.strings.Add("UIPrefabs/PhotoStudio_Photo_Prefab");
@@ -42,8 +70,7 @@ namespace Zenmenia.Tests
 			context.Go(GameSceneID.Map);
 			Assert.Equal("CoverPage", EngineHost.CurrentScene);
 			Assert.Equal(0f, tLoader.Progress);
-			// The scene's own exit would end its sequence when its work is done.
-			typeof(SceneExit).GetField("_done", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tExit, true);
+			tExit.Done();
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.Equal(1f, tLoader.Progress);

@@ -1,4 +1,5 @@
 using TabTale;
+using TabTale.Analytics;
 using TabTale.Zenmenia;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,19 @@ namespace Zenmenia.Tests
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
+		}
+
+		// The play button logs its click with its parameter; a second tap, its arrays made unequal, logs nothing.
+		[Fact]
+		public void PlayButtonLogsItsClickUnlessItsArraysDiffer()
+		{
+			GameContext context = GameHost.Start();
+			GameObject play = EngineHost.FindByPath("CoverPage/Canvas/Play");
+			EngineHost.Tap(play);
+			play.GetComponent<GameButtonFlurryView>().parameterValues = new[] { "Play", "Again" };
+			EngineHost.Tap(play);
+			AnalyticsEvent click = Assert.Single(((AnalyticsServiceStandIn)context.Get<IAnalyticsService>()).Events, e => e.name == "Cover_Page");
+			Assert.Equal("Play", click.parameters["Clicks"]);
 		}
 	}
 }
