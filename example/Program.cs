@@ -65,12 +65,15 @@ public static class Program
 		"makeup_eyecolor_*.bdl/Model MegaMorph",
 		"makeup_eyebrow_*.bdl/Model MegaMorph",
 		"makeup_eyelash_*.bdl/Model MegaMorph",
-		// Dress-up and make-up: the scene's pose states and girl pickers; the item prefabs' item views; the tabs' view, its Button wired.
+		// Dress-up and make-up: the scene's pose states, girl pickers and buttons back to the map; the item prefabs' item views; the
+		// tabs' view, its Button wired.
 		"Dressup GameDressupSceneManager selectRoleEffectObjs=Effect0,Effect1,Effect2,Effect3 \"targetAnimatorController=Idle,Blend Tree>Idle\"",
 		"Dressup/Canvas/SelectAda GameSelectCharacterView characterType=Ada",
 		"Dressup/Canvas/SelectBella GameSelectCharacterView characterType=Bella",
 		"Dressup/Canvas/SelectKelly GameSelectCharacterView characterType=Kelly",
 		"Dressup/Canvas/SelectRegina GameSelectCharacterView characterType=Regina",
+		"Dressup/Canvas/DressupHome TallenorNameButtonView selfButtonName=DressupHome",
+		"MakeUp/Canvas/MakeupHomeButton TallenorNameButtonView selfButtonName=MakeupHomeButton",
 		"UIPrefabs/Dressup_Item_button GameMakeupWearItemView",
 		"UIPrefabs/Makeup_Click_Item_Prefab GameMakeupWearItemView",
 		"UIPrefabs/Makeup_*Drag_Item_Prefab GameMakeupPaintItemView",
@@ -79,9 +82,10 @@ public static class Program
 		"UIPrefabs/Dressup_Category_* Button onClick=GameDressupCategoryView.OnClick",
 		"UIPrefabs/Makeup_Category_* GameDressupCategoryView",
 		"UIPrefabs/Makeup_Category_* Button onClick=GameDressupCategoryView.OnClick",
-		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid); the item
-		// prefabs' drag view; the tabs' view with its Button wired.
+		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid), its button
+		// back to the map; the item prefabs' drag view; the tabs' view with its Button wired.
 		"Nail GameNailSceneManager targetAnimController=hand_start",
+		"Nail/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 		"Nail/ItemScroll/Gride_CategoryItems GridLayoutGroup",
 		"Nail/ItemScroll ScrollRect",
 		"Nail/ItemScroll CCScrollControl m_Grid=ItemScroll/Gride_CategoryItems",
@@ -96,7 +100,7 @@ public static class Program
 		"Party/Canvas/CategoryTip3 active=false",
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
-		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryShield=Canvas/CategoryTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
 		// Photo studio: backdrop panels on a canvas of the screen's size, the live-camera backdrops, the id buttons (found by name); its photo pop-up.
 		"PhotoStudio/Canvas CanvasScaler",
 		"PhotoStudio/Canvas RectTransform sizeDelta=1024,768",
@@ -124,7 +128,12 @@ public static class Program
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 CoverView mCoverIndex=TallenorBook_ID mPopupView=",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 Button onClick=CoverView.CoverClicked",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Confirm Button onClick=GameCoverShootCoverPopupView.OnConfirmClicked",
-		// Party: the dance's girl pickers; the spider and mouse effects, whose animation the girls' fright lasts.
+		// Party: the shield under the category tip, which a tap clears; the button that starts the dance, the dance's girl pickers and
+		// effect buttons; the spider and mouse effects, whose animation the girls' fright lasts.
+		"Party/Canvas/CategoryTip TallenorNameButtonView selfButtonName=CategoryTip",
+		"Party/Canvas/SwitchToPlayDance TallenorNameButtonView selfButtonName=SwitchToPlayDance",
+		"Party/Canvas/PartyEffectApple TallenorNameButtonView selfButtonName=PartyEffectApple",
+		"Party/Canvas/PartyEffectSpider TallenorNameButtonView selfButtonName=PartyEffectSpider",
 		"Show/party_effect_spider Animation",
 		"Show/party_effect_mouse Animation",
 		"Party/Canvas/PartyCharacater1 GamePartyCharacterToggleView",
@@ -144,11 +153,29 @@ public static class Program
 		"Home/Canvas/Kelly GameHomeCharacterView characterType=Kelly",
 		"Home/Canvas/Regina GameHomeCharacterView characterType=Regina",
 		"Home/Canvas/Play GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
-		// Map: the tips of the teaching steps, hidden until their step comes.
+		// Cover page: the button that opens the map and logs its click.
+		"CoverPage/Canvas/Play GameLoadLevelButtonView targetSceneId=Map",
+		"CoverPage/Canvas/Play GameButtonFlurryView eventName=Cover_Page parameterNams=Clicks parameterValues=Play",
+		// Map: the tips of the teaching steps, hidden until their step comes; the picked girl's portrait; the places, each a button that
+		// zooms the map (its root holds the UI camera) toward it and opens its scene; the store and the way back to the cover page.
 		"Map/Canvas/FirstTip active=false",
 		"Map/Canvas/SecondTip active=false",
 		"Map/Canvas/InvitationTip active=false",
 		"Map/Canvas GameMapTeachTipView teachTips=Canvas/FirstTip,Canvas/SecondTip,Canvas/InvitationTip",
+		"Map/Canvas/Head Image",
+		"Map/Canvas/Head GameMapCharacterChooseView roleDatas=Ada,map_head_ada,Bella,map_head_bella,Kelly,map_head_kelly,Regina,map_head_regina",
+		"Map Camera",
+		"Map/Canvas/Home GameLoadWithAnimationView targetSceneId=Home",
+		"Map/Canvas/Dress GameLoadWithAnimationView targetSceneId=Dress",
+		"Map/Canvas/MakeUp GameLoadWithAnimationView targetSceneId=MakeUp",
+		"Map/Canvas/Spa GameLoadWithAnimationView targetSceneId=Spa",
+		"Map/Canvas/Nail GameLoadWithAnimationView targetSceneId=Nail",
+		"Map/Canvas/Party GameLoadWithAnimationView targetSceneId=Party",
+		"Map/Canvas/Photo GameLoadWithAnimationView targetSceneId=PhotoStudio",
+		"Map/Canvas/CoverShoot GameLoadWithAnimationView targetSceneId=CoverShoot",
+		"Map/Canvas/PillowFight GameLoadWithAnimationView targetSceneId=Pillow_Fight",
+		"Map/Canvas/Store GameLoadLevelButtonView targetSceneId=Store",
+		"Map/Canvas/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 		// Spa: the tabs' view and their grid; the tool plate, each tool with the view that its category's code names (the cleanser,
 		// the pimple and its swab are held on the face as the steam is; the mask nozzle's spray is a shower head, and its run uses up
 		// the two masks).
@@ -330,16 +357,17 @@ public static class Program
 		}
 	}
 
-	// A comma list fills an array or a vector; an object is named by its path under the scene's or prefab's root; a controller by its
-	// states (the first is where it starts; "A>B" plays A once, then B).
+	// A comma list fills an array, a vector or a record of the game's; an object is named by its path under the scene's or prefab's
+	// root, a sprite by its name (blank, as assets that are not here are); a controller by its states (the first is where it starts;
+	// "A>B" plays A once, then B).
 	static object Value(Type t, string s, Transform root)
 	{
 		string[] parts = s.Split(',');
 		if (t.IsArray)
 		{
-			// An array of vectors takes the numbers in turn, three (or two) to each.
+			// An array of vectors or records takes the values in turn, three (or two, or a record's fields) to each.
 			Type e = t.GetElementType();
-			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : 1;
+			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : Record(e) != null ? Record(e).Length : 1;
 			Array a = Array.CreateInstance(e, s.Length == 0 ? 0 : parts.Length / n);
 			for (int i = 0; i < a.Length; i++) a.SetValue(Value(e, string.Join(",", parts, i * n, n), root), i);
 			return a;
@@ -347,6 +375,13 @@ public static class Program
 		if (t.IsEnum) return Enum.Parse(t, s);
 		if (t == typeof(Vector2)) return new Vector2(Num(parts[0]), Num(parts[1]));
 		if (t == typeof(Vector3)) return new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2]));
+		if (Record(t) != null)
+		{
+			object o = Activator.CreateInstance(t);
+			for (int i = 0; i < parts.Length; i++) Record(t)[i].SetValue(o, Value(Record(t)[i].FieldType, parts[i], root));
+			return o;
+		}
+		if (t == typeof(Sprite)) return Resources.Load(s, t);
 		if (t == typeof(GameObject)) return root.Find(s).gameObject;
 		if (typeof(Component).IsAssignableFrom(t)) return root.Find(s).GetComponent(t);
 		if (t == typeof(RuntimeAnimatorController))
@@ -360,6 +395,12 @@ public static class Program
 			return controller;
 		}
 		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+	}
+
+	// The public fields of a plain class of the game that an inspector shows (a record such as a portrait's role and sprite), or null.
+	static FieldInfo[] Record(Type t)
+	{
+		return t.IsClass && t.Assembly == typeof(GameRoot).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(t) ? t.GetFields() : null;
 	}
 
 	static readonly Dictionary<string, Type> sTypes = new Dictionary<string, Type>();

@@ -63,7 +63,7 @@ namespace Zenmenia.Tests
 			GameContext context = GameHost.Start();
 			context.Go(GameSceneID.Store);
 			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
-			Assert.Equal("CoverPage", EngineHost.CurrentScene);
+			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.NotEqual(GameSceneID.Store, context.Get<GameData>().currentSceneId);
 			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			context.Go(GameSceneID.Map);
@@ -74,13 +74,14 @@ namespace Zenmenia.Tests
 		public void RequestDuringATransitionIsDropped()
 		{
 			GameContext context = GameHost.Start();
-			context.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
-			EngineHost.RunFrames(1);
-			context.Go(GameSceneID.Dress);
-			Assert.Equal("Map", EngineHost.CurrentScene);
-			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
-			context.Go(GameSceneID.Dress);
-			Assert.Equal("Dressup", EngineHost.CurrentScene);
+			EngineHost.Tap(EngineHost.FindByPath("CoverPage/Canvas/Play"));
+			for (int i = 0; i < 100 && EngineHost.CurrentScene != "Map"; i++) EngineHost.RunFrames(1);
+			Assert.False(context.Get<GameMainController>().SceneTranstionFinished);
+			EngineHost.Tap(EngineHost.FindByPath("Map/Canvas/Store"));
+			EngineHost.RunSeconds(5f);
+			Assert.Null(TopPopup(context));
+			EngineHost.Tap(EngineHost.FindByPath("Map/Canvas/Store"));
+			Assert.Equal("NormalStorePrefab(Clone)", TopPopup(context));
 		}
 
 		// A lock mask's tap opens the mini store only while its scene is locked (a purchase inside leaves the mask up until the

@@ -1,4 +1,5 @@
 using TabTale;
+using TabTale.Analytics;
 using TabTale.Zenmenia;
 using UnityEngine;
 using Xunit;
@@ -20,27 +21,23 @@ namespace Zenmenia.Tests
 		public void LevelButtonReachesTheMap()
 		{
 			GameContext context = GameHost.Start();
-			GameObject play = EngineHost.FindByPath("CoverPage/Canvas/Play");
-			play.AddComponent<GameLoadLevelButtonView>().targetSceneId = GameSceneID.Map;
-			EngineHost.RunFrames(1);
-			EngineHost.Tap(play);
+			EngineHost.Tap(EngineHost.FindByPath("CoverPage/Canvas/Play"));
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
 			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
 		}
 
+		// The play button logs its click with its parameter; a second tap, its arrays made unequal, logs nothing.
 		[Fact]
-		public void LevelButtonWithoutTargetLeavesTheSceneAndEndsItsTransition()
+		public void PlayButtonLogsItsClickUnlessItsArraysDiffer()
 		{
 			GameContext context = GameHost.Start();
 			GameObject play = EngineHost.FindByPath("CoverPage/Canvas/Play");
-			play.AddComponent<GameLoadLevelButtonView>();
-			EngineHost.RunFrames(1);
 			EngineHost.Tap(play);
-			EngineHost.RunSeconds(5f);
-			Assert.Equal("CoverPage", EngineHost.CurrentScene);
-			Assert.Same(play, EngineHost.FindByPath("CoverPage/Canvas/Play"));
-			Assert.True(context.Get<GameMainController>().SceneTranstionFinished);
+			play.GetComponent<GameButtonFlurryView>().parameterValues = new[] { "Play", "Again" };
+			EngineHost.Tap(play);
+			AnalyticsEvent click = Assert.Single(((AnalyticsServiceStandIn)context.Get<IAnalyticsService>()).Events, e => e.name == "Cover_Page");
+			Assert.Equal("Play", click.parameters["Clicks"]);
 		}
 	}
 }
