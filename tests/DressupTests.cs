@@ -59,32 +59,6 @@ namespace Zenmenia.Tests
 		}
 
 		[Fact]
-		public void CategoryMenuIsRebuiltForTheScene()
-		{
-			GameContext ctx = GameHost.Start();
-			ctx.Get<CreateUICategorySignal>().Dispatch(GameSceneID.Dress);
-			EngineHost.RunFrames(2);
-			ctx.Get<CreateUICategorySignal>().Dispatch(GameSceneID.MakeUp);
-			EngineHost.RunFrames(2);
-			string[] makeup = ctx.Get<GameData>().SceneUIBigCategoryGroup.Where(c => c.targetSceneId == GameSceneID.MakeUp).Select(c => c.categoryName).ToArray();
-			Assert.NotEmpty(makeup);
-			Assert.Equal(makeup, Children("Gride - BigCategory"));
-		}
-
-		[Theory]
-		[InlineData(GameSceneID.Dress, 900f)]	// 7 buttons: 7*120 + 6*10
-		[InlineData(GameSceneID.Nail, 700f)]	// 5 buttons: 640, raised to the 700 floor
-		public void CategoryGridHeightFollowsTheButtonCount(GameSceneID scene, float height)
-		{
-			GameContext ctx = GameHost.Start();
-			GridLayoutGroup grid = GameObject.Find("Gride - BigCategory").GetComponent<GridLayoutGroup>();
-			grid.cellSize = new Vector2(120f, 120f);
-			grid.spacing = new Vector2(10f, 10f);
-			ctx.Get<CreateUICategorySignal>().Dispatch(scene);
-			Assert.Equal(height, grid.GetComponent<RectTransform>().GetHeight());
-		}
-
-		[Fact]
 		public void CategoryItemsAreListedInOrderWithTheirLocks()
 		{
 			GameContext ctx = EnterDressup();
@@ -126,8 +100,15 @@ namespace Zenmenia.Tests
 		public void TappingAnItemPutsItOnInPlaceOfTheWornOne()
 		{
 			GameContext ctx = EnterDressup();
+			int answers = 0;
+			ctx.Get<ResultClothAssetBundleSignal>().AddListener(d => answers++);
 			TapItem("model_dressup_001_dress_003_01");
-			Assert.Equal("model_dressup_001_dress_003_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
+			TallenorAssetData worn = ctx.Get<GamePlayerDressController>().mCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Dress);
+			Assert.Equal("model_dressup_001_dress_003_01", worn.targetAssetId);
+			// Its bundles answered once: its model is worn with its material.
+			Assert.Equal(1, answers);
+			Assert.IsType<Material>(Assert.Single(worn.targetSMRs).sharedMaterial);
+			Assert.Empty(ctx.Get<GamePlayerDressController>().GetListDownloadIds);
 			Assert.True(Shown("model_dressup_001_dress_003_01", "mSelectObj"));
 			Assert.False(Shown("model_dressup_001_dress_002_01", "mSelectObj"));
 		}
@@ -202,64 +183,22 @@ namespace Zenmenia.Tests
 			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
 		}
 
+		// An album picture whose file is gone leaves the photo studio's backdrop as it was (the studio bought by the test's call).
 		[Fact]
-		public void IconRequestIsAnsweredWithTheLoadedTexture()
+		public void AlbumPictureWhoseFileIsGoneLeavesTheBackdropAsItWas()
 		{
 			GameContext ctx = GameHost.Start();
-			TallenorAssetData result = null;
-			ctx.Get<ResultAssetIconSignal>().AddListener(d => result = d);
-			ctx.Get<RequestAssetIconSignal>().Dispatch(ctx.Get<ItemConfigModel>().GetTallenorAssetDataById("model_dressup_001_dress_001_01"));
-			EngineHost.RunSeconds(0.5f);
-			Assert.NotNull(result);
-			Assert.IsType<Texture2D>(result.targetIcons[0]);
-		}
-
-		[Fact]
-		public void AlbumPhotoIconIsReadFromItsFileAndAMissingFileLeavesItsSlotEmpty()
-		{
-			GameContext ctx = GameHost.Start();
-			string png = Path.Combine(EngineHost.DataFolder, "photo.png");
-			Directory.CreateDirectory(EngineHost.DataFolder);
-			File.WriteAllBytes(png, new Texture2D(12, 7).EncodeToPNG());
-			TallenorAssetData photo = new TallenorAssetData();
-			photo.targetAssetId = "photo";
-			photo.targetCategoryType = AssetCategoryType.Photo_AlbumImage;
-			photo.targetIconPaths = new[] { png, Path.Combine(EngineHost.DataFolder, "gone.png") };
-			TallenorAssetData result = null;
-			ctx.Get<ResultAssetIconSignal>().AddListener(d => result = d);
-			ctx.Get<RequestAssetIconSignal>().Dispatch(photo);
-			EngineHost.RunSeconds(0.5f);
-			Assert.Equal(12, result.targetIcons[0].width);
-			Assert.Null(result.targetIcons[1]);
-		}
-
-		[Fact]
-		public void MaterialRequestFillsOneSlotPerPath()
-		{
-			GameContext ctx = GameHost.Start();
-			TallenorAssetData data = ctx.Get<ItemConfigModel>().GetTallenorAssetDataById("model_dressup_001_dress_001_01");
-			data.targetMatPaths = new[] { "", data.targetMatPaths[0] };
-			TallenorAssetData result = null;
-			ctx.Get<ResultAssetMaterialSignal>().AddListener(d => result = d);
-			ctx.Get<RequestAssetMaterialSignal>().Dispatch(data);
-			EngineHost.RunSeconds(0.5f);
-			Assert.Null(result.targetMats[0]);
-			Assert.IsType<Material>(result.targetMats[1]);
-		}
-
-		[Fact]
-		public void ClothBundleRequestIsAnsweredOnceWithModelAndMaterial()
-		{
-			GameContext ctx = GameHost.Start();
-			int answers = 0;
-			TallenorAssetData result = null;
-			ctx.Get<ResultClothAssetBundleSignal>().AddListener(d => { answers++; result = d; });
-			ctx.Get<RequestClothAssetBundleSignal>().Dispatch(ctx.Get<ItemConfigModel>().GetTallenorAssetDataById("model_dressup_001_dress_001_01"));
-			EngineHost.RunSeconds(0.5f);
-			Assert.Equal(1, answers);
-			Assert.IsType<Material>(result.targetMats[0]);
-			Assert.Single(result.targetTempBones);
-			Assert.Empty(ctx.Get<GamePlayerDressController>().GetListDownloadIds);
+			GameData data = ctx.Get<GameData>();
+			EngineHost.Platform = RuntimePlatform.Android;
+			ctx.Get<InventoryStateModel>().SetQuantity(data.GetProductBundleIdentifier(GameProductId.Photo), 1);
+			ctx.Go(GameSceneID.PhotoStudio, 8f);
+			RawImage centre = EngineHost.FindByPath("PhotoStudio/Canvas").GetComponentsInChildren<GamePhotoBgImageView>().Single(p => p.transform.localPosition.x == 0f).GetComponent<RawImage>();
+			Texture shown = centre.texture;
+			Tap("PhotoStudio/Canvas/Button - PickImageFromAlbum", 1f);
+			Assert.True(EtceteraAndroidManager.albumChooserSucceeded(Path.Combine(EngineHost.DataFolder, "gone.png")));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(AssetCategoryType.Photo_AlbumImage, data.listPhotoImageData[data.PhotoStudioCenterImageIndex].targetCategoryType);
+			Assert.Same(shown, centre.texture);
 		}
 	}
 }

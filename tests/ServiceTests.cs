@@ -31,10 +31,10 @@ namespace Zenmenia.Tests
 			Assert.Equal("Time to Dress Up!", first.Title);
 			Assert.InRange(first.Time, DateTime.Now.AddHours(context.Get<GameData>().giftTime - 0.1), DateTime.Now.AddHours(context.Get<GameData>().giftTime));
 
+			// A gift due later than that, as a session saved it: the next start's reminder comes with it.
 			DateTime due = DateTime.Now.AddHours(2);
 			context.Get<GameRecordStateModel>().nextDailyTime = due;
-			context.Get<RequestGeneralLocalNotificationSignal>().Dispatch();
-			Assert.Equal(due, notifications.Pending.Last().Time);
+			Assert.Equal(due, GameHost.Start(EngineHost.DataFolder).Get<ILocalNotificationServices>().Pending.Single().Time, TimeSpan.FromSeconds(1));
 		}
 	}
 }

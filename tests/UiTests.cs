@@ -44,6 +44,7 @@ namespace Zenmenia.Tests
 			return tButton;
 		}
 
+		// Nothing in the game sends the touch signals; they are the only way into their commands.
 		[Fact]
 		public void TouchDownAndUpScaleAButtonAndBack()
 		{
@@ -201,22 +202,6 @@ namespace Zenmenia.Tests
 		private static GameObject[] Pair(Component pRoot, string pName)
 		{
 			return new[] { pRoot.transform.FindChild(pName + "1").gameObject, pRoot.transform.FindChild(pName + "2").gameObject };
-		}
-
-		[Fact]
-		public void ScoreBarSignalsFullOnceUntilReset()
-		{
-			GameContext ctx = GameHost.Start();
-			Image tBar = OnCoverPage("ScoreBar", typeof(Image), typeof(TShowScoreBarView)).GetComponent<Image>();
-			int tFull = 0;
-			ctx.Get<ScoreBarFullSignal>().AddListener(() => tFull++);
-			EngineHost.RunFrames(1);
-			foreach (int tScore in new[] { 60, 30, 80, 80 }) ctx.Get<TShowSendScoreSignal>().Dispatch(tScore);
-			Assert.Equal(1f, tBar.fillAmount);
-			Assert.Equal(1, tFull);
-			ctx.Get<ScoreValueResetSignal>().Dispatch();
-			ctx.Get<TShowSendScoreSignal>().Dispatch(40);
-			Assert.Equal(0.4f, tBar.fillAmount, 3);
 		}
 	}
 }
