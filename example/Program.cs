@@ -151,14 +151,21 @@ public static class Program
 		"Map/Canvas GameMapTeachTipView teachTips=Canvas/FirstTip,Canvas/SecondTip,Canvas/InvitationTip",
 		// Spa: the tabs' view and their grid; the tool plate, each tool with the view that its category's code names (the cleanser,
 		// the pimple and its swab are held on the face as the steam is; the mask nozzle's spray is a shower head, and its run uses up
-		// the two masks).
+		// the two masks; the spray points the way the main camera looks and paints its own colour). The UI camera (one unit a screen
+		// pixel); the main camera under a holder that turns the place the scene manager gives it into two units before the face (at
+		// the girl's origin), and the particle camera seeing from its place.
+		"Spa/UICamera Camera tag=UICamera orthographic=true orthographicSize=384",
+		"Spa/Cameras Transform localPosition=0.047,-1.2717,1.2494",
+		"\"Spa/Cameras/Main Camera\" Camera tag=MainCamera",
+		"\"Spa/Cameras/Main Camera/Particles\" Camera tag=Camera_Particel",
 		"UIPrefabs/Spa_Category_* GameSpaCategoryView",
 		"\"Spa/Canvas/Gride - BigCategory\" GridLayoutGroup",
 		"Spa/Canvas/Plate/Spa_Cleanser GameSpaDragItemView targetCategoryType=Spa_Cleanser",
 		"Spa/Canvas/Plate/MaskA GameSpaDropItemView targetCategoryType=Spa_Mask",
 		"Spa/Canvas/Plate/MaskB GameSpaDropItemView targetCategoryType=Spa_Mask",
 		"Spa/Canvas/Plate/Nozzle/targetParticleEffect TallenorMakeupShowerhead",
-		"Spa/Canvas/Plate/Nozzle/targetParticleEffect GameSpaNozzleView targetCategoryType=Spa_Mask",
+		"Spa/Canvas/Plate/Nozzle/targetParticleEffect Transform localEulerAngles=5,180,0",
+		"Spa/Canvas/Plate/Nozzle/targetParticleEffect GameSpaNozzleView targetCategoryType=Spa_Mask paintTexture=0,0,255,255",
 		"Spa/Canvas/Plate/Nozzle GameSpaDragItemView targetCategoryType=Spa_Mask",
 		"Spa/Canvas/Plate/Spa_Pimple GameSpaDragItemView targetCategoryType=Spa_Pimple",
 		"Spa/Canvas/Plate/Spa_PimpleSwab GameSpaDragItemView targetCategoryType=Spa_PimpleSwab",
@@ -341,6 +348,13 @@ public static class Program
 		if (t.IsEnum) return Enum.Parse(t, s);
 		if (t == typeof(Vector2)) return new Vector2(Num(parts[0]), Num(parts[1]));
 		if (t == typeof(Vector3)) return new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2]));
+		// A texture as its colour (red, green, blue, alpha from 0 to 255): one pixel of paint.
+		if (t == typeof(Texture2D))
+		{
+			Texture2D tex = new Texture2D(1, 1);
+			tex.SetPixels32(new[] { new Color32(byte.Parse(parts[0]), byte.Parse(parts[1]), byte.Parse(parts[2]), byte.Parse(parts[3])) });
+			return tex;
+		}
 		if (t == typeof(GameObject)) return root.Find(s).gameObject;
 		if (typeof(Component).IsAssignableFrom(t)) return root.Find(s).GetComponent(t);
 		if (t == typeof(RuntimeAnimatorController))

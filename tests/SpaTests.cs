@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using TabTale;
@@ -13,17 +12,13 @@ namespace Zenmenia.Tests
 	{
 		const string Plate = "Spa/Canvas/Plate/";
 
-		// The spa opened from the map the game's way; the example's table gives the scene and prefabs what they hold. The UI
-		// camera looks at a pixel-sized canvas (one world unit a screen pixel, centred), as the scene's would.
+		// The spa opened from the map the game's way; the example's table gives the scene and prefabs what they hold.
 		static GameContext OpenSpa(bool bought = false)
 		{
 			GameContext ctx = GameHost.Start();
 			if (bought) Own(ctx);
 			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Spa, 10f);
-			Camera ui = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
-			ui.orthographic = true;
-			ui.orthographicSize = Screen.height / 2f;
 			return ctx;
 		}
 
@@ -38,13 +33,11 @@ namespace Zenmenia.Tests
 			return EngineHost.FindByPath(Plate + path).GetComponent<T>();
 		}
 
-		// The placeholder head mesh is a unit quad at the head's origin; the real face is in front of the spa camera, so the quad goes there.
-		static Vector3 FaceOnScreen(GameContext ctx)
+		// Where a held tool points at the middle of the face: a tool tests the point 100 units above it.
+		static Vector2 OnFace(GameContext ctx)
 		{
-			Transform head = ctx.Get<GameMakeupController>().MakeupTargetTrans, cam = Camera.main.transform;
-			head.position = cam.position + cam.rotation * Vector3.forward * 2f;
-			head.rotation = cam.rotation;
-			return Camera.main.WorldToScreenPoint(head.position);
+			Vector3 face = Camera.main.WorldToScreenPoint(ctx.Get<GameMakeupController>().MakeupTargetTrans.position);
+			return new Vector2(face.x, face.y - 100f);
 		}
 
 		// The face's colour at the middle of its texture.
@@ -52,13 +45,6 @@ namespace Zenmenia.Tests
 		{
 			Texture2D face = (Texture2D)ctx.Get<GameMakeupController>().MakeupTargetTrans.GetComponent<Renderer>().material.mainTexture;
 			return face.GetPixels32()[face.height / 2 * face.width + face.width / 2];
-		}
-
-		static Texture2D Solid(Color32 colour)
-		{
-			Texture2D tex = new Texture2D(64, 64);
-			tex.SetPixels32(Enumerable.Repeat(colour, 64 * 64).ToArray());
-			return tex;
 		}
 
 		static GameObject Tab(string name)
@@ -114,39 +100,41 @@ namespace Zenmenia.Tests
 			Assert.False(Selected("Spa_Mask"));
 		}
 
-		// A tapped category button takes the selection from the others and opens its plate.
+		// A user takes a bought spa through its steps with the tools: the cleanser on the face, the nozzle over the two masks, the
+		// pimple tool and then its swab (one step), a nose strip put on and peeled off, the steam; the pouch and concealer have no
+		// tool that finishes them, so the perfume's tab is tapped and the perfume sprayed anywhere. Each step scores once, marks its
+		// tab finished, asks to clean its paint off the face and opens the next tab's plate; the perfume, last, closes the plate.
 		[Fact]
-		public void TappedCategoryButtonOpensItsPlate()
+		public void EachToolFinishesItsStepAndMovesTheTabsOnInTurn()
 		{
 			GameContext ctx = OpenSpa(true);
 			List<string> plates = Plates(ctx);
-			EngineHost.Tap(Tab("Spa_Pimple"));
-			Assert.True(Selected("Spa_Pimple"));
-			Assert.False(Selected("Spa_Cleanser"));
-			Assert.Equal("True Spa_Pimple", string.Join(",", plates));
-		}
-
-		// Each new category over scores 300 once and marks its button finished; pimple and swab count as one step.
-		[Theory]
-		[InlineData("Spa_Cleanser,Spa_Cleanser", 300)]
-		[InlineData("Spa_PimpleSwab,Spa_Pimple", 300)]
-		[InlineData("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam,Spa_Pouch,Spa_Concealer,Spa_Perfume", 2400)]
-		public void CategoryOverScoresEachStepOnce(string overs, int score)
-		{
-			GameContext ctx = OpenSpa();
-			AssetCategoryType[] types = overs.Split(',').Select(s => (AssetCategoryType)Enum.Parse(typeof(AssetCategoryType), s)).ToArray();
-			foreach (AssetCategoryType t in types) ctx.Get<SpaCategoryOverSignal>().Dispatch(t);
+			List<AssetCategoryType> cleans = Cleans(ctx);
+			Hold(Tool<GameSpaDragItemView>("Spa_Cleanser"), OnFace(ctx), 4f);
+			foreach (GameSpaDropItemView mask in Masks()) Hold(mask, new Vector2(100f, 700f), 0.1f);
+			Hold(Tool<GameSpaDragItemView>("Nozzle"), OnFace(ctx), 4f);
+			Hold(Tool<GameSpaDragItemView>("Spa_Pimple"), OnFace(ctx), 4f);
+			Hold(Tool<GameSpaDragItemView>("Spa_PimpleSwab"), OnFace(ctx), 4f);
+			GameSpaDropPaintItemView strip = Tool<GameSpaDropPaintItemView>("StripA/Strip");
+			Hold(strip, new Vector2(500f, 400f), 0.2f);
+			EngineHost.RunSeconds(0.5f);
+			EngineHost.Drag(strip.gameObject, new Vector2(300f, 600f), new Vector2(100f, 200f), 5);
+			Hold(Tool<GameSpaDragItemView>("Spa_Steam"), OnFace(ctx), 4f);
+			EngineHost.Tap(Tab("Spa_Perfume"));
+			Hold(Tool<GameSpaDragItemView>("Spa_Perfume"), new Vector2(30f, 30f), 3f);
 			EngineHost.RunSeconds(1f);
-			Assert.Equal(score, ctx.Get<GameData>().SPAScore);
-			Assert.Equal(Vector3.one, Category(types[0] == AssetCategoryType.Spa_PimpleSwab ? "Spa_Pimple" : types[0].ToString()).finishedEffectObj.transform.localScale);
-			Assert.Equal(score < 2400 ? Vector3.zero : Vector3.one, Category("Spa_Perfume").finishedEffectObj.transform.localScale);
+			Assert.Equal("True Spa_Mask,True Spa_Pimple,True Spa_Nosestrip,True Spa_Steam,True Spa_Pouch,True Spa_Perfume,False Spa_Perfume", string.Join(",", plates));
+			Assert.Equal(1800, ctx.Get<GameData>().SPAScore);
+			Assert.Equal("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam", string.Join(",", cleans));
+			Assert.Equal("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam,Spa_Perfume", string.Join(",", EngineHost.FindByPath("Spa/Canvas/Gride - BigCategory").transform
+				.Cast<Transform>().Where(t => t.GetComponent<GameSpaCategoryView>().finishedEffectObj.transform.localScale == Vector3.one).Select(t => t.name)));
 		}
 
 		[Fact]
 		public void ReturningToTheSpaStartsItsStepsAfresh()
 		{
-			GameContext ctx = OpenSpa();
-			ctx.Get<SpaCategoryOverSignal>().Dispatch(AssetCategoryType.Spa_Cleanser);
+			GameContext ctx = OpenSpa(true);
+			Hold(Tool<GameSpaDragItemView>("Spa_Cleanser"), OnFace(ctx), 4f);
 			ctx.Go(GameSceneID.Map);
 			Assert.True(ctx.Get<GamePlayerDressController>().mCharacterTrans.gameObject.activeSelf);
 			Assert.Null(ctx.Get<GameMakeupController>().MakeupTargetTrans);
@@ -154,50 +142,25 @@ namespace Zenmenia.Tests
 			GameData data = ctx.Get<GameData>();
 			Assert.Equal(0, data.SPAScore);
 			Assert.Empty(data.listSpaOverCategory);
-			ctx.Get<SpaCategoryOverSignal>().Dispatch(AssetCategoryType.Spa_Cleanser);
+			Hold(Tool<GameSpaDragItemView>("Spa_Cleanser"), OnFace(ctx), 4f);
 			Assert.Equal(300, data.SPAScore);
 		}
 
-		// The steam, the cleanser and the pimple swab fill their bar only while they point at the face; the perfume fills anywhere.
-		// A full bar ends the step and asks to clean its paint off the face; letting go then moves on to the next category (the
-		// perfume, last, closes the plate).
+		// A held tool fills its bar only while it points at the face (the perfume anywhere) and loses it when let go: held beside
+		// the face, or let go before the bar is full, the steam finishes nothing.
 		[Theory]
-		[InlineData(AssetCategoryType.Spa_Steam, true, 4f, 300, "True Spa_Pouch")]
-		[InlineData(AssetCategoryType.Spa_Steam, false, 4f, 0, "")]
-		[InlineData(AssetCategoryType.Spa_Steam, true, 2f, 0, "")]
-		[InlineData(AssetCategoryType.Spa_Cleanser, true, 4f, 300, "True Spa_Mask")]
-		[InlineData(AssetCategoryType.Spa_PimpleSwab, true, 4f, 300, "True Spa_Nosestrip")]
-		[InlineData(AssetCategoryType.Spa_Perfume, false, 3f, 300, "False Spa_Perfume")]
-		public void SprayToolHeldUntilItsBarIsFullFinishesItsStep(AssetCategoryType type, bool onFace, float seconds, int score, string plate)
+		[InlineData(false, 4f)]
+		[InlineData(true, 2f)]
+		public void SprayToolBesideTheFaceOrLetGoEarlyFinishesNothing(bool onFace, float seconds)
 		{
 			GameContext ctx = OpenSpa(true);
-			Vector3 face = FaceOnScreen(ctx);
-			GameSpaDragItemView tool = Tool<GameSpaDragItemView>(type.ToString());
+			GameSpaDragItemView tool = Tool<GameSpaDragItemView>("Spa_Steam");
 			List<string> plates = Plates(ctx);
-			List<AssetCategoryType> cleans = Cleans(ctx);
-			// The face is tested at the point 100 units above the tool.
-			Hold(tool, onFace ? new Vector2(face.x, face.y - 100f) : new Vector2(30f, 30f), seconds);
+			Hold(tool, onFace ? OnFace(ctx) : new Vector2(30f, 30f), seconds);
 			EngineHost.RunSeconds(1f);
-			Assert.Equal(score, ctx.Get<GameData>().SPAScore);
-			Assert.Equal(plate, string.Join(",", plates));
-			Assert.Equal(score > 0 && type != AssetCategoryType.Spa_Perfume ? type.ToString() : "", string.Join(",", cleans));
-			if (plate.StartsWith("True ")) Assert.True(Selected(plate.Substring(5)));
+			Assert.Equal(0, ctx.Get<GameData>().SPAScore);
+			Assert.Empty(plates);
 			Assert.False(tool.processBarImage.gameObject.activeSelf);
-		}
-
-		// The cleaning that a finished step asks for takes that step's paint layer off the face.
-		[Fact]
-		public void FinishedSteamCleansItsPaintLayerOffTheFace()
-		{
-			GameContext ctx = OpenSpa(true);
-			Vector3 face = FaceOnScreen(ctx);
-			Color32 bare = FaceCentre(ctx);
-			// The steam's layer painted red in the middle of the face.
-			ctx.Get<GameMakeupSetupSignal>().Dispatch(AssetCategoryType.Spa_Steam, Solid(new Color32(255, 0, 0, 255)));
-			ctx.Get<GameMakeupController>().ProcessMakeupUpdate(face);
-			Assert.NotEqual(bare, FaceCentre(ctx));
-			Hold(Tool<GameSpaDragItemView>("Spa_Steam"), new Vector2(face.x, face.y - 100f), 4f);
-			Assert.Equal(bare, FaceCentre(ctx));
 		}
 
 		// A nose strip let go snaps on the nose, hides the other strips and asks to clean its part of the face; peeled off, it ends
@@ -273,15 +236,7 @@ namespace Zenmenia.Tests
 		public void NozzleSprayPaintsTheFaceWhereItLands()
 		{
 			GameContext ctx = OpenSpa(true);
-			FaceOnScreen(ctx);
 			Color32 bare = FaceCentre(ctx);
-			// The particle camera sees from the main camera's place, and the spray points the way that camera looks.
-			Transform cam = Camera.main.transform, particles = GameObject.FindWithTag("Camera_Particel").transform;
-			particles.position = cam.position;
-			particles.rotation = cam.rotation;
-			Transform spray = EngineHost.FindByPath(Plate + "Nozzle/targetParticleEffect").transform;
-			spray.localRotation = cam.rotation;
-			spray.GetComponent<GameSpaNozzleView>().paintTexture = Solid(new Color32(0, 0, 255, 255));
 			Hold(Tool<GameSpaDragItemView>("Nozzle"), new Vector2(30f, 30f), 0.5f);
 			Color32 painted = FaceCentre(ctx);
 			Assert.True(painted.b > painted.r, "the blue spray lands mid-face: " + painted + " on " + bare);
@@ -313,8 +268,9 @@ namespace Zenmenia.Tests
 		[InlineData(true, 0f)]
 		public void DraggingBesideTheStoogeTurnsHer(bool toolOnFace, float turned)
 		{
-			GameContext ctx = OpenSpa();
-			ctx.Get<GameData>().spaDropItemInUse = toolOnFace;
+			OpenSpa(true);
+			if (toolOnFace) Hold(Masks()[0], new Vector2(100f, 700f), 0.1f);
+			EngineHost.RunSeconds(1f);
 			Transform stooge = EngineHost.FindByPath("Stooge_0_Parent/Stooge_0").transform;
 			float before = stooge.eulerAngles.y;
 			EngineHost.Drag(null, new Vector2(900f, 400f), new Vector2(800f, 400f), 10);

@@ -151,6 +151,7 @@ namespace TabTale.Zenmenia
                     case AssetCategoryType.Spa_Cleanser:
                     case AssetCategoryType.Spa_Pimple:
                     case AssetCategoryType.Spa_PimpleSwab:
+                    case AssetCategoryType.Spa_Mask:
                     case AssetCategoryType.Spa_Steam:
                         if (GetProcessBarValue != 1f)
                         {
