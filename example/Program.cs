@@ -79,6 +79,18 @@ public static class Program
 		"UIPrefabs/Dressup_Category_* Button onClick=GameDressupCategoryView.OnClick",
 		"UIPrefabs/Makeup_Category_* GameDressupCategoryView",
 		"UIPrefabs/Makeup_Category_* Button onClick=GameDressupCategoryView.OnClick",
+		// Make-up: the UI camera (one unit a screen pixel); the main camera on a stand that takes it down by its height, so that it
+		// looks at the face where the placeholder head lies (the girl's origin); the drag tool that a picked paint item sets up, with
+		// the layer it is held in; the tips of the categories that ask for one.
+		"MakeUp/UICamera Camera tag=UICamera orthographic=true orthographicSize=384",
+		"MakeUp/CameraStand Transform localPosition=0,-1.46,0",
+		"MakeUp/CameraStand/MainCamera Camera tag=MainCamera",
+		"MakeUp/Canvas/DragTool GameMakeupDragToolView parentTrans=Canvas/DragLayer",
+		"MakeUp/Canvas/EyeShadowTip GameToolTipView targetCategoryType=Makeup_EyeShadow",
+		"MakeUp/Canvas/LipstickTip GameToolTipView targetCategoryType=Makeup_Lipstick",
+		"MakeUp/Canvas/LipglossTip GameToolTipView targetCategoryType=Makeup_Lipgloss",
+		"MakeUp/Canvas/CheekTip GameToolTipView targetCategoryType=Makeup_Cheek",
+		"MakeUp/Canvas/EyelineTip GameToolTipView targetCategoryType=Makeup_Eyeline",
 		// Nail salon: the hand's intro state that the scene waits for, its item list (a scroll whose control holds the grid); the item
 		// prefabs' drag view; the tabs' view with its Button wired.
 		"Nail GameNailSceneManager targetAnimController=hand_start",
@@ -89,6 +101,54 @@ public static class Program
 		"UIPrefabs/Nail_Drag_SmallItem_Prefab GameNailDragItemView",
 		"UIPrefabs/Nail_Category_* GameNailCategoryView",
 		"UIPrefabs/Nail_Category_* Button onClick=GameNailCategoryView.OnClick",
+		// Nail salon: the UI camera (one unit a screen pixel); the tips of the categories; the ring models, which are meshes. The
+		// fingers stand one above another before the nail camera, at the girl's height half a metre from it: each finger's nail
+		// models (slots 1 and 6, 2 and 7, ...) have their mesh at its tip; in the hand, each finger's nail collider lies just behind
+		// its nail, its ring collider to its right with both hands' ring anchors, and the accessory's collider at the wrist.
+		"Nail/UICamera Camera tag=UICamera orthographic=true orthographicSize=384",
+		"Nail/ShapeTip GameToolTipView targetCategoryType=Nail_Shape",
+		"Nail/PolishTip GameToolTipView targetCategoryType=Nail_Polish",
+		"Nail/PatternTip GameToolTipView targetCategoryType=Nail_Pattern",
+		"Nail/RingTip GameToolTipView targetCategoryType=Nail_Ring",
+		"Nail/AccessoriesTip GameToolTipView targetCategoryType=Nail_Accessories",
+		"Nail/Ring/models/ring_* MeshRenderer",
+		"nail_nail_item_0*1.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.857,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*6.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.857,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*2.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.777,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*7.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.777,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*3.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.697,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*8.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.697,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*4.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.617,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*9.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.617,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*5.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.537,-0.2,0.04,0.04,0",
+		"nail_nail_item_0*0.bdl/Model SkinnedMeshRenderer sharedMesh=0.044,1.537,-0.2,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/nail_collider01 MeshCollider sharedMesh=0.044,1.857,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/nail_collider01 NailColliderObject m_NailCategoryType=Nail_Shape",
+		"model_basic_001_hand_001.bdl/Model/ring_collider01 MeshCollider sharedMesh=-0.056,1.857,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/ring_collider01 NailColliderObject m_NailCategoryType=Nail_Ring",
+		"model_basic_001_hand_001.bdl/Model/ring_collider01 NailRingObject m_LeftRingObj=Model/ring_collider01/left m_RightRingObj=Model/ring_collider01/right",
+		"model_basic_001_hand_001.bdl/Model/nail_collider02 MeshCollider sharedMesh=0.044,1.777,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/nail_collider02 NailColliderObject m_NailCategoryType=Nail_Shape",
+		"model_basic_001_hand_001.bdl/Model/ring_collider02 MeshCollider sharedMesh=-0.056,1.777,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/ring_collider02 NailColliderObject m_NailCategoryType=Nail_Ring",
+		"model_basic_001_hand_001.bdl/Model/ring_collider02 NailRingObject m_LeftRingObj=Model/ring_collider02/left m_RightRingObj=Model/ring_collider02/right",
+		"model_basic_001_hand_001.bdl/Model/nail_collider03 MeshCollider sharedMesh=0.044,1.697,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/nail_collider03 NailColliderObject m_NailCategoryType=Nail_Shape",
+		"model_basic_001_hand_001.bdl/Model/ring_collider03 MeshCollider sharedMesh=-0.056,1.697,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/ring_collider03 NailColliderObject m_NailCategoryType=Nail_Ring",
+		"model_basic_001_hand_001.bdl/Model/ring_collider03 NailRingObject m_LeftRingObj=Model/ring_collider03/left m_RightRingObj=Model/ring_collider03/right",
+		"model_basic_001_hand_001.bdl/Model/nail_collider04 MeshCollider sharedMesh=0.044,1.617,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/nail_collider04 NailColliderObject m_NailCategoryType=Nail_Shape",
+		"model_basic_001_hand_001.bdl/Model/ring_collider04 MeshCollider sharedMesh=-0.056,1.617,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/ring_collider04 NailColliderObject m_NailCategoryType=Nail_Ring",
+		"model_basic_001_hand_001.bdl/Model/ring_collider04 NailRingObject m_LeftRingObj=Model/ring_collider04/left m_RightRingObj=Model/ring_collider04/right",
+		"model_basic_001_hand_001.bdl/Model/nail_collider05 MeshCollider sharedMesh=0.044,1.537,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/nail_collider05 NailColliderObject m_NailCategoryType=Nail_Shape",
+		"model_basic_001_hand_001.bdl/Model/ring_collider05 MeshCollider sharedMesh=-0.056,1.537,-0.21,0.04,0.04,0",
+		"model_basic_001_hand_001.bdl/Model/ring_collider05 NailColliderObject m_NailCategoryType=Nail_Ring",
+		"model_basic_001_hand_001.bdl/Model/ring_collider05 NailRingObject m_LeftRingObj=Model/ring_collider05/left m_RightRingObj=Model/ring_collider05/right",
+		"model_basic_001_hand_001.bdl/Model/accessories_collider MeshCollider sharedMesh=0.044,1.45,-0.21,0.2,0.06,0",
+		"model_basic_001_hand_001.bdl/Model/accessories_collider NailColliderObject m_NailCategoryType=Nail_Accessories",
 		"Party/Canvas/PickTip active=false",
 		"Party/Canvas/CategoryTip0 active=false",
 		"Party/Canvas/CategoryTip1 active=false",
@@ -167,6 +227,8 @@ public static class Program
 		"Spa/Canvas/Plate/Spa_Steam GameSpaDragItemView targetCategoryType=Spa_Steam",
 		"Spa/Canvas/Plate/Spa_Perfume GameSpaDragItemView targetCategoryType=Spa_Perfume",
 		"Spa/Canvas/NextButton TallenorNameButtonView selfButtonName=NextButton",
+		// Spa: the tip of the one tool that asks for one, the nose strip.
+		"Spa/Canvas/NosestripTip GameToolTipView targetCategoryType=Spa_Nosestrip",
 		// The scenes that can be locked: the lock mask, a full-screen image over the rest of the scene (so these lines come last),
 		// and the mini store that its tap opens, whose close clears it.
 		"UIPrefabs/MiniStorePrefab GameMiniStoreManager",
@@ -276,6 +338,8 @@ public static class Program
 			for (int i = 0; i < k.Length && under; i++) under = Regex.IsMatch(k[i], "^" + Regex.Escape(p[i]).Replace("\\*", ".*") + "$");
 			if (!under) continue;
 			string rest = string.Join("/", p, k.Length, p.Length - k.Length);
+			// A * names no object under the content: the line is for a resource whose path starts with a scene's name.
+			if (rest.Contains("*")) continue;
 			GameObject go = rest.Length == 0 ? content : content.transform.Find(rest).gameObject;
 			if (w[1] == "active=false") go.SetActive(false);
 			else AddComponent(go, w, 1, true);
@@ -341,6 +405,8 @@ public static class Program
 		if (t.IsEnum) return Enum.Parse(t, s);
 		if (t == typeof(Vector2)) return new Vector2(Num(parts[0]), Num(parts[1]));
 		if (t == typeof(Vector3)) return new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2]));
+		// A mesh by its bounds: their centre, then their size.
+		if (t == typeof(Mesh)) return new Mesh { bounds = new Bounds(new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2])), new Vector3(Num(parts[3]), Num(parts[4]), Num(parts[5]))) };
 		if (t == typeof(GameObject)) return root.Find(s).gameObject;
 		if (typeof(Component).IsAssignableFrom(t)) return root.Find(s).GetComponent(t);
 		if (t == typeof(RuntimeAnimatorController))

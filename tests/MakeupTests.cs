@@ -1,3 +1,4 @@
+using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
 using Xunit;
@@ -6,75 +7,71 @@ namespace Zenmenia.Tests
 {
 	public class MakeupTests
 	{
+		const string Tool = "MakeUp/Canvas/DragTool";
 		static readonly Color32 Skin = new Color32(200, 150, 120, 255);
-		static readonly Color32 Red = new Color32(255, 0, 0, 255);
 
-		// A doll's head renderer two units in front of the main camera, facing it, with a readable skin texture.
-		static SkinnedMeshRenderer Head(string name)
+		// The make-up opened from the map; the example's table gives its scene what it holds.
+		static GameContext OpenMakeup()
 		{
-			Transform cam = Camera.main.transform;
-			GameObject holder = new GameObject("Doll");
-			holder.transform.position = cam.position + cam.rotation * Vector3.forward * 2f;
-			holder.transform.rotation = cam.rotation;
-			GameObject head = new GameObject(name);
-			head.transform.SetParent(holder.transform);
-			SkinnedMeshRenderer renderer = head.AddComponent<SkinnedMeshRenderer>();
-			renderer.sharedMesh = new Mesh();
-			renderer.material = new Material(Shader.Find("Standard"));
-			renderer.material.mainTexture = Solid(256, Skin);
-			return renderer;
+			GameContext ctx = GameHost.Start();
+			ctx.Go(GameSceneID.Map);
+			ctx.Go(GameSceneID.MakeUp, 8f);
+			return ctx;
 		}
 
-		static Texture2D Solid(int size, Color32 color)
+		static void Tap(string path)
 		{
-			Texture2D tex = new Texture2D(size, size);
-			Color32[] pixels = new Color32[size * size];
-			for (int i = 0; i < pixels.Length; i++) pixels[i] = color;
-			tex.SetPixels32(pixels);
-			tex.Apply();
-			return tex;
+			EngineHost.Tap(EngineHost.FindByPath(path));
+			EngineHost.RunSeconds(1f);
 		}
 
-		static Vector3 ScreenPoint(Component target, float u, float v)
+		static Renderer Face()
 		{
-			return Camera.main.WorldToScreenPoint(target.transform.TransformPoint(new Vector3(u - 0.5f, v - 0.5f, 0f)));
+			return EngineHost.FindByPath("MainCharacter_Parent/MainCharacter/model_basic_001_head_001").GetComponent<Renderer>();
 		}
 
-		// The game started, a head made the face paint target, and a red lipstick set up through the game's signal.
-		static GameMakeupController LipstickOn(out SkinnedMeshRenderer head)
+		// The face's texture at the point of the screen that the main camera sees on it.
+		static Color32 FaceAt(Vector2 point)
 		{
-			GameContext context = GameHost.Start();
-			GameMakeupController makeup = context.Get<GameMakeupController>();
-			head = Head("model_basic_001_head_001");
-			makeup.SetMakeupTarget(head.transform);
-			context.Get<GameMakeupSetupSignal>().Dispatch(AssetCategoryType.Makeup_Lipstick, Solid(32, Red));
-			return makeup;
+			RaycastHit hit;
+			Assert.True(Face().GetComponent<MeshCollider>().Raycast(Camera.main.ScreenPointToRay(point), out hit, Mathf.Infinity));
+			Texture2D tex = (Texture2D)Face().material.mainTexture;
+			return tex.GetPixel((int)(hit.textureCoord.x * tex.width), (int)(hit.textureCoord.y * tex.height));
 		}
 
-		[Fact]
-		public void StrokePaintsTheFaceWhereItPassesAndResetWipesIt()
+		// A paint tab's first item picked and its tool dragged across the face, from left to right. The placeholder face and paint
+		// are both blank white, so the face's texture takes a skin colour first for the stroke to show.
+		[Theory]
+		[InlineData("Makeup_Lipstick", "makeup_lipstick_item_001", 113f)]
+		[InlineData("Makeup_Cheek", "makeup_cheek_item_001", 99f)]
+		public void ToolDraggedAcrossTheFacePaintsWhereItsTipWentAndScores(string tab, string item, float tip)
 		{
-			SkinnedMeshRenderer head;
-			GameMakeupController makeup = LipstickOn(out head);
-			makeup.ProcessMakeupStart();
-			makeup.ProcessMakeupUpdate(ScreenPoint(head, 0.5f, 0.5f));
-			makeup.ProcessMakeupEnd();
-			Texture2D canvas = (Texture2D)head.material.mainTexture;
-			Color32 painted = canvas.GetPixel(128, 128);
-			Assert.True(painted.r > Skin.r && painted.g < Skin.g, "the stroke reddens the middle: " + painted);
-			Assert.Equal(Skin, (Color32)canvas.GetPixel(5, 5));
-			makeup.ResetCurrentStepType();
-			Assert.Equal(Skin, (Color32)canvas.GetPixel(128, 128));
+			GameContext ctx = OpenMakeup();
+			Texture2D bare = (Texture2D)Face().material.mainTexture;
+			bare.SetPixels32(Enumerable.Repeat(Skin, bare.width * bare.height).ToArray());
+			Tap("Gride - BigCategory/" + tab);
+			Tap("Gride_CategoryItems/" + item);
+			EngineHost.Drag(EngineHost.FindByPath(Tool), new Vector2(400f, 300f), new Vector2(600f, 300f), 30);
+			EngineHost.RunSeconds(1f);
+			// The tool's tip, where it paints, is held up and left of the finger at 45 degrees.
+			Color32 painted = FaceAt(new Vector2(600f - tip, 300f + tip));
+			Assert.True(painted.g > Skin.g && painted.b > Skin.b, "the blank-white paint lightens the face: " + painted);
+			Assert.Equal(Skin, FaceAt(new Vector2(600f - tip, 100f)));
+			Assert.Equal(200, ctx.Get<GameData>().MakeUpScore);
 		}
 
 		[Fact]
-		public void StrokeOffTheMeshPaintsNothing()
+		public void LipstickTabShowsItsTipUntilTheFirstDrag()
 		{
-			SkinnedMeshRenderer head;
-			GameMakeupController makeup = LipstickOn(out head);
-			makeup.ProcessMakeupUpdate(ScreenPoint(head, 3f, 3f));
-			Texture2D canvas = (Texture2D)head.material.mainTexture;
-			Assert.Equal(Skin, (Color32)canvas.GetPixel(128, 128));
+			OpenMakeup();
+			Tap("Gride - BigCategory/Makeup_Lipstick");
+			GameObject tip = EngineHost.FindByPath("MakeUp/Canvas/LipstickTip");
+			Assert.True(tip.activeSelf);
+			Assert.False(EngineHost.FindByPath("MakeUp/Canvas/CheekTip").activeSelf);
+			Tap("Gride_CategoryItems/makeup_lipstick_item_001");
+			Assert.True(tip.activeSelf);
+			EngineHost.Drag(EngineHost.FindByPath(Tool), new Vector2(400f, 300f), new Vector2(600f, 300f), 10);
+			Assert.False(tip.activeSelf);
 		}
 
 		[Fact]
@@ -93,17 +90,6 @@ namespace Zenmenia.Tests
 			EngineHost.RunSeconds(1f);
 			Assert.Equal(5, EngineHost.FindByPath("Gride_CategoryItems").transform.childCount);
 			Assert.False(context.Get<GameData>().processNewCategoryItem);
-		}
-
-		[Fact]
-		public void SpaSetupMakesTheHeadThePaintTarget()
-		{
-			GameContext context = GameHost.Start();
-			SkinnedMeshRenderer head = Head("model_basic_001_head_001");
-			context.Get<GameSpaSetupSignal>().Dispatch(head.transform.parent);
-			GameMakeupController makeup = context.Get<GameMakeupController>();
-			Assert.Same(head.transform, makeup.MakeupTargetTrans);
-			Assert.NotNull(head.GetComponent<MeshCollider>());
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using TabTale;
 using TabTale.Publishing;
 using TabTale.Zenmenia;
 using UnityEngine;
@@ -18,63 +19,7 @@ namespace Zenmenia.Tests
 			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Nail, 10f);
 			Assert.Equal("Nail", EngineHost.CurrentScene);
-			// The UI camera maps one unit to one screen pixel, as the scene's does.
-			Camera tUI = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
-			tUI.orthographic = true;
-			tUI.orthographicSize = 384f;
 			return ctx;
-		}
-
-		static GameObject Prefab(string pPath)
-		{
-			return (GameObject)Resources.Load(pPath, typeof(GameObject));
-		}
-
-		static GameObject Child(Transform pParent, string pName)
-		{
-			GameObject tChild = new GameObject(pName);
-			tChild.transform.SetParent(pParent, false);
-			return tChild;
-		}
-
-		// The hand model's five fingers, as its prefab holds them: one above another before the camera, each with its nail
-		// mesh (pink) at the tip, its nail collider just behind, and to its right its ring collider with both hands' ring anchors.
-		static void AddHand(GameContext ctx)
-		{
-			Transform tCharacter = ctx.Get<GamePlayerDressController>().mCharacterTrans;
-			Transform tCam = Camera.main.transform;
-			for (int i = 1; i <= 5; i++)
-			{
-				Transform tFinger = Child(tCharacter, "finger0" + i).transform;
-				tFinger.position = tCam.position + tCam.rotation * new Vector3(0f, (3 - i) * 0.08f, 0.6f);
-				tFinger.rotation = tCam.rotation;
-				tFinger.localScale = Vector3.one * 0.05f;
-				Transform tNail = tCharacter.Find("nail_nail_item_00" + i);
-				tNail.SetParent(tFinger, false);
-				tNail.GetComponent<SkinnedMeshRenderer>().material.mainTexture = Solid(Pink);
-				FingerCollider(tFinger, "nail_collider0" + i, new Vector3(0f, 0f, 0.2f), AssetCategoryType.Nail_Shape);
-				GameObject tRing = FingerCollider(tFinger, "ring_collider0" + i, new Vector3(2f, 0f, 0.2f), AssetCategoryType.Nail_Ring);
-				NailRingObject tAnchors = tRing.AddComponent<NailRingObject>();
-				tAnchors.m_LeftRingObj = Child(tRing.transform, "left");
-				tAnchors.m_RightRingObj = Child(tRing.transform, "right");
-			}
-		}
-
-		static GameObject FingerCollider(Transform pFinger, string pName, Vector3 pLocal, AssetCategoryType pType)
-		{
-			GameObject tGo = Child(pFinger, pName);
-			tGo.transform.localPosition = pLocal;
-			tGo.AddComponent<MeshCollider>();
-			tGo.AddComponent<NailColliderObject>().m_NailCategoryType = pType;
-			return tGo;
-		}
-
-		static Texture2D Solid(Color32 pColor)
-		{
-			Texture2D tTex = new Texture2D(64, 64);
-			tTex.SetPixels32(Enumerable.Repeat(pColor, 64 * 64).ToArray());
-			tTex.Apply();
-			return tTex;
 		}
 
 		static void ShowTab(string pName)
@@ -83,10 +28,11 @@ namespace Zenmenia.Tests
 			EngineHost.RunSeconds(2f);
 		}
 
-		// Drags the item in from the right until its tip (45 pixels up and left of the finger) is over the object.
-		static void DragOnto(string pItem, string pTarget)
+		// Drags the item in from the right until its tip (45 pixels up and left of the finger) is over the hand's collider.
+		static void DragOnto(string pItem, string pCollider)
 		{
-			Vector3 tScreen = Camera.main.WorldToScreenPoint(GameObject.Find(pTarget).transform.position);
+			MeshCollider tCollider = GameObject.Find(pCollider).GetComponent<MeshCollider>();
+			Vector3 tScreen = Camera.main.WorldToScreenPoint(tCollider.transform.TransformPoint(tCollider.sharedMesh.bounds.center));
 			Vector2 tTo = new Vector2(tScreen.x + 45f, tScreen.y - 45f);
 			EngineHost.Drag(EngineHost.FindByPath(Items + pItem), tTo + new Vector2(400f, 0f), tTo, 40);
 			EngineHost.RunSeconds(2f);
@@ -137,13 +83,18 @@ namespace Zenmenia.Tests
 			Assert.True(tShown.SequenceEqual(EngineHost.FindByPath(Items.TrimEnd('/')).transform.GetChildren()), "the shown items stay");
 		}
 
+		// The placeholder nails and polish are both blank white, so the nails' textures take a pink colour first for the polish to show.
 		[Fact]
 		public void PolishDraggedOverANailPaintsThatNailOnly()
 		{
-			GameContext ctx = OpenNail();
+			OpenNail();
 			ShowTab("Nail_Color");
-			AddHand(ctx);
-			DragOnto("nail_nailpolish_item_002", "nail_nail_item_003");
+			for (int i = 1; i <= 5; i++)
+			{
+				Texture2D tNail = (Texture2D)GameObject.Find("nail_nail_item_00" + i).GetComponent<SkinnedMeshRenderer>().material.mainTexture;
+				tNail.SetPixels32(Enumerable.Repeat(Pink, tNail.width * tNail.height).ToArray());
+			}
+			DragOnto("nail_nailpolish_item_002", "nail_collider03");
 			Color32 tPainted = NailCentre("nail_nail_item_003");
 			Assert.True(tPainted.g > Pink.g && tPainted.b > Pink.b, "the blank-white polish lightens the nail: " + tPainted);
 			foreach (int i in new[] { 1, 2, 4, 5 }) Assert.Equal(Pink, NailCentre("nail_nail_item_00" + i));
@@ -153,34 +104,33 @@ namespace Zenmenia.Tests
 		public void ShapeDroppedOnANailSwapsThatFingersModelKeepingItsPolish()
 		{
 			GameContext ctx = OpenNail();
-			AddHand(ctx);
 			GameData gameData = ctx.Get<GameData>();
-			DragOnto("nail_nailshape_item_002", "nail_collider03");
-			// Shape 2 on finger 3 is model slot 1 * 5 + 2, the eighth.
-			Assert.Equal("nail_nail_item_008", gameData.getCurShapeId("nail_collider03"));
-			Assert.Equal("nail_nail_item_008", Worn(ctx, AssetCategoryType.Nail_Nail_3));
-			Assert.Equal("nail_nail_item_001", Worn(ctx, AssetCategoryType.Nail_Nail_1));
-			Assert.Equal("nail_nail_item_001", gameData.getCurShapeId("nail_collider01"));
-			Assert.Equal(Pink, NailCentre("nail_nail_item_008"));
+			Texture tPolish = GameObject.Find("nail_nail_item_002").GetComponent<SkinnedMeshRenderer>().material.mainTexture;
+			DragOnto("nail_nailshape_item_002", "nail_collider02");
+			// Shape 2 on finger 2 is model slot 1 * 5 + 2, the seventh.
+			Assert.Equal("nail_nail_item_007", gameData.getCurShapeId("nail_collider02"));
+			Assert.Equal("nail_nail_item_007", Worn(ctx, AssetCategoryType.Nail_Nail_2));
+			Assert.Same(tPolish, GameObject.Find("nail_nail_item_007").GetComponent<SkinnedMeshRenderer>().material.mainTexture);
+			foreach (int i in new[] { 1, 3, 4, 5 })
+			{
+				Assert.Equal("nail_nail_item_00" + i, Worn(ctx, AssetCategoryType.Nail_Nail_1 + i - 1));
+				Assert.Equal("nail_nail_item_00" + i, gameData.getCurShapeId("nail_collider0" + i));
+			}
 		}
 
 		[Theory]
-		[InlineData("nail_ring_item_002", 2, "ring_002", 1.19f)]
+		[InlineData("nail_ring_item_002", 1, "ring_002", 1.15f)]
 		[InlineData("nail_ring_item_000", 5, null, 0f)]
 		public void RingDroppedOnAFingerReplacesThatFingersRingAndIsRecorded(string pRing, int pFinger, string pModel, float pScale)
 		{
 			GameContext ctx = OpenNail();
 			ShowTab("Nail_Ring");
-			AddHand(ctx);
-			// The ring models are meshes, as the project's are.
-			Prefab("Nail/Ring/models/ring_001").AddComponent<MeshRenderer>();
-			Prefab("Nail/Ring/models/ring_002").AddComponent<MeshRenderer>();
 			string tFinger = "ring_collider0" + pFinger;
 			DragOnto("nail_ring_item_001", tFinger);
 			DragOnto(pRing, tFinger);
 			GameData gameData = ctx.Get<GameData>();
 			Assert.Equal(pRing, gameData.getCurRingId(tFinger));
-			Assert.Equal("nail_ring_item_000", gameData.getCurRingId("ring_collider01"));
+			Assert.Equal("nail_ring_item_000", gameData.getCurRingId("ring_collider03"));
 			NailRingObject tAnchors = GameObject.Find(tFinger).GetComponent<NailRingObject>();
 			Transform[] tLeft = tAnchors.m_LeftRingObj.transform.GetChildren().ToArray();
 			Transform[] tRight = tAnchors.m_RightRingObj.transform.GetChildren().ToArray();
@@ -198,14 +148,21 @@ namespace Zenmenia.Tests
 		}
 
 		[Fact]
+		public void AccessoryDroppedOnTheWristIsWorn()
+		{
+			GameContext ctx = OpenNail();
+			ShowTab("Nail_Accessories");
+			DragOnto("nail_accessories_item_001", "accessories_collider");
+			Assert.Equal("nail_accessories_item_001", Worn(ctx, AssetCategoryType.Nail_Accessories));
+			Assert.Equal("nail_accessories_item_001", ctx.Get<GameData>().CurAccessoriesId);
+		}
+
+		[Fact]
 		public void LockedShapeOpensTheStoreAndLeavesTheNailAsItWas()
 		{
 			GameContext ctx = OpenNail();
-			AddHand(ctx);
-			bool tStore = false;
-			ctx.Get<GameShowMiniStoreSignal>().AddListener(b => tStore = true);
 			DragOnto("nail_nailshape_item_005", "nail_collider01");
-			Assert.True(tStore);
+			Assert.Equal("MiniStorePrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
 			Assert.Equal("nail_nail_item_001", ctx.Get<GameData>().getCurShapeId("nail_collider01"));
 			Assert.Equal("nail_nail_item_001", Worn(ctx, AssetCategoryType.Nail_Nail_1));
 		}
@@ -216,7 +173,6 @@ namespace Zenmenia.Tests
 			GameContext ctx = OpenNail();
 			((RewardedAdsStandIn)ctx.Get<IRewardedAds>()).MakeAdReady();
 			ShowTab("Nail_Ring");
-			AddHand(ctx);
 			GameData gameData = ctx.Get<GameData>();
 			GameObject tItem = EngineHost.FindByPath(Items + "nail_ring_item_004");
 			Assert.True(tItem.transform.Find("mGetFreeObj").gameObject.activeSelf);

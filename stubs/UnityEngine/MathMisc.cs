@@ -25,8 +25,8 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		public Vector3 center;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; }
+		public Vector3 center, size;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 
 	public static class Random

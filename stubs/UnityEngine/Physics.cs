@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics queries (engine not on this machine): rays against colliders; a collider without real geometry is a unit quad in its local XY plane with UVs 0..1.
+// Stand-in for Unity's physics queries (engine not on this machine): rays against colliders; a collider without real geometry is a quad in its local XY plane (a mesh collider's over its mesh's bounds, else a unit quad) with UVs 0..1.
 using System;
 using System.Collections.Generic;
 
@@ -38,13 +38,18 @@ namespace UnityEngine
 		}
 
 		// Its middle in the world (the engine's bounds.center), where the host taps it.
-		internal virtual Vector3 Centre { get { return transform.position; } }
+		internal virtual Vector3 Centre { get { return transform.TransformPoint(Quad.center); } }
 
-		// Two-sided quad: corners at local (+-0.5, +-0.5, 0).
+		// Where its quad lies in its local space: a unit quad at its origin.
+		internal virtual Bounds Quad { get { return new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f)); } }
+
+		// Two-sided quad over its bounds' XY, at their centre's depth.
 		internal virtual bool Hit(Ray ray, float max, ref RaycastHit hit)
 		{
 			Transform t = transform;
-			Vector3 o = t.TransformPoint(new Vector3(-0.5f, -0.5f, 0)), eu = t.TransformPoint(new Vector3(0.5f, -0.5f, 0)) - o, ev = t.TransformPoint(new Vector3(-0.5f, 0.5f, 0)) - o;
+			Bounds b = Quad;
+			Vector3 h = b.size * 0.5f;
+			Vector3 o = t.TransformPoint(b.center + new Vector3(-h.x, -h.y, 0)), eu = t.TransformPoint(b.center + new Vector3(h.x, -h.y, 0)) - o, ev = t.TransformPoint(b.center + new Vector3(-h.x, h.y, 0)) - o;
 			Vector3 n = Vector3.Cross(eu, ev);
 			float den = Vector3.Dot(n, ray.direction);
 			if (Math.Abs(den) < 1e-12f) return false;
@@ -65,6 +70,8 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
+
+		internal override Bounds Quad { get { return sharedMesh != null ? sharedMesh.bounds : base.Quad; } }
 	}
 
 	public class CapsuleCollider : Collider

@@ -56,8 +56,12 @@ namespace UnityEngine
 		public void BakeMesh(Mesh mesh) { mesh.name = sharedMesh.name; }
 	}
 
-	// A mesh here has no geometry: a collider treats it as a unit quad.
-	public class Mesh : Object { }
+	// A mesh here has no geometry but its bounds: a collider treats it as the quad over them in their XY plane, a unit quad at its
+	// origin unless the content gives the mesh other bounds.
+	public class Mesh : Object
+	{
+		public Bounds bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
+	}
 
 	public class Shader : Object
 	{
