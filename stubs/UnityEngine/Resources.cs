@@ -66,12 +66,12 @@ namespace UnityEngine
 		Object mMain;
 		readonly Dictionary<string, Object> mAssets = new Dictionary<string, Object>();
 
-		// The bundle file's name hints what its main asset is: an image/icon, a material, or else a prefab.
+		// The bundle file's name hints what its main asset is: an image (an icon, or a tool's picture), a material, or else a prefab.
 		internal AssetBundle(string file)
 		{
 			mName = Path.GetFileNameWithoutExtension(file);
 			string n = Path.GetFileName(file).ToLowerInvariant();
-			Type t = n.Contains("icon") || n.EndsWith(".png") || n.EndsWith(".jpg") ? typeof(Texture2D) : n.Contains("mat") ? typeof(Material) : typeof(GameObject);
+			Type t = n.Contains("icon") || n.EndsWith("_tool.bdl") || n.EndsWith(".png") || n.EndsWith(".jpg") ? typeof(Texture2D) : n.Contains("mat") ? typeof(Material) : typeof(GameObject);
 			mMain = Resources.Blank(t, mName);
 			EngineHost.Loading(Path.GetFileName(file), mMain as GameObject);
 		}
