@@ -213,10 +213,11 @@ namespace Zenmenia.Tests
 			bool closed = false;
 			context.Get<RateUsCloseSignal>().AddListener(() => closed = true);
 			context.Get<GameRecordStateModel>().teachStepIndex = 2;
-			context.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now;
+			context.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now.AddHours(1);
 			context.Go(GameSceneID.Dress);
 			context.Go(GameSceneID.Nail);
 			context.Go(GameSceneID.MakeUp);
+			context.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now;
 			context.Go(GameSceneID.Map);
 			GameObject invitation = EngineHost.FindByPath("Map/Canvas/InvitationTip");
 			Assert.Equal(neverShow ? null : "RateUsPrefab(Clone)", TopPopup(context));

@@ -255,8 +255,10 @@ namespace Zenmenia.Tests
 			Assert.Equal(0, ctx.Get<GameData>().SPAScore);
 			EngineHost.Tap(mask);
 			Assert.Equal("MiniStorePrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
+			EngineHost.Tap(EngineHost.FindByPath("MiniStorePrefab(Clone)/GoStore"));
 			Own(ctx);
-			ctx.Get<StorePopupCloseSignal>().Dispatch();
+			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
+			EngineHost.RunFrames(1);
 			Assert.False(mask.activeSelf);
 			Hold(perfume, new Vector2(30f, 30f), 3f);
 			Assert.Equal(300, ctx.Get<GameData>().SPAScore);
