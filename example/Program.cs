@@ -292,7 +292,7 @@ public static class Program
 	// The table's lines in words, split once.
 	static readonly string[][] sTable = Array.ConvertAll(Content, Words);
 
-	static bool Run(string[] w)
+	public static bool Run(string[] w)
 	{
 		switch (w[0])
 		{
@@ -354,7 +354,7 @@ public static class Program
 	}
 
 	// A line's words; a word may be quoted to hold spaces.
-	static string[] Words(string line)
+	public static string[] Words(string line)
 	{
 		List<string> words = new List<string>();
 		StringBuilder word = new StringBuilder();

@@ -27,15 +27,13 @@ namespace Zenmenia.Tests
 			Assert.Equal(GameSceneID.Map, context.Get<GameData>().currentSceneId);
 		}
 
-		// The play button logs its click with its parameter; a second tap, its arrays made unequal, logs nothing.
+		// The play button logs its click with its parameter; a button whose arrays differ (named in the host's tap line) logs nothing.
 		[Fact]
 		public void PlayButtonLogsItsClickUnlessItsArraysDiffer()
 		{
 			GameContext context = GameHost.Start();
-			GameObject play = EngineHost.FindByPath("CoverPage/Canvas/Play");
-			EngineHost.Tap(play);
-			play.GetComponent<GameButtonFlurryView>().parameterValues = new[] { "Play", "Again" };
-			EngineHost.Tap(play);
+			Program.Run(Program.Words("tap CoverPage/Canvas/Logo GameButtonFlurryView eventName=Cover_Page parameterNams=Clicks parameterValues=Logo,Again"));
+			EngineHost.Tap(EngineHost.FindByPath("CoverPage/Canvas/Play"));
 			AnalyticsEvent click = Assert.Single(((AnalyticsServiceStandIn)context.Get<IAnalyticsService>()).Events, e => e.name == "Cover_Page");
 			Assert.Equal("Play", click.parameters["Clicks"]);
 		}
