@@ -512,7 +512,7 @@ public static class Program
 		foreach (Component c in comps)
 		{
 			if (c is Text) sb.Append(" text=\"").Append(((Text)c).text).Append('"');
-			if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite=").Append(((Image)c).sprite.name);
+			if (c is Image && ((Image)c).overrideSprite != null) sb.Append(" sprite=").Append(((Image)c).overrideSprite.name);
 			if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" texture=").Append(((RawImage)c).texture.name);
 			Material[] shown = c is Renderer ? ((Renderer)c).sharedMaterials : new Material[0];
 			if (shown.Length > 0 && shown[0] != null)
