@@ -56,7 +56,7 @@ namespace Zenmenia.Tests
 			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/" + pName));
 		}
 
-		static void StartDance(GameContext ctx)
+		static void StartDance()
 		{
 			TapButton("SwitchToPlayDance");
 			EngineHost.RunFrames(1);
@@ -98,7 +98,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = EnterParty();
 			List<string> tPicked = new List<string>();
 			ctx.Get<GameData>().selectDanceCharacterByNameSignal.AddListener(tPicked.Add);
-			StartDance(ctx);
+			StartDance();
 			Assert.Equal(SceneProgress.PlayDance, ctx.Get<GameData>().curSceneProcess);
 			Assert.Equal(new[] { "PartyCharacater2" }, tPicked);
 			Assert.Equal("Idle", State(Girl("MainCharacter")));
@@ -113,7 +113,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = EnterParty();
 			ctx.Get<GameRecordStateModel>().teachStepIndex = pTeachStep;
-			StartDance(ctx);
+			StartDance();
 			GameObject tHint = Scene().tipSelectCharacterObjs[0];
 			EngineHost.RunSeconds(3f);
 			Assert.Equal(pHints, tHint.activeSelf);
@@ -127,7 +127,7 @@ namespace Zenmenia.Tests
 		public void PickedGirlsWalkInInTurnAndLeaveWhenUnpicked()
 		{
 			GameContext ctx = EnterParty();
-			StartDance(ctx);
+			StartDance();
 			Assert.True(EngineHost.FindByPath("Party/Canvas/PartyCharacater2").GetComponent<GamePartyCharacterToggleView>().isOn);
 			GameObject tKelly = Girl("Stooge_2"), tRegina = Girl("Stooge_3");
 			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/PartyCharacater3"));
@@ -150,7 +150,7 @@ namespace Zenmenia.Tests
 		public void BackKeyLeavesForTheMapWhileDesigningOrDancing(bool pDancing)
 		{
 			GameContext ctx = EnterParty();
-			if (pDancing) StartDance(ctx);
+			if (pDancing) StartDance();
 			ctx.Get<BackButtonService>().HandleBackButton();
 			EngineHost.RunSeconds(5f);
 			Assert.Equal("Map", EngineHost.CurrentScene);
@@ -177,7 +177,7 @@ namespace Zenmenia.Tests
 		public void FruitButtonPutsHatsOnIdleGirlsAndTakesThemOffAgain()
 		{
 			GameContext ctx = EnterParty();
-			StartDance(ctx);
+			StartDance();
 			GameObject tHair = Hair(Girl("MainCharacter"));
 			TapButton("PartyEffectApple");
 			Assert.False(tHair.activeSelf);
@@ -194,7 +194,7 @@ namespace Zenmenia.Tests
 		public void LeavingWithHatsOnGivesThePlayerHerHairBack()
 		{
 			GameContext ctx = EnterParty();
-			StartDance(ctx);
+			StartDance();
 			TapButton("PartyEffectApple");
 			EngineHost.Tap(EngineHost.FindByPath("Party/HomeButton"));
 			EngineHost.RunSeconds(5f);
@@ -206,7 +206,7 @@ namespace Zenmenia.Tests
 		public void SpiderScaresTheIdleGirlsAndHidesTheEffectButtonsUntilItGoes()
 		{
 			GameContext ctx = EnterParty();
-			StartDance(ctx);
+			StartDance();
 			List<bool> tButtons = new List<bool>();
 			ctx.Get<GameData>().showPlayDanceEffectUISignal.AddListener(tButtons.Add);
 			TapButton("PartyEffectSpider");
