@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using TabTale;
 using TabTale.Publishing;
@@ -78,7 +77,7 @@ namespace Zenmenia.Tests
 		public void DefaultLockedItemIsOpenedByTheBundleOrOffersAVideo(string owned, bool locked, bool getFree)
 		{
 			GameContext ctx = GameHost.Start();
-			if (owned == "bundle") ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.DressupItem), 1);
+			if (owned == "bundle") ctx.Own(GameProductId.DressupItem);
 			if (owned == "video") ((RewardedAdsStandIn)ctx.Get<IRewardedAds>()).MakeAdReady();
 			ctx.Go(GameSceneID.Dress, 3f);
 			Assert.Equal(locked, Shown("model_dressup_001_dress_005_01", "mLockekObj"));
@@ -181,24 +180,6 @@ namespace Zenmenia.Tests
 			Assert.Equal("model_dressup_001_hair_006_01", Worn(ctx, AssetCategoryType.Dressup_Hair));
 			Assert.Null(Worn(ctx, AssetCategoryType.Dressup_Outfit));
 			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
-		}
-
-		// An album picture whose file is gone leaves the photo studio's backdrop as it was (the studio bought by the test's call).
-		[Fact]
-		public void AlbumPictureWhoseFileIsGoneLeavesTheBackdropAsItWas()
-		{
-			GameContext ctx = GameHost.Start();
-			GameData data = ctx.Get<GameData>();
-			EngineHost.Platform = RuntimePlatform.Android;
-			ctx.Get<InventoryStateModel>().SetQuantity(data.GetProductBundleIdentifier(GameProductId.Photo), 1);
-			ctx.Go(GameSceneID.PhotoStudio, 8f);
-			RawImage centre = EngineHost.FindByPath("PhotoStudio/Canvas").GetComponentsInChildren<GamePhotoBgImageView>().Single(p => p.transform.localPosition.x == 0f).GetComponent<RawImage>();
-			Texture shown = centre.texture;
-			Tap("PhotoStudio/Canvas/Button - PickImageFromAlbum", 1f);
-			Assert.True(EtceteraAndroidManager.albumChooserSucceeded(Path.Combine(EngineHost.DataFolder, "gone.png")));
-			EngineHost.RunSeconds(1f);
-			Assert.Equal(AssetCategoryType.Photo_AlbumImage, data.listPhotoImageData[data.PhotoStudioCenterImageIndex].targetCategoryType);
-			Assert.Same(shown, centre.texture);
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using strange.extensions.context.impl;
+using TabTale;
 using TabTale.Zenmenia;
 using Xunit;
 
@@ -67,6 +68,12 @@ namespace Zenmenia.Tests
 			for (int i = 0; i < 600 && !asked; i++) EngineHost.RunFrames(1);
 			context.Get<GameLoadLevelSignal>().RemoveListener(ask);
 			EngineHost.RunSeconds(seconds);
+		}
+
+		// The test's own purchase call: the product is in the inventory.
+		public static void Own(this GameContext context, GameProductId product)
+		{
+			context.Get<InventoryStateModel>().SetQuantity(context.Get<GameData>().GetProductBundleIdentifier(product), 1);
 		}
 
 		public static T Get<T>(this GameContext context)

@@ -45,11 +45,6 @@ namespace Zenmenia.Tests
 			return string.Join(",", Enum.GetValues(typeof(GameProductId)).Cast<GameProductId>().Where(p => inventory.HasItem(data.GetProductBundleIdentifier(p))));
 		}
 
-		static void Own(GameContext context, GameProductId product)
-		{
-			context.Get<InventoryStateModel>().SetQuantity(context.Get<GameData>().GetProductBundleIdentifier(product), 1);
-		}
-
 		// The name of the pop-up on top, or null.
 		static string TopPopup(GameContext context)
 		{
@@ -96,7 +91,7 @@ namespace Zenmenia.Tests
 			context.Go(scene);
 			if (bought)
 			{
-				Own(context, GameProductId.Spa);
+				context.Own(GameProductId.Spa);
 			}
 			EngineHost.Tap(EngineHost.FindByPath(tapped));
 			Assert.Equal(opens ? "MiniStorePrefab(Clone)" : null, TopPopup(context));
@@ -109,7 +104,7 @@ namespace Zenmenia.Tests
 		public void BoughtProductUnlocksItsScene(GameProductId product, GameSceneID scene, string mask)
 		{
 			GameContext context = GameHost.Start();
-			Own(context, product);
+			context.Own(product);
 			context.Go(scene);
 			Assert.False(EngineHost.FindByPath(mask).activeSelf);
 		}
@@ -127,7 +122,7 @@ namespace Zenmenia.Tests
 			Func<string, GameObject> grey = name => (GameObject)typeof(GameMapSceneManager).GetField(name).GetValue(map);
 			Assert.True(grey(bought).activeSelf);
 			context.Go(GameSceneID.Store);
-			Own(context, product);
+			context.Own(product);
 			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			Assert.False(grey(bought).activeSelf);
 			Assert.True(grey(other).activeSelf);
@@ -167,7 +162,7 @@ namespace Zenmenia.Tests
 			GameContext context = StartInstalled();
 			if (noAds)
 			{
-				Own(context, GameProductId.NoAds);
+				context.Own(GameProductId.NoAds);
 			}
 			LocationManagerStandIn ads = (LocationManagerStandIn)context.Get<ILocationManager>();
 			ads.MakeReady(ApplicationLocation.SceneTransitions);

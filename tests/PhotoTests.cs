@@ -14,7 +14,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = GameHost.Start();
 			EngineHost.Platform = pPlatform;
-			ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photo), 1);
+			ctx.Own(GameProductId.Photo);
 			ctx.Go(GameSceneID.PhotoStudio, 8f);
 			Assert.Equal("PhotoStudio", EngineHost.CurrentScene);
 			return ctx;
@@ -58,6 +58,21 @@ namespace Zenmenia.Tests
 			Assert.Equal(6, CentrePanel().texture.width);
 		}
 	
+		// An album picture whose file is gone leaves the backdrop as it was.
+		[Fact]
+		public void AlbumPictureWhoseFileIsGoneLeavesTheBackdropAsItWas()
+		{
+			GameContext ctx = OpenPhotoStudio(RuntimePlatform.Android);
+			GameData gameData = ctx.Get<GameData>();
+			Texture tShown = CentrePanel().texture;
+			TapButton("PickImageFromAlbum");
+			EngineHost.RunSeconds(1f);
+			Assert.True(EtceteraAndroidManager.albumChooserSucceeded(Path.Combine(EngineHost.DataFolder, "gone.png")));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(AssetCategoryType.Photo_AlbumImage, gameData.listPhotoImageData[gameData.PhotoStudioCenterImageIndex].targetCategoryType);
+			Assert.Same(tShown, CentrePanel().texture);
+		}
+
 		[Fact]
 		public void CancelledPickLeavesTheBackdropsAsTheyWere()
 		{
@@ -165,7 +180,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = GameHost.Start();
 			if (pBought)
 			{
-				ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photo), 1);
+				ctx.Own(GameProductId.Photo);
 			}
 			ctx.Go(GameSceneID.PhotoStudio, 8f);
 			Vector3 tCamera = Camera.main.transform.localPosition;

@@ -39,7 +39,7 @@ namespace Zenmenia.Tests
 			GameContext context = GameHost.Start();
 			if (pScene == GameSceneID.PhotoStudio)
 			{
-				context.Get<InventoryStateModel>().SetQuantity(context.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photo), 1);
+				context.Own(GameProductId.Photo);
 			}
 			context.Go(pScene, 8f);
 			if (pScene == GameSceneID.Dress)

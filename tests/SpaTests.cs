@@ -16,15 +16,10 @@ namespace Zenmenia.Tests
 		static GameContext OpenSpa(bool bought = false)
 		{
 			GameContext ctx = GameHost.Start();
-			if (bought) Own(ctx);
+			if (bought) ctx.Own(GameProductId.Spa);
 			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Spa, 10f);
 			return ctx;
-		}
-
-		static void Own(GameContext ctx)
-		{
-			ctx.Get<InventoryStateModel>().SetQuantity(ctx.Get<GameData>().GetProductBundleIdentifier(GameProductId.Spa), 1);
 		}
 
 		// A tool of the spa's tool plate.
@@ -256,7 +251,7 @@ namespace Zenmenia.Tests
 			EngineHost.Tap(mask);
 			Assert.Equal("MiniStorePrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
 			EngineHost.Tap(EngineHost.FindByPath("MiniStorePrefab(Clone)/GoStore"));
-			Own(ctx);
+			ctx.Own(GameProductId.Spa);
 			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			EngineHost.RunFrames(1);
 			Assert.False(mask.activeSelf);
@@ -301,7 +296,7 @@ namespace Zenmenia.Tests
 		public void SpaVisitIsReportedLockedUntilBought(string bought, string entry, string timing)
 		{
 			GameContext ctx = OpenSpa(bought == "before");
-			if (bought == "inside") Own(ctx);
+			if (bought == "inside") ctx.Own(GameProductId.Spa);
 			EngineHost.RunSeconds(1f);
 			ctx.Go(GameSceneID.Map);
 			List<AnalyticsEvent> events = ((AnalyticsServiceStandIn)ctx.Get<IAnalyticsService>()).Events;
