@@ -439,7 +439,8 @@ public static class Program
 		{
 			// An array of vectors or records takes the values in turn, three (or two, or a record's fields) to each.
 			Type e = t.GetElementType();
-			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : Record(e) != null ? Record(e).Length : 1;
+			FieldInfo[] fields = Record(e);
+			int n = e == typeof(Vector3) ? 3 : e == typeof(Vector2) ? 2 : fields != null ? fields.Length : 1;
 			Array a = Array.CreateInstance(e, s.Length == 0 ? 0 : parts.Length / n);
 			for (int i = 0; i < a.Length; i++) a.SetValue(Value(e, string.Join(",", parts, i * n, n), root), i);
 			return a;
@@ -447,10 +448,11 @@ public static class Program
 		if (t.IsEnum) return Enum.Parse(t, s);
 		if (t == typeof(Vector2)) return new Vector2(Num(parts[0]), Num(parts[1]));
 		if (t == typeof(Vector3)) return new Vector3(Num(parts[0]), Num(parts[1]), Num(parts[2]));
-		if (Record(t) != null)
+		FieldInfo[] record = Record(t);
+		if (record != null)
 		{
 			object o = Activator.CreateInstance(t);
-			for (int i = 0; i < parts.Length; i++) Record(t)[i].SetValue(o, Value(Record(t)[i].FieldType, parts[i], root));
+			for (int i = 0; i < parts.Length; i++) record[i].SetValue(o, Value(record[i].FieldType, parts[i], root));
 			return o;
 		}
 		if (t == typeof(Sprite)) return Resources.Load(s, t);
