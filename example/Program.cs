@@ -237,17 +237,18 @@ public static class Program
 		"Map/Canvas/PillowFight GameLoadWithAnimationView targetSceneId=Pillow_Fight",
 		"Map/Canvas/Store GameLoadLevelButtonView targetSceneId=Store",
 		"Map/Canvas/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
-		// Spa: the tabs' view and their grid; the tool plate, each tool with the view that its category's code names (the cleanser,
-		// the pimple and its swab are held on the face as the steam is; the mask nozzle's spray is a shower head, and its run uses up
-		// the two masks; the spray points the way the main camera looks and paints its own colour). The UI camera (one unit a screen
-		// pixel); the main camera under a holder that turns the place the scene manager gives it into two units before the face (at
-		// the girl's origin), and the particle camera seeing from its place.
+		// Spa: the tabs' view and their grid; the tool plate, which shows the open tab's tools, each tool with the view that its
+		// category's code names (the cleanser, the pimple and its swab are held on the face as the steam is; the mask nozzle's spray
+		// is a shower head, and its run uses up the two masks; the spray points the way the main camera looks and paints its own
+		// colour). The UI camera (one unit a screen pixel); the main camera under a holder that turns the place the scene manager
+		// gives it into two units before the face (at the girl's origin), and the particle camera seeing from its place.
 		"Spa/UICamera Camera tag=UICamera orthographic=true orthographicSize=384",
 		"Spa/Cameras Transform localPosition=0.047,-1.2717,1.2494",
 		"\"Spa/Cameras/Main Camera\" Camera tag=MainCamera",
 		"\"Spa/Cameras/Main Camera/Particles\" Camera tag=Camera_Particel",
 		"UIPrefabs/Spa_Category_* GameSpaCategoryView",
 		"\"Spa/Canvas/Gride - BigCategory\" GridLayoutGroup",
+		"Spa/Canvas/Plate GameSpaPlateView",
 		"Spa/Canvas/Plate/Spa_Cleanser GameSpaDragItemView targetCategoryType=Spa_Cleanser",
 		"Spa/Canvas/Plate/MaskA GameSpaDropItemView targetCategoryType=Spa_Mask",
 		"Spa/Canvas/Plate/MaskB GameSpaDropItemView targetCategoryType=Spa_Mask",

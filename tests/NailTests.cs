@@ -157,14 +157,22 @@ namespace Zenmenia.Tests
 			Assert.Equal("nail_accessories_item_001", ctx.Get<GameData>().CurAccessoriesId);
 		}
 
+		// A locked shape, held on, opens one mini store and leaves the nail as it was; the store's Close leaves none, and the next
+		// drag works.
 		[Fact]
-		public void LockedShapeOpensTheStoreAndLeavesTheNailAsItWas()
+		public void LockedShapeOpensOneStoreAndLeavesTheNailAsItWas()
 		{
 			GameContext ctx = OpenNail();
 			DragOnto("nail_nailshape_item_005", "nail_collider01");
-			Assert.Equal("MiniStorePrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
+			GameObject[] tStores = EngineHost.Roots().Where(g => g.name == "MiniStorePrefab(Clone)").ToArray();
+			Assert.Single(tStores);
 			Assert.Equal("nail_nail_item_001", ctx.Get<GameData>().getCurShapeId("nail_collider01"));
 			Assert.Equal("nail_nail_item_001", Worn(ctx, AssetCategoryType.Nail_Nail_1));
+			EngineHost.Tap(tStores[0].transform.Find("Close").gameObject);
+			EngineHost.RunFrames(1);
+			Assert.DoesNotContain(EngineHost.Roots(), g => g.name == "MiniStorePrefab(Clone)");
+			DragOnto("nail_nailshape_item_002", "nail_collider02");
+			Assert.Equal("nail_nail_item_007", ctx.Get<GameData>().getCurShapeId("nail_collider02"));
 		}
 
 		[Fact]

@@ -64,6 +64,14 @@ namespace Zenmenia.Tests
 			EngineHost.Drag(tool.gameObject, at, at, (int)(seconds / EngineHost.FrameStep));
 		}
 
+		// Taps a tab, as a user does before its tools, and names the tools that the plate then shows.
+		static string Open(string tab)
+		{
+			EngineHost.Tap(Tab(tab));
+			EngineHost.RunFrames(1);
+			return string.Join(",", EngineHost.FindByPath("Spa/Canvas/Plate").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+		}
+
 		static List<string> Plates(GameContext ctx)
 		{
 			List<string> plates = new List<string>();
@@ -95,29 +103,40 @@ namespace Zenmenia.Tests
 			Assert.False(Selected("Spa_Mask"));
 		}
 
-		// A user takes a bought spa through its steps with the tools: the cleanser on the face, the nozzle over the two masks, the
-		// pimple tool and then its swab (one step), a nose strip put on and peeled off, the steam; the pouch and concealer have no
-		// tool that finishes them, so the perfume's tab is tapped and the perfume sprayed anywhere. Each step scores once, marks its
-		// tab finished, asks to clean its paint off the face and opens the next tab's plate; the perfume, last, closes the plate.
+		// A user takes a bought spa through its steps with the tools that each tab's plate shows: the cleanser on the face (the
+		// steam, not on its plate yet, cannot be held), the nozzle over the two masks, the pimple tool and then its swab (one step),
+		// a nose strip put on and peeled off, the steam; the pouch and concealer have no tool that finishes them, so the perfume's
+		// tab is tapped and the perfume sprayed anywhere. Each step scores once, marks its tab finished, asks to clean its paint off
+		// the face and opens the next tab's plate; the perfume, last, closes the plate.
 		[Fact]
 		public void EachToolFinishesItsStepAndMovesTheTabsOnInTurn()
 		{
 			GameContext ctx = OpenSpa(true);
 			List<string> plates = Plates(ctx);
 			List<AssetCategoryType> cleans = Cleans(ctx);
+			Assert.Equal("Spa_Cleanser", Open("Spa_Cleanser"));
+			Hold(Tool<GameSpaDragItemView>("Spa_Steam"), OnFace(ctx), 4f);
+			Assert.Equal(0, ctx.Get<GameData>().SPAScore);
 			Hold(Tool<GameSpaDragItemView>("Spa_Cleanser"), OnFace(ctx), 4f);
+			Assert.Equal("MaskA,MaskB,Nozzle", Open("Spa_Mask"));
 			foreach (GameSpaDropItemView mask in Masks()) Hold(mask, new Vector2(100f, 700f), 0.1f);
 			Hold(Tool<GameSpaDragItemView>("Nozzle"), OnFace(ctx), 4f);
+			Assert.Equal("Spa_Pimple,Spa_PimpleSwab", Open("Spa_Pimple"));
 			Hold(Tool<GameSpaDragItemView>("Spa_Pimple"), OnFace(ctx), 4f);
 			Hold(Tool<GameSpaDragItemView>("Spa_PimpleSwab"), OnFace(ctx), 4f);
+			Assert.Equal("StripA,StripB", Open("Spa_Nosestrip"));
 			GameSpaDropPaintItemView strip = Tool<GameSpaDropPaintItemView>("StripA/Strip");
+			Assert.Equal(new[] { Vector3.one, Vector3.one }, new[] { strip, Tool<GameSpaDropPaintItemView>("StripB/Strip") }.Select(t => t.transform.localScale));
 			Hold(strip, new Vector2(500f, 400f), 0.2f);
 			EngineHost.RunSeconds(0.5f);
 			EngineHost.Drag(strip.gameObject, new Vector2(300f, 600f), new Vector2(100f, 200f), 5);
+			Assert.Equal("Spa_Steam", Open("Spa_Steam"));
 			Hold(Tool<GameSpaDragItemView>("Spa_Steam"), OnFace(ctx), 4f);
-			EngineHost.Tap(Tab("Spa_Perfume"));
+			Assert.Equal("", Open("Spa_Pouch"));
+			Assert.Equal("Spa_Perfume", Open("Spa_Perfume"));
 			Hold(Tool<GameSpaDragItemView>("Spa_Perfume"), new Vector2(30f, 30f), 3f);
 			EngineHost.RunSeconds(1f);
+			Assert.False(EngineHost.FindByPath("Spa/Canvas/Plate").activeSelf);
 			Assert.Equal("True Spa_Mask,True Spa_Pimple,True Spa_Nosestrip,True Spa_Steam,True Spa_Pouch,True Spa_Perfume,False Spa_Perfume", string.Join(",", plates));
 			Assert.Equal(1800, ctx.Get<GameData>().SPAScore);
 			Assert.Equal("Spa_Cleanser,Spa_Mask,Spa_Pimple,Spa_Nosestrip,Spa_Steam", string.Join(",", cleans));
@@ -142,14 +161,14 @@ namespace Zenmenia.Tests
 		}
 
 		// A held tool fills its bar only while it points at the face (the perfume anywhere) and loses it when let go: held beside
-		// the face, or let go before the bar is full, the steam finishes nothing.
+		// the face, or let go before the bar is full, the cleanser finishes nothing.
 		[Theory]
 		[InlineData(false, 4f)]
 		[InlineData(true, 2f)]
 		public void SprayToolBesideTheFaceOrLetGoEarlyFinishesNothing(bool onFace, float seconds)
 		{
 			GameContext ctx = OpenSpa(true);
-			GameSpaDragItemView tool = Tool<GameSpaDragItemView>("Spa_Steam");
+			GameSpaDragItemView tool = Tool<GameSpaDragItemView>("Spa_Cleanser");
 			List<string> plates = Plates(ctx);
 			Hold(tool, onFace ? OnFace(ctx) : new Vector2(30f, 30f), seconds);
 			EngineHost.RunSeconds(1f);
@@ -165,6 +184,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = OpenSpa(true);
 			GameData data = ctx.Get<GameData>();
+			Open("Spa_Nosestrip");
 			GameSpaDropPaintItemView first = Tool<GameSpaDropPaintItemView>("StripA/Strip"), other = Tool<GameSpaDropPaintItemView>("StripB/Strip");
 			Assert.True(data.isTipShow);
 			List<string> plates = Plates(ctx);
@@ -200,6 +220,7 @@ namespace Zenmenia.Tests
 			GameContext ctx = OpenSpa(true);
 			GameData data = ctx.Get<GameData>();
 			GameSpaDropItemView[] masks = Masks();
+			Open("Spa_Mask");
 			Vector3 start = masks[1].transform.localPosition;
 			// Both dropped near the left slot (x -400 on the canvas): the second gets the one left.
 			for (int i = 0; i < dropped; i++) Hold(masks[i], new Vector2(100f, 700f), 0.1f);
@@ -219,6 +240,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = OpenSpa(true);
 			GameSpaDropItemView[] masks = Masks();
+			Open("Spa_Mask");
 			foreach (GameSpaDropItemView mask in masks) Hold(mask, new Vector2(100f, 700f), 0.1f);
 			EngineHost.RunSeconds(0.5f);
 			Hold(Tool<GameSpaDragItemView>("Nozzle"), new Vector2(30f, 30f), 0.5f);
@@ -232,6 +254,7 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = OpenSpa(true);
 			Color32 bare = FaceCentre(ctx);
+			Open("Spa_Mask");
 			Hold(Tool<GameSpaDragItemView>("Nozzle"), new Vector2(30f, 30f), 0.5f);
 			Color32 painted = FaceCentre(ctx);
 			Assert.True(painted.b > painted.r, "the blue spray lands mid-face: " + painted + " on " + bare);
@@ -244,9 +267,9 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = OpenSpa();
 			GameObject mask = EngineHost.FindByPath("Spa/LockMask");
-			GameSpaDragItemView perfume = Tool<GameSpaDragItemView>("Spa_Perfume");
+			GameSpaDragItemView cleanser = Tool<GameSpaDragItemView>("Spa_Cleanser");
 			Assert.True(mask.activeSelf);
-			Hold(perfume, new Vector2(30f, 30f), 3f);
+			Hold(cleanser, OnFace(ctx), 4f);
 			Assert.Equal(0, ctx.Get<GameData>().SPAScore);
 			EngineHost.Tap(mask);
 			Assert.Equal("MiniStorePrefab(Clone)", ((ModalityManager)ctx.Get<IModalityManager>()).Current.name);
@@ -255,7 +278,7 @@ namespace Zenmenia.Tests
 			EngineHost.Tap(EngineHost.FindByPath("NormalStorePrefab(Clone)/Close"));
 			EngineHost.RunFrames(1);
 			Assert.False(mask.activeSelf);
-			Hold(perfume, new Vector2(30f, 30f), 3f);
+			Hold(cleanser, OnFace(ctx), 4f);
 			Assert.Equal(300, ctx.Get<GameData>().SPAScore);
 		}
 
@@ -266,6 +289,7 @@ namespace Zenmenia.Tests
 		public void DraggingBesideTheStoogeTurnsHer(bool toolOnFace, float turned)
 		{
 			OpenSpa(true);
+			Open("Spa_Mask");
 			if (toolOnFace) Hold(Masks()[0], new Vector2(100f, 700f), 0.1f);
 			EngineHost.RunSeconds(1f);
 			Transform stooge = EngineHost.FindByPath("Stooge_0_Parent/Stooge_0").transform;

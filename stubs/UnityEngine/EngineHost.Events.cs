@@ -122,16 +122,19 @@ namespace UnityEngine
 			return l;
 		}
 
-		// Active object whose canvas groups let pointer events through, and that no full-screen image above covers.
+		// Active object of some size whose canvas groups let pointer events through, and that no full-screen image above covers.
 		static bool Hit(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
 			foreach (GameObject g in Chain(go))
+			{
+				if (g.transform.localScale.x == 0f || g.transform.localScale.y == 0f) return false;
 				foreach (Component c in g.GetComponents<Component>())
 				{
 					CanvasGroup cg = c as CanvasGroup;
 					if (cg != null && cg.enabled && !cg.blocksRaycasts) return false;
 				}
+			}
 			return Cover(go) == null;
 		}
 

@@ -67,6 +67,8 @@ namespace TabTale.Zenmenia
 		{
 			if (CurMoveType == MoveType.None)
 				return;
+			// An end called before the finger lifts ends this drag: no more drag events reach the button until the next press.
+			eventData.pointerDrag = null;
 			if (CurMoveType == m_DefaultDragType)
 			{
 				StartCoroutine(IMoveBack());
