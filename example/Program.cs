@@ -65,15 +65,18 @@ public static class Program
 		"makeup_eyecolor_*.bdl/Model MegaMorph",
 		"makeup_eyebrow_*.bdl/Model MegaMorph",
 		"makeup_eyelash_*.bdl/Model MegaMorph",
-		// Dress-up and make-up: the scene's pose states, girl pickers and buttons back to the map; the item prefabs' item views; the
-		// tabs' view, its Button wired.
-		"Dressup GameDressupSceneManager selectRoleEffectObjs=Effect0,Effect1,Effect2,Effect3 \"targetAnimatorController=Idle,Blend Tree>Idle\"",
+		// Dress-up and make-up: the scene's pose states, girl pickers, Done buttons (the dress-up's and the picker's) and buttons back
+		// to the map, the make-up's Next; the item prefabs' item views; the tabs' view, its Button wired.
+		"Dressup GameDressupSceneManager selectRoleEffectObjs=Effect0,Effect1,Effect2,Effect3 \"targetAnimatorController=Idle,Blend Tree>Idle\" nextButton=Canvas/DressupNext selectRoleNextButton=Canvas/SelectRoleNext",
 		"Dressup/Canvas/SelectAda GameSelectCharacterView characterType=Ada",
 		"Dressup/Canvas/SelectBella GameSelectCharacterView characterType=Bella",
 		"Dressup/Canvas/SelectKelly GameSelectCharacterView characterType=Kelly",
 		"Dressup/Canvas/SelectRegina GameSelectCharacterView characterType=Regina",
 		"Dressup/Canvas/DressupHome TallenorNameButtonView selfButtonName=DressupHome",
+		"Dressup/Canvas/DressupNext TallenorNameButtonView selfButtonName=DressupNext",
+		"Dressup/Canvas/SelectRoleNext TallenorNameButtonView selfButtonName=SelectRoleNext",
 		"MakeUp/Canvas/MakeupHomeButton TallenorNameButtonView selfButtonName=MakeupHomeButton",
+		"MakeUp/Canvas/MakeupNextButton TallenorNameButtonView selfButtonName=MakeupNextButton",
 		"UIPrefabs/Dressup_Item_button GameMakeupWearItemView",
 		"UIPrefabs/Makeup_Click_Item_Prefab GameMakeupWearItemView",
 		"UIPrefabs/Makeup_*Drag_Item_Prefab GameMakeupPaintItemView",
@@ -162,7 +165,9 @@ public static class Program
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
 		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryShield=Canvas/CategoryTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
-		// Photo studio: backdrop panels on a canvas of the screen's size, the live-camera backdrops, the id buttons (found by name); its photo pop-up.
+		// Photo studio: the particle effects that its button plays; backdrop panels on a canvas of the screen's size, the live-camera
+		// backdrops, the id buttons (found by name); its photo pop-up.
+		"PhotoStudio GamePhotoSceneManager photoParticleEffects=Effect0,Effect1,Effect2",
 		"PhotoStudio/Canvas CanvasScaler",
 		"PhotoStudio/Canvas RectTransform sizeDelta=1024,768",
 		"PhotoStudio/Canvas/Backdrop0 GamePhotoBgImageView selfBgIndex=0",
@@ -175,6 +180,7 @@ public static class Program
 		"\"PhotoStudio/Canvas/Button - SwitchToImageBg\" GameIdButtonView targetButtonId=Photo_SwitchToImageBg",
 		"\"PhotoStudio/Canvas/Button - PickImageFromAlbum\" GameIdButtonView targetButtonId=Photo_PickImageByAlbum",
 		"\"PhotoStudio/Canvas/Button - ScreenShot\" GameIdButtonView targetButtonId=Photo_ScreenShot",
+		"\"PhotoStudio/Canvas/Button - ParticleEffect\" GameIdButtonView targetButtonId=Photo_ParticleEffect",
 		"UIPrefabs/PhotoStudio_Photo_Prefab GamePhotoStudioPhotoPopupView",
 		"UIPrefabs/PhotoStudio_Photo_Prefab/Save Button onClick=GamePhotoStudioPhotoPopupView.OnSaveClicked",
 		"UIPrefabs/PhotoStudio_Photo_Prefab/Close Button onClick=GamePhotoStudioPhotoPopupView.DisappearPopupView",

@@ -182,6 +182,23 @@ namespace Zenmenia.Tests
 			Assert.Equal("model_dressup_001_dress_002_01", Worn(ctx, AssetCategoryType.Dressup_Dress));
 		}
 
+		// First play: a girl picked and dressed, Done goes on to the party, the tutorial's way; once the party is left, Done opens
+		// the girl picker and the picker's Done goes on to the make-up.
+		[Fact]
+		public void DoneLeadsToThePartyInTheTutorialThenToThePickerAndTheMakeup()
+		{
+			GameContext ctx = EnterDressupAndSelect();
+			TapItem("model_dressup_001_dress_003_01");
+			Tap("Dressup/Canvas/DressupNext", 8f);
+			Assert.Equal("Party", EngineHost.CurrentScene);
+			ctx.Go(GameSceneID.Dress, 3f);
+			Tap("Dressup/Canvas/SelectKelly", 3f);
+			Tap("Dressup/Canvas/DressupNext", 1f);
+			Assert.Equal(SceneProgress.SelectCharacter, ctx.Get<GameData>().curSceneProcess);
+			Tap("Dressup/Canvas/SelectRoleNext", 8f);
+			Assert.Equal("MakeUp", EngineHost.CurrentScene);
+		}
+
 		[Fact]
 		public void ATabTappedBeforeAnyPickListsItsItems()
 		{

@@ -75,6 +75,15 @@ namespace Zenmenia.Tests
 		}
 
 		[Fact]
+		public void NextLeadsToTheNailSalon()
+		{
+			OpenMakeup();
+			Tap("MakeUp/Canvas/MakeupNextButton");
+			EngineHost.RunSeconds(5f);
+			Assert.Equal("Nail", EngineHost.CurrentScene);
+		}
+
+		[Fact]
 		public void TappingTwoEyebrowsSwapsTheWornOneAndTheLipstickTabListsLipsticks()
 		{
 			GameContext context = GameHost.Start();

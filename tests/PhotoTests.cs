@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
@@ -168,6 +170,33 @@ namespace Zenmenia.Tests
 			EngineHost.RunSeconds(2f);
 			Assert.NotEqual(tPlace, EngineHost.FindByPath("CoverShoot/Camera").transform.position);
 			Assert.True((tPlace - new Vector3(0f, 1f, -10f)).magnitude < 0.01f);
+		}
+
+		// In a bought studio each of three presses of the particle button plays an effect, never the one of the press before; under
+		// the lock mask of an unpaid one the button plays none.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ParticleButtonPlaysAnotherEffectEachPressOnlyWhenBought(bool pBought)
+		{
+			GameContext ctx = GameHost.Start();
+			if (pBought)
+			{
+				ctx.Own(GameProductId.Photo);
+			}
+			ctx.Go(GameSceneID.PhotoStudio, 8f);
+			GamePhotoSceneManager tScene = EngineHost.FindByPath("PhotoStudio").GetComponent<GamePhotoSceneManager>();
+			FieldInfo tPicked = typeof(GamePhotoSceneManager).GetField("mLastRandom", BindingFlags.Instance | BindingFlags.NonPublic);
+			int tLast = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				TapButton("ParticleEffect");
+				int tIndex = (int)tPicked.GetValue(tScene);
+				Assert.Equal(pBought, tScene.photoParticleEffects[tIndex].isPlaying);
+				Assert.True(!pBought || tIndex != tLast);
+				tLast = tIndex;
+			}
+			Assert.Equal(pBought, tScene.photoParticleEffects.Any(e => e.isPlaying));
 		}
 
 		// Screen gestures under the lock mask of an unpaid studio change nothing; in a bought one a drag hides its tip and a pinch
