@@ -178,9 +178,11 @@ public static class Program
 		"UIPrefabs/PhotoStudio_Photo_Prefab GamePhotoStudioPhotoPopupView",
 		"UIPrefabs/PhotoStudio_Photo_Prefab/Save Button onClick=GamePhotoStudioPhotoPopupView.OnSaveClicked",
 		"UIPrefabs/PhotoStudio_Photo_Prefab/Close Button onClick=GamePhotoStudioPhotoPopupView.DisappearPopupView",
-		// Cover shoot: its camera, which the scene manager resets, and the cover picker's three covers and confirm button.
+		// Cover shoot: its camera, which the scene manager resets, its button back to the map, and the cover picker's three covers
+		// and confirm button.
 		"CoverShoot/Camera Camera tag=MainCamera",
 		"CoverShoot/Camera CoverShootCameraAni mCameraPos=0,1,-10 mCameraAngel=0,0,0",
+		"CoverShoot/HomeButton GameLoadLevelButtonView targetSceneId=Map",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab GameCoverShootCoverPopupView",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover0 CoverView mCoverIndex=Visionplay_ID mPopupView=",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover0 Button onClick=CoverView.CoverClicked",
@@ -283,10 +285,15 @@ public static class Program
 		"PhotoStudio/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
 		"PhotoStudio/LockMask Image",
 		"PhotoStudio/LockMask GameSceneLockMaskView",
+		"Pillow_Fight/LockMask RectTransform anchorMin=0,0 anchorMax=1,1",
+		"Pillow_Fight/LockMask Image",
+		"Pillow_Fight/LockMask GameSceneLockMaskView",
 		// Above the mask, the button that leaves each of these scenes for the map.
 		"Spa/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
 		"Party/HomeButton TallenorNameButtonView selfButtonName=PartyBackToMap",
 		"PhotoStudio/HomeButton TallenorNameButtonView selfButtonName=HomeButton",
+		// The pillow fight, whose code is not here, has no manager to take a named button: its button loads the map itself.
+		"Pillow_Fight/HomeButton GameLoadLevelButtonView targetSceneId=Map",
 	};
 
 	// The table's lines in words, split once.

@@ -35,7 +35,8 @@ namespace Zenmenia.Tests
 			{ GameSceneID.CoverPage, "CoverPage/Canvas/Play" }, { GameSceneID.Home, "Home/Canvas/Play" },
 			{ GameSceneID.Dress, "Dressup/Canvas/DressupHome" }, { GameSceneID.MakeUp, "MakeUp/Canvas/MakeupHomeButton" },
 			{ GameSceneID.Spa, "Spa/HomeButton" }, { GameSceneID.Nail, "Nail/HomeButton" }, { GameSceneID.Party, "Party/HomeButton" },
-			{ GameSceneID.PhotoStudio, "PhotoStudio/HomeButton" },
+			{ GameSceneID.PhotoStudio, "PhotoStudio/HomeButton" }, { GameSceneID.CoverShoot, "CoverShoot/HomeButton" },
+			{ GameSceneID.Pillow_Fight, "Pillow_Fight/HomeButton" },
 		};
 		static readonly Dictionary<GameSceneID, string> sOnMap = new Dictionary<GameSceneID, string>
 		{

@@ -84,6 +84,7 @@ namespace Zenmenia.Tests
 		[Theory]
 		[InlineData(GameSceneID.Spa, "Spa/LockMask", false, true)]
 		[InlineData(GameSceneID.Spa, "Spa/LockMask", true, false)]
+		[InlineData(GameSceneID.Pillow_Fight, "Pillow_Fight/LockMask", false, true)]
 		[InlineData(GameSceneID.Dress, "Gride_CategoryItems/model_dressup_001_dress_004_01", false, true)]
 		public void MiniStoreOpensInLockedScenes(GameSceneID scene, string tapped, bool bought, bool opens)
 		{
@@ -101,12 +102,31 @@ namespace Zenmenia.Tests
 		[InlineData(GameProductId.Spa, GameSceneID.Spa, "Spa/LockMask")]
 		[InlineData(GameProductId.Party, GameSceneID.Party, "Party/LockMask")]
 		[InlineData(GameProductId.Photo, GameSceneID.PhotoStudio, "PhotoStudio/LockMask")]
+		[InlineData(GameProductId.Pillow, GameSceneID.Pillow_Fight, "Pillow_Fight/LockMask")]
 		public void BoughtProductUnlocksItsScene(GameProductId product, GameSceneID scene, string mask)
 		{
 			GameContext context = GameHost.Start();
 			context.Own(product);
 			context.Go(scene);
 			Assert.False(EngineHost.FindByPath(mask).activeSelf);
+		}
+
+		// The scenes whose manager takes no button (or that have none) leave by the table's button: the cover shoot once its picker
+		// is confirmed, the unpaid pillow fight over its mask.
+		[Theory]
+		[InlineData(GameSceneID.CoverShoot, "CoverShoot_SelectCover_Prefab(Clone)/Confirm")]
+		[InlineData(GameSceneID.Pillow_Fight, null)]
+		public void WayBackLeadsToTheMap(GameSceneID scene, string first)
+		{
+			GameContext context = GameHost.Start();
+			context.Go(scene);
+			if (first != null)
+			{
+				EngineHost.Tap(EngineHost.FindByPath(first));
+				EngineHost.RunSeconds(1f);
+			}
+			context.Go(GameSceneID.Map);
+			Assert.Equal("Map", EngineHost.CurrentScene);
 		}
 
 		// The map greys each paid scene and updates when the store closes after a purchase.
