@@ -161,7 +161,8 @@ public static class Program
 		"Party/Canvas/CategoryTip3 active=false",
 		"Party/Canvas/CategoryTip4 active=false",
 		"Party/Canvas/CategoryTip5 active=false",
-		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryShield=Canvas/CategoryTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4",
+		"Party/darkSceneShield active=false",
+		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryShield=Canvas/CategoryTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4,light_start>Idle,light_start_1>Idle,light_start_2>Idle,light_start_3>Idle,mask_pumpkin>Idle,mask_start_1,mask_start_2,mask_start_3,mask_fear_1>Idle,mask_fear_2>Idle,mask_fear_3>Idle",
 		// Photo studio: backdrop panels on a canvas of the screen's size, the live-camera backdrops, the id buttons (found by name); its photo pop-up.
 		"PhotoStudio/Canvas CanvasScaler",
 		"PhotoStudio/Canvas RectTransform sizeDelta=1024,768",
@@ -190,11 +191,20 @@ public static class Program
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Cover2 Button onClick=CoverView.CoverClicked",
 		"UIPrefabs/CoverShoot_SelectCover_Prefab/Confirm Button onClick=GameCoverShootCoverPopupView.OnConfirmClicked",
 		// Party: the shield under the category tip, which a tap clears; the button that starts the dance, the dance's girl pickers and
-		// effect buttons; the spider and mouse effects, whose animation the girls' fright lasts.
+		// effect buttons and photo button; the spider and mouse effects, whose animation the girls' fright lasts.
 		"Party/Canvas/CategoryTip TallenorNameButtonView selfButtonName=CategoryTip",
 		"Party/Canvas/SwitchToPlayDance TallenorNameButtonView selfButtonName=SwitchToPlayDance",
 		"Party/Canvas/PartyEffectApple TallenorNameButtonView selfButtonName=PartyEffectApple",
 		"Party/Canvas/PartyEffectSpider TallenorNameButtonView selfButtonName=PartyEffectSpider",
+		"Party/Canvas/PartyEffectPaper TallenorNameButtonView selfButtonName=PartyEffectPaper",
+		"Party/Canvas/PartyEffectBubble TallenorNameButtonView selfButtonName=PartyEffectBubble",
+		"Party/Canvas/PartyEffectFeather TallenorNameButtonView selfButtonName=PartyEffectFeather",
+		"Party/Canvas/PartyEffectDoublePaper TallenorNameButtonView selfButtonName=PartyEffectDoublePaper",
+		"Party/Canvas/PartyEffectStar TallenorNameButtonView selfButtonName=PartyEffectStar",
+		"Party/Canvas/PartyEffectMouse TallenorNameButtonView selfButtonName=PartyEffectMouse",
+		"Party/Canvas/PartyEffectLight TallenorNameButtonView selfButtonName=PartyEffectLight",
+		"Party/Canvas/PartyEffectPumpkin TallenorNameButtonView selfButtonName=PartyEffectPumpkin",
+		"Party/Canvas/TakeScreenShot TallenorNameButtonView selfButtonName=TakeScreenShot",
 		"Show/party_effect_spider Animation",
 		"Show/party_effect_mouse Animation",
 		"Party/Canvas/PartyCharacater1 GamePartyCharacterToggleView",

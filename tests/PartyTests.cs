@@ -51,6 +51,11 @@ namespace Zenmenia.Tests
 			return Events(ctx).Exists(e => e.name == pName && e.isEnd == pEnd);
 		}
 
+		static string[] Used(GameContext ctx)
+		{
+			return Events(ctx).Where(e => e.name == "Party_Items_Used").Select(e => (string)e.parameters["Item"]).ToArray();
+		}
+
 		static void TapButton(string pName)
 		{
 			EngineHost.Tap(EngineHost.FindByPath("Party/Canvas/" + pName));
@@ -217,6 +222,54 @@ namespace Zenmenia.Tests
 			Assert.Equal("Idle", State(Girl("MainCharacter")));
 			Assert.Equal(new[] { false, true }, tButtons);
 			Assert.DoesNotContain(EngineHost.Roots(), r => r.name.StartsWith("party_effect_spider"));
+		}
+
+		// Each effect button, and the photo button, leaves its effect or pop-up in the scene and logs its use.
+		[Theory]
+		[InlineData("PartyEffectPaper", "Papers", "CongratulationParticleParent")]
+		[InlineData("PartyEffectBubble", "Bubble", "party_effect_bubble")]
+		[InlineData("PartyEffectFeather", "Feather", "party_effect_feather")]
+		[InlineData("PartyEffectDoublePaper", "Papers_2", "party_effect_doublepaper")]
+		[InlineData("PartyEffectStar", "Stars", "party_effect_star")]
+		[InlineData("PartyEffectMouse", "Mouse", "party_effect_mouse")]
+		[InlineData("PartyEffectLight", "ElectricTorch", "party_effect_light")]
+		[InlineData("PartyEffectPumpkin", "PumpkinMask", "party_effect_mask_pumpkin")]
+		[InlineData("TakeScreenShot", "Photo", "PhotoStudio_Photo_Prefab")]
+		public void EffectButtonsPlayTheirEffectAndLogIt(string pButton, string pItem, string pLeft)
+		{
+			GameContext ctx = EnterParty();
+			StartDance();
+			TapButton(pButton);
+			EngineHost.RunFrames(1);
+			Assert.Equal(new[] { pItem }, Used(ctx));
+			Assert.Single(EngineHost.Roots(), r => r.name == pLeft + "(Clone)");
+		}
+
+		// With two girls dancing, the pumpkin masks one and frightens the other; a light pressed meanwhile does nothing. Once both
+		// are back to Idle the light plays, the room dark until its girl is done; each gives the effect buttons back.
+		[Fact]
+		public void LightPlaysOnlyOnceThePumpkinHasEnded()
+		{
+			GameContext ctx = EnterParty();
+			StartDance();
+			TapButton("PartyCharacater3");
+			EngineHost.RunSeconds(3f);
+			List<bool> tButtons = new List<bool>();
+			ctx.Get<GameData>().showPlayDanceEffectUISignal.AddListener(tButtons.Add);
+			TapButton("PartyEffectPumpkin");
+			TapButton("PartyEffectLight");
+			EngineHost.RunSeconds(5f);
+			Assert.Equal(new[] { "PumpkinMask" }, Used(ctx));
+			Assert.Equal(new[] { false, true }, tButtons);
+			Assert.Equal("Idle", State(Girl("MainCharacter")));
+			Assert.Equal("Idle", State(Girl("Stooge_2")));
+			Assert.DoesNotContain(EngineHost.Roots(), r => r.name.StartsWith("party_effect_"));
+			TapButton("PartyEffectLight");
+			Assert.True(Scene().darkSceneShield.activeSelf);
+			EngineHost.RunSeconds(2f);
+			Assert.Equal(new[] { "PumpkinMask", "ElectricTorch" }, Used(ctx));
+			Assert.Equal(new[] { false, true, false, true }, tButtons);
+			Assert.False(Scene().darkSceneShield.activeSelf);
 		}
 
 		[Theory]
