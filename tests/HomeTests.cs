@@ -15,7 +15,6 @@ namespace Zenmenia.Tests
 		static GameContext EnterHome(string pDataFolder = null)
 		{
 			GameContext ctx = GameHost.Start(pDataFolder);
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Home, 10f);
 			return ctx;
 		}
@@ -136,7 +135,6 @@ namespace Zenmenia.Tests
 			TapGirl(GameCharacterTypes.Kelly);
 			EngineHost.RunSeconds(5f);
 			ctx.Go(GameSceneID.Dress);
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Home, 10f);
 			TapGirl(GameCharacterTypes.Regina);
 			EngineHost.RunSeconds(5f);

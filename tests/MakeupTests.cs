@@ -14,7 +14,6 @@ namespace Zenmenia.Tests
 		static GameContext OpenMakeup()
 		{
 			GameContext ctx = GameHost.Start();
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.MakeUp, 8f);
 			return ctx;
 		}

@@ -16,7 +16,6 @@ namespace Zenmenia.Tests
 		static GameContext OpenNail()
 		{
 			GameContext ctx = GameHost.Start();
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Nail, 10f);
 			Assert.Equal("Nail", EngineHost.CurrentScene);
 			return ctx;

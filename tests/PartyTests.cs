@@ -15,7 +15,6 @@ namespace Zenmenia.Tests
 		static GameContext EnterParty()
 		{
 			GameContext ctx = GameHost.Start();
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Party, 10f);
 			return ctx;
 		}

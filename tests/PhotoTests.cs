@@ -11,12 +11,16 @@ namespace Zenmenia.Tests
 {
 	public class PhotoTests
 	{
-		// The photo studio, bought by the test's own call, opened through the game's own level load on the given platform.
-		private static GameContext OpenPhotoStudio(RuntimePlatform pPlatform)
+		// The photo studio, bought by the test's own call unless told otherwise, opened through the game's own level load on the given
+		// platform.
+		private static GameContext OpenPhotoStudio(RuntimePlatform pPlatform, bool pBought = true)
 		{
 			GameContext ctx = GameHost.Start();
 			EngineHost.Platform = pPlatform;
-			ctx.Own(GameProductId.Photo);
+			if (pBought)
+			{
+				ctx.Own(GameProductId.Photo);
+			}
 			ctx.Go(GameSceneID.PhotoStudio, 8f);
 			Assert.Equal("PhotoStudio", EngineHost.CurrentScene);
 			return ctx;
@@ -156,7 +160,6 @@ namespace Zenmenia.Tests
 		public void CoverShootOpensWithTheGirlAndShowsThePickedCover()
 		{
 			GameContext ctx = GameHost.Start();
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.CoverShoot);
 			Assert.Equal("CoverShoot", EngineHost.CurrentScene);
 			Assert.NotEmpty(EngineHost.FindByPath("MainCharacter_Parent/MainCharacter").GetComponentsInChildren<SkinnedMeshRenderer>());
@@ -179,12 +182,7 @@ namespace Zenmenia.Tests
 		[InlineData(true)]
 		public void ParticleButtonPlaysAnotherEffectEachPressOnlyWhenBought(bool pBought)
 		{
-			GameContext ctx = GameHost.Start();
-			if (pBought)
-			{
-				ctx.Own(GameProductId.Photo);
-			}
-			ctx.Go(GameSceneID.PhotoStudio, 8f);
+			OpenPhotoStudio(RuntimePlatform.Android, pBought);
 			GamePhotoSceneManager tScene = EngineHost.FindByPath("PhotoStudio").GetComponent<GamePhotoSceneManager>();
 			FieldInfo tPicked = typeof(GamePhotoSceneManager).GetField("mLastRandom", BindingFlags.Instance | BindingFlags.NonPublic);
 			int tLast = -1;
@@ -206,12 +204,7 @@ namespace Zenmenia.Tests
 		[InlineData(true)]
 		public void ScreenGesturesReachOnlyABoughtStudio(bool pBought)
 		{
-			GameContext ctx = GameHost.Start();
-			if (pBought)
-			{
-				ctx.Own(GameProductId.Photo);
-			}
-			ctx.Go(GameSceneID.PhotoStudio, 8f);
+			OpenPhotoStudio(RuntimePlatform.Android, pBought);
 			Vector3 tCamera = Camera.main.transform.localPosition;
 			EngineHost.Drag(null, new Vector2(300f, 300f), new Vector2(600f, 300f), 10);
 			EngineHost.Pinch(new Vector2(500f, 400f), new Vector2(500f, 400f), 100f, 300f, 10);

@@ -17,7 +17,6 @@ namespace Zenmenia.Tests
 		{
 			GameContext ctx = GameHost.Start();
 			if (bought) ctx.Own(GameProductId.Spa);
-			ctx.Go(GameSceneID.Map);
 			ctx.Go(GameSceneID.Spa, 10f);
 			return ctx;
 		}
