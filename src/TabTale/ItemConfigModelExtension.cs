@@ -86,7 +86,7 @@ namespace TabTale
         public static List<string> GetAssetDataPaths(this ItemConfigModel _this, string itemId,DressAssetType assetType)
         {
             List<AssetData> assetDatas = _this.GetAssetDatas(itemId, assetType);
-            List<string> paths = assetDatas.Select(item => item.value).ToList();
+            List<string> paths = assetDatas == null ? new List<string>() : assetDatas.Select(item => item.value).ToList();
             return paths;
         }
 		public static List<ItemConfigData> GetItemsByIapConfigId(this ItemConfigModel _this, string pIapConfigId)
