@@ -26,7 +26,8 @@ namespace TabTale.Zenmenia
 
 			// These collections must exist before any download or unload call, since none of those
 			// methods checks them for null.
-			dicAssetBundleRefs = new Dictionary<string,AssetBundleRef> ();
+			if(dicAssetBundleRefs == null)
+				dicAssetBundleRefs = new Dictionary<string,AssetBundleRef> ();
 			listDownloadTask = new List<string> ();
 			listDownloadId = new List<string> ();
 
@@ -388,8 +389,9 @@ namespace TabTale.Zenmenia
 			{
 				AssetBundleRef abRef = dicAssetBundleRefs[keyName];
 				// The bundle is released, and with allObjects true also the objects loaded from
-				// it, before the entry leaves the cache.
-				abRef.assetBundle.Unload(allObjects);
+				// it, before the entry leaves the cache; a failed download cached no bundle to release.
+				if(abRef.assetBundle != null)
+					abRef.assetBundle.Unload(allObjects);
 				abRef.assetBundle = null;
 
 				dicAssetBundleRefs.Remove(keyName);
@@ -407,7 +409,8 @@ namespace TabTale.Zenmenia
 			if(dicAssetBundleRefs.ContainsKey(keyName))
 			{
 				AssetBundleRef abRef = dicAssetBundleRefs[keyName];
-				abRef.assetBundle.Unload(allObjects);
+				if(abRef.assetBundle != null)
+					abRef.assetBundle.Unload(allObjects);
 				abRef.assetBundle = null;
 				
 				dicAssetBundleRefs.Remove(keyName);
@@ -428,8 +431,8 @@ namespace TabTale.Zenmenia
 		#endregion
 
 		/// <summary>
-		/// Static, so cached bundles are shared by every instance, but each OnRegister replaces the
-		/// dictionary and loses references to bundles already loaded.
+		/// Static, so cached bundles are shared by every instance; the first OnRegister makes it and
+		/// later ones keep it.
 		/// </summary>
 		private static Dictionary<string,AssetBundleRef> dicAssetBundleRefs;
 		private List<string> listDownloadTask;
