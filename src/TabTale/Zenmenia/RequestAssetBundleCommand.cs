@@ -51,12 +51,12 @@ namespace TabTale.Zenmenia
                 AssetBundle pAssetBundle = dressController.GetAssetBundle(pModelPath, clothAssetData.targetVersion);
                 if (pAssetBundle != null)
                 {
-                    List<SkinnedMeshRenderer> pAllSMRsList = new List<SkinnedMeshRenderer>();
+                    List<SkinnedMeshRenderer> pAllSMRsList = new List<SkinnedMeshRenderer>(clothAssetData.targetSMRs ?? new SkinnedMeshRenderer[0]);
                     GameObject[] pAllModels = pAssetBundle.LoadAllAssets<GameObject>();
-                    // These arrays are reallocated for each loaded bundle, so when several model
-                    // paths are set only the last bundle's models and renderers remain in the
-                    // asset data.
-                    clothAssetData.targetTempBones = new GameObject[pAllModels.Length];
+                    // These arrays grow with each loaded bundle, so when several model paths are
+                    // set the earlier bundles' models and renderers stay in the asset data.
+                    int pBoneStart = clothAssetData.targetTempBones == null ? 0 : clothAssetData.targetTempBones.Length;
+                    System.Array.Resize(ref clothAssetData.targetTempBones, pBoneStart + pAllModels.Length);
                     for (int j = 0; j < pAllModels.Length; ++j)
                     {
                         GameObject pModelObj = GameObject.Instantiate(pAllModels[j]) as GameObject;
@@ -68,7 +68,7 @@ namespace TabTale.Zenmenia
                             pSMR.transform.SetParent(dressController.transform);
                             pAllSMRsList.Add(pSMR);
                         }
-                        clothAssetData.targetTempBones[j] = pModelObj;
+                        clothAssetData.targetTempBones[pBoneStart + j] = pModelObj;
                     }
 
                     clothAssetData.targetSMRs = new SkinnedMeshRenderer[pAllSMRsList.Count];
