@@ -88,11 +88,12 @@ namespace TabTale.Zenmenia
             state.enterPillowFightSceneNum = enterPillowFightSceneNum;
             state.clickNumVbutton = clickNumVbutton;
             state.dailyInvitationNum = dailyInvitationNum;
+            state.totalPurchaseNum = totalPurchaseNum;
             state.characterRecordData = characterRecordData;
             state.isGodOrReset = isGodOrReset;
-            state.intKeyValueDic = intKeyValueDic;
-            state.boolKeyValueDic = boolKeyValueDic;
-            state.stringKeyValueDic = stringKeyValueDic;
+            state.intKeyValueDic = new Dictionary<string, int>(intKeyValueDic);
+            state.boolKeyValueDic = new Dictionary<string, bool>(boolKeyValueDic);
+            state.stringKeyValueDic = new Dictionary<string, string>(stringKeyValueDic);
             return state;
         }
 
