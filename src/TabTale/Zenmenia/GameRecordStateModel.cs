@@ -14,14 +14,14 @@ namespace TabTale.Zenmenia
 		}
         #region meta data
         /// <summary>
-        /// Reading this has a side effect: when the stored version compares lower, it is replaced
-        /// with the current one and saved. A second read then returns false.
+        /// Reading this has a side effect: when the stored version is lower, part by part as numbers,
+        /// it is replaced with the current one and saved. A second read then returns false.
         /// </summary>
         public bool AppIsNewInstalled
         {
             get
             {
-                bool hasNew = string.Compare(_data.appVersion, TallenorCurrentBundleVersion.version) < 0;
+                bool hasNew = new Version(_data.appVersion) < new Version(TallenorCurrentBundleVersion.version);
                 if (hasNew)
                 {
                     _data.appVersion = TallenorCurrentBundleVersion.version;
