@@ -44,10 +44,9 @@ namespace TabTale.SceneManager
 			var resourceLoader = GameApplication.Instance.AssetManager.GetResourceCacher(resourceLists.SelectMany ( r=> r.strings));
 			var bundleLoader = GameApplication.Instance.AssetManager.GetBundleCacher(bundleLists.SelectMany ( r=> r.strings));
 
+			// Bundles are cached before resources; progress is complete once both are cached.
+			yield return bundleLoader.Concat (resourceLoader).Invoke();
             _progress = 1;
-
-			// Bundles are cached before resources.
-			return bundleLoader.Concat (resourceLoader).Invoke();
         }
     }
 }

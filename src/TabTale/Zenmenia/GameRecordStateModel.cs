@@ -83,8 +83,8 @@ namespace TabTale.Zenmenia
         public bool firstClickCategory(string pCategory)
         {
             // Stored as ";"-prefixed entries, e.g. ";Hat;Shoes". A category counts as
-            // first-clicked while its name is not in the string.
-            return !_data.firstClickCategory.Contains(pCategory);
+            // first-clicked while no whole entry holds its name.
+            return !(_data.firstClickCategory + ";").Contains(";" + pCategory + ";");
            
         }
 
@@ -96,7 +96,7 @@ namespace TabTale.Zenmenia
         {
             if (pIsFirst && !firstClickCategory(pCategory))
             {
-                _data.firstClickCategory = _data.firstClickCategory.Replace(";" + pCategory, string.Empty);
+                _data.firstClickCategory = (_data.firstClickCategory + ";").Replace(";" + pCategory + ";", ";").TrimEnd(';');
                 Save();
             
             }
@@ -261,6 +261,7 @@ namespace TabTale.Zenmenia
             set
             {
                 _data.clickNumVbutton = value;
+                Save();
             }
         }
 

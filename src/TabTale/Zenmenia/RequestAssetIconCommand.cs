@@ -51,6 +51,7 @@ namespace TabTale.Zenmenia
                         Debug.LogWarning("www error : " + www.error);
                     else
                         tallenorAssetData.targetIcons[i] = www.texture;
+                    www.Dispose();
                 }
                 else
                 {
