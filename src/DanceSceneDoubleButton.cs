@@ -95,8 +95,8 @@ public class DanceSceneDoubleButton : TabTale.GameView
       }
       else
       {
-         // The slope is multiplied by degrees per radian with no arctangent taken.
-         arcTan = 57.29578f * ((pos2.y - pos1.y) / (pos2.x - pos1.x));
+         // The slope's arctangent in degrees.
+         arcTan = 57.29578f * Mathf.Atan((pos2.y - pos1.y) / (pos2.x - pos1.x));
       }
 
       mFlash.transform.localPosition = new Vector3((pos1.x + pos2.x) / 2, (pos1.y + pos2.y) / 2, mFlash.transform.localPosition.z);
@@ -129,8 +129,9 @@ public class DanceSceneDoubleButton : TabTale.GameView
          return;
       }
 
+      // A button is tapped while its effect plays (isButtonNClicked) and once it is done (buttonNClicked).
       // Neither button was tapped, so both are marked as misses and two zeros are sent.
-      if (isButton1Clicked == false && isButton2Clicked == false)
+      if (isButton1Clicked == false && button1Clicked == false && isButton2Clicked == false && button2Clicked == false)
       {
          isButton1Clicked = true;
          isButton2Clicked = true;
@@ -154,7 +155,7 @@ public class DanceSceneDoubleButton : TabTale.GameView
          }
          StartCoroutine(showMissEffect());
       }
-      else if (isButton1Clicked == true && isButton2Clicked == false)
+      else if (isButton2Clicked == false && button2Clicked == false)
       {
          isButton2Clicked = true;
          mOnceScore = 0;
@@ -174,7 +175,7 @@ public class DanceSceneDoubleButton : TabTale.GameView
 
          StartCoroutine(showMissEffect());
       }
-      else if (isButton1Clicked == false && isButton2Clicked == true)
+      else if (isButton1Clicked == false && button1Clicked == false)
       {
          isButton1Clicked = true;
          mOnceScore = 0;

@@ -13,6 +13,7 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 	}
 

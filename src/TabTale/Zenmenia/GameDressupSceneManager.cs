@@ -774,6 +774,7 @@ namespace TabTale.Zenmenia
             // run.
             foreach (MeshCollider pMeshCollider in tempMeshColliders)
             {
+                Destroy(pMeshCollider.sharedMesh);
                 Destroy(pMeshCollider);
             }
 

@@ -137,11 +137,11 @@ namespace TabTale.Zenmenia{
 
         //删除角色选中后的效果
         private void Delate3DSelectEffect(){
-            // Finds the effect by the name given in Add3DSelectEffect; it is hidden, not
-            // destroyed, so later selections add another copy.
+            // Finds the effect by the name given in Add3DSelectEffect and destroys it, so the
+            // next selection's copy is the one found when it is deselected.
             Transform tChildTrans = characterAnimator.transform.parent.FindChild ("CharacterEffect");
             if (tChildTrans != null) {
-                tChildTrans.gameObject.SetActive (false);
+                Destroy (tChildTrans.gameObject);
             }
         }
     }

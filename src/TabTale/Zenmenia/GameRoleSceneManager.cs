@@ -220,10 +220,10 @@ namespace TabTale.Zenmenia
 
 			Ray mRay = mainCamera.ScreenPointToRay (pTapGesture.Position);
 			RaycastHit tHit;
-			if (Physics.Raycast (mRay, out tHit)) {
+			// Only a role that CreateRole has given its GameRoleAnimControllerView can be picked; the
+			// main character and a role still waiting for its clothes are passed over.
+			if (Physics.Raycast (mRay, out tHit) && tHit.collider.GetComponent<GameRoleAnimControllerView>() != null) {
 				Transform tTran = tHit.collider.transform;
-				// Whatever the ray hits must carry the GameRoleAnimControllerView that CreateRole
-				// adds.
 				GameCharacterTypes tGameCharacterTypes = tTran.gameObject.GetComponent<GameRoleAnimControllerView>().gameCharacterTypes;
 				// Tapping the role already current does nothing, so selection stays open.
 				if(tGameCharacterTypes != gameData.curRole){

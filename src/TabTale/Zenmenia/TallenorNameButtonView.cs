@@ -88,7 +88,7 @@ namespace TabTale.Zenmenia
 			if( targetImage == null ) 
 			{
 				targetImage = GetComponent<Image>();
-				targetRecordSprite = targetImage.sprite;
+				targetRecordSprite = (targetImage != null) ? targetImage.sprite : null;
 			}
 			else
 			{
