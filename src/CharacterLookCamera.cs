@@ -14,6 +14,6 @@ public class CharacterLookCamera : MonoBehaviour
 	// Update is called once per frame
 	void Update() {
 
-		transform.LookAt(Camera.main.transform.localPosition);
+		transform.LookAt(Camera.main.transform.position);
 	}
 }

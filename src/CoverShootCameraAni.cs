@@ -100,6 +100,9 @@ public class CoverShootCameraAni : TabTale.GameView
 	void cameraReset(int pTimer)
 	{
 		// pTimer indexes both arrays, so they must be the same length and cover every value sent.
+		// A drift already running stops with its tweens, so the reset pose holds and one drift runs.
+		StopCoroutine("showCameraAni");
+		LeanTween.cancel(gameObject);
 		this.transform.localPosition = mCameraPos[pTimer];
 		this.transform.localEulerAngles = mCameraAngel[pTimer];
 		CanShowCameraAni = true;

@@ -38,13 +38,14 @@ namespace RenreRia.EmbeddedAdvertising
 		void OnEnable()
 		{
 			// The hook is static, so only the last enabled display receives images. OnDisable
-			// clears it even if another display set it later.
+			// clears it only while it is still this display's.
 			TallenorAppShelfIconController.DisplayAdCoroutneFunc = DisplayImage;
 		}
 
 		void OnDisable()
 		{
-			TallenorAppShelfIconController.DisplayAdCoroutneFunc = null;
+			if (TallenorAppShelfIconController.DisplayAdCoroutneFunc == (Func<Texture2D, IEnumerator>)DisplayImage)
+				TallenorAppShelfIconController.DisplayAdCoroutneFunc = null;
 		}
 			
 

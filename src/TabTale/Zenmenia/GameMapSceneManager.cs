@@ -98,6 +98,8 @@ namespace TabTale.Zenmenia
                 pluginManager.EndCurSceneDurationFlurry(false, curSceneID);
             }
             closeStoreSignal.RemoveListener(CheckSceneState);
+            closeStoreSignal.RemoveListener(CloseStoreEvent);
+            rateUsCloseSignal.RemoveListener(ProcessRateusCloseEvent);
             base.OnUnRegister();
         }
 
@@ -245,17 +247,17 @@ namespace TabTale.Zenmenia
 
         #region Show Store
         /// <summary>
-        /// Pauses the invitation check while the store is open. The close listener is added per
-        /// opening and removed when it fires.
+        /// Pauses the invitation check while the store is open, and resumes it on close only if it
+        /// was running. The close listener is added per opening and removed when it fires.
         /// </summary>
         private void ShowNormalStoreEvent()
         {
-            playStatus = PlayStatus.None;
+            if (playStatus == PlayStatus.Play) playStatus = PlayStatus.ShowPopup;
             closeStoreSignal.AddListener(CloseStoreEvent);
         }
         private void CloseStoreEvent()
         {
-            playStatus = PlayStatus.Play;
+            if (playStatus == PlayStatus.ShowPopup) playStatus = PlayStatus.Play;
             // Waits a full second after the store closes before the next invitation check.
             idleTime = Time.time + 1;
             closeStoreSignal.RemoveListener(CloseStoreEvent);

@@ -1599,8 +1599,9 @@ namespace TabTale.Zenmenia
         private void ChangeCurSceneDurationFlurry()
         {
             StopCoroutine("waitSceneUnlock");
-            pluginManager.LogEndEvent(partyDesignStepString + "_duration_locked");
-            pluginManager.LogStartEvent(partyDesignStepString + "_duration_unlocked");
+            string pSceneName = gameData.curSceneProcess != SceneProgress.DesignScene ? partyDanceStepString : partyDesignStepString;
+            pluginManager.LogEndEvent(pSceneName + "_duration_locked");
+            pluginManager.LogStartEvent(pSceneName + "_duration_unlocked");
         }
 
         private void EndCurSceneDurationFlurry()
