@@ -146,12 +146,16 @@ namespace Zenmenia.Tests
 			Assert.Equal(new Vector3(pScale, pScale, pScale), tRight[0].localScale);
 		}
 
+		// The item, held on the wrist, goes back once: its drag ends once (the tip hides), and the tip hides again as the finger lifts.
 		[Fact]
-		public void AccessoryDroppedOnTheWristIsWorn()
+		public void AccessoryDroppedOnTheWristIsWornAndItsItemGoesBackOnce()
 		{
 			GameContext ctx = OpenNail();
 			ShowTab("Nail_Accessories");
+			int tHidden = 0;
+			ctx.Get<ShowOrHideToolTipSignal>().AddListener((c, s) => tHidden += s ? 0 : 1);
 			DragOnto("nail_accessories_item_001", "accessories_collider");
+			Assert.Equal(2, tHidden);
 			Assert.Equal("nail_accessories_item_001", Worn(ctx, AssetCategoryType.Nail_Accessories));
 			Assert.Equal("nail_accessories_item_001", ctx.Get<GameData>().CurAccessoriesId);
 		}

@@ -615,6 +615,7 @@ namespace TabTale.Zenmenia
                             }
                             // Any accessory hit ends the drag and returns the item, even when
                             // nothing changed.
+                            mIsCanDrag = false;
                             StartCoroutine(OnDragEnd(eventData));
                         }
                     }
