@@ -166,14 +166,17 @@ public static class Program
 		"Party/Canvas/CategoryTip5 active=false",
 		"Party/darkSceneShield active=false",
 		"Party GamePartySceneManager initDanceStep=DesignScene tipSelectCharacterObjs=Canvas/PickTip tipCompleteCategoryShield=Canvas/CategoryTip tipCompleteCategoryObjs=Canvas/CategoryTip0,Canvas/CategoryTip1,Canvas/CategoryTip2,Canvas/CategoryTip3,Canvas/CategoryTip4,Canvas/CategoryTip5 targetAnimController=Idle,PreEnter_1,Enter_1>Idle,PreEnter_2,Enter_2>Idle,PreEnter_3,Enter_3>Idle,PreEnter_4,Enter_4>Idle,Exit_1_2,Exit_3_4,light_start>Idle,light_start_1>Idle,light_start_2>Idle,light_start_3>Idle,mask_pumpkin>Idle,mask_start_1,mask_start_2,mask_start_3,mask_fear_1>Idle,mask_fear_2>Idle,mask_fear_3>Idle",
-		// Photo studio: the particle effects that its button plays; backdrop panels on a canvas of the screen's size, the live-camera
-		// backdrops, the id buttons (found by name); its photo pop-up.
+		// Photo studio: the particle effects that its button plays; backdrop panels of the screen's size on a canvas of that size, the
+		// live-camera backdrops, the id buttons (found by name); its photo pop-up.
 		"PhotoStudio GamePhotoSceneManager photoParticleEffects=Effect0,Effect1,Effect2",
 		"PhotoStudio/Canvas CanvasScaler",
 		"PhotoStudio/Canvas RectTransform sizeDelta=1024,768",
 		"PhotoStudio/Canvas/Backdrop0 GamePhotoBgImageView selfBgIndex=0",
 		"PhotoStudio/Canvas/Backdrop1 GamePhotoBgImageView selfBgIndex=1",
 		"PhotoStudio/Canvas/Backdrop2 GamePhotoBgImageView selfBgIndex=2",
+		"PhotoStudio/Canvas/Backdrop0 RectTransform sizeDelta=1024,768",
+		"PhotoStudio/Canvas/Backdrop1 RectTransform sizeDelta=1024,768",
+		"PhotoStudio/Canvas/Backdrop2 RectTransform sizeDelta=1024,768",
 		"PhotoStudio/Canvas/FrontCamera GamePhotoRealBgImageView selfBgType=RealBg_FrontCamera",
 		"PhotoStudio/Canvas/BackCamera GamePhotoRealBgImageView selfBgType=RealBg_BackCamera",
 		"\"PhotoStudio/Canvas/Button - SwitchToCameraImageBg\" GameIdButtonView targetButtonId=Photo_SwitchToCamera",

@@ -46,8 +46,9 @@ namespace Zenmenia.Tests
 			return tPath;
 		}
 
+		// The picture, wider than the panel, shows its full height and the middle of its width, whatever the backdrop before showed.
 		[Fact]
-		public void PictureFromAlbumBecomesTheCentreBackdrop()
+		public void PictureFromAlbumBecomesTheCentreBackdropCroppedToThePanel()
 		{
 			GameContext ctx = OpenPhotoStudio(RuntimePlatform.Android);
 			GameData gameData = ctx.Get<GameData>();
@@ -62,6 +63,9 @@ namespace Zenmenia.Tests
 			Assert.Equal(tCount + 1, gameData.listPhotoImageData.Count);
 			Assert.Equal(AssetCategoryType.Photo_AlbumImage, gameData.listPhotoImageData[gameData.PhotoStudioCenterImageIndex].targetCategoryType);
 			Assert.Equal(6, CentrePanel().texture.width);
+			Rect tUv = CentrePanel().uvRect;
+			Assert.Equal(new[] { 0f, 1f }, new[] { tUv.y, tUv.height });
+			Assert.Equal(1024f / 1152f, tUv.width, 4);
 		}
 	
 		// An album picture whose file is gone leaves the backdrop as it was.

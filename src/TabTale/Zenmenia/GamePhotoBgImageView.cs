@@ -162,7 +162,7 @@ namespace TabTale.Zenmenia{
             // and a 1000x1000 texture gives height 768/1366 ≈ 0.56, centered at y ≈ 0.22.
             bool tRatioW = ((float)selfImage.texture.height / (float)selfImage.texture.width) > (imageHeight / imageWidth);
 
-            var tTextUv = selfImage.uvRect;
+            var tTextUv = new Rect (0, 0, 1, 1);
             if (tRatioW) {
                 float tW = (imageWidth / selfImage.texture.width) * selfImage.texture.height;
                 tTextUv.height = (imageHeight / tW);
