@@ -29,8 +29,8 @@ namespace TabTale.Zenmenia
 		public override void Execute()
 		{
 			var bigCategoryGroup = gameData.SceneUIBigCategoryGroup;
-			// With no categories at all, nothing is cleared or built.
-			if (bigCategoryGroup.Count == 0)
+			// With no categories for this scene, nothing is cleared or built.
+			if (!bigCategoryGroup.Exists (c => c.targetSceneId == targetSceneId))
 				return;
 
 			List<TallenorUICategoryData> targetCategoryList = new List<TallenorUICategoryData> ();
@@ -98,7 +98,7 @@ namespace TabTale.Zenmenia
 
             if (gameData.currentSceneId == GameSceneID.Nail)
             {
-                // Assumes at least one category matches targetSceneId; an empty list throws here.
+                // The guard above leaves at least one category that matches targetSceneId.
                 createNailItemsSignal.Dispatch(targetCategoryList[0]);
             }
             else
