@@ -169,12 +169,13 @@ namespace TabTale.Zenmenia
                 yield return new WaitForEndOfFrame ();
 			}
 
-			if (itemParentGride.gameObject != null)
+			if (itemParentGride != null)
 				LeanTween.moveLocalY (itemParentGride.gameObject, 384, 0.2f);
 
 			yield return new WaitForSeconds (0.2f);
 
-			targetScroll.enabled = true;
+			if (targetScroll != null)
+				targetScroll.enabled = true;
 			gameData.processNewCategoryItem = false;
 			itemInitFinishedSigal.RemoveListener(OnItemInitFinishedEvent);
 			if (null == targetScroll || null == itemParentGride|| null == gridTransform)

@@ -64,9 +64,9 @@ namespace TabTale.Zenmenia
 		//clean all data
 		public void Clean()
 		{
-			mMainMakeupKit.CurrentBrush = null;
-			mMainMakeupKit.CurrentPaintMask = null;
-			mMainMakeupKit.CurrentPattern = null;
+			mMakeupKit.CurrentBrush = null;
+			mMakeupKit.CurrentPaintMask = null;
+			mMakeupKit.CurrentPattern = null;
 
 			mMakeupEyeShadowKit.CurrentBrush = null;
 			mMakeupEyeShadowKit.CurrentPaintMask = null;
