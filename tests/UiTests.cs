@@ -189,6 +189,7 @@ namespace Zenmenia.Tests
 			EngineHost.RunFrames(1);
 			tButton.Init();
 			tButton.setButtonPosition(new TallenorDanceTwoButtonClickData(0f, 0f, 300f, 400f), true, Vector3.zero);
+			Assert.Equal(53.13f, tButton.transform.FindChild("Obj - Flash").localEulerAngles.z, 1);
 			EngineHost.Tap(tButton.mButton1Obj);
 			EngineHost.RunSeconds(0.2f);
 			EngineHost.Tap(tButton.mButton2Obj);
