@@ -68,7 +68,7 @@ namespace TabTale.Zenmenia
 			foreach (var targetCategory in targetCategoryList) 
 			{
 				GameObject prefab = Resources.Load (targetCategory.categoryPrefabName, typeof(GameObject)) as GameObject;
-				GameObject instance = GameObject.Instantiate (prefab) as GameObject;
+				GameObject instance = GameObject.Instantiate (prefab);
 				instance.transform.SetParent (bigCategoryParentGride.transform);
 				instance.transform.localScale = Vector3.one;
                 instance.name = targetCategory.categoryName;

@@ -695,7 +695,7 @@ namespace TabTale.Zenmenia
 
 				if (pTargetData.showEffect)
 				{
-					GameObject effect = GameObject.Instantiate(dressController.skinnedParticleEffectPrefab) as GameObject;
+					GameObject effect = GameObject.Instantiate(dressController.skinnedParticleEffectPrefab);
 					effect.transform.SetParent(pTargetData.targetSMRs[i].transform);
 					effect.transform.localEulerAngles = Vector3.zero;
 					effect.transform.localPosition = Vector3.zero;
@@ -778,7 +778,7 @@ namespace TabTale.Zenmenia
 			
 			for (int i = 0; i < recordList.Count; i ++)
 			{
-				AssetCategoryType getTargetTag = (AssetCategoryType)((int)Enum.Parse(typeof(AssetCategoryType), itemConfigModel.GetCategory(recordList[i])));
+				AssetCategoryType getTargetTag = (AssetCategoryType)Enum.Parse(typeof(AssetCategoryType), itemConfigModel.GetCategory(recordList[i]));
 				switch(getTargetTag) 
 				{
 				case AssetCategoryType.Nail_Accessories:

@@ -59,7 +59,7 @@ namespace TabTale.Zenmenia
                     System.Array.Resize(ref clothAssetData.targetTempBones, pBoneStart + pAllModels.Length);
                     for (int j = 0; j < pAllModels.Length; ++j)
                     {
-                        GameObject pModelObj = GameObject.Instantiate(pAllModels[j]) as GameObject;
+                        GameObject pModelObj = GameObject.Instantiate(pAllModels[j]);
                         SkinnedMeshRenderer[] pAllSMRsArray = pModelObj.GetComponentsInChildren<SkinnedMeshRenderer>();
                         foreach (SkinnedMeshRenderer pSMR in pAllSMRsArray)
                         {
