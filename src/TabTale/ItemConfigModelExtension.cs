@@ -12,14 +12,12 @@ namespace TabTale
         /// </summary>
         public static GeniricPropertyDataExtension GetGeniricPropertyDataExtension(this ItemConfigModel _this,string itemId)
         {
-            GeniricPropertyDataExtension gep = _this.GetItem(itemId).properties.Count <= 0 ? null:new GeniricPropertyDataExtension(_this.GetItem(itemId).properties[0].id);
-            return gep;
+            return _this.GetItem(itemId).properties.Count <= 0 ? null:new GeniricPropertyDataExtension(_this.GetItem(itemId).properties[0].id);
         }
         public static string GetOwnerPerson(this ItemConfigModel _this, string itemId)
         {
             GeniricPropertyDataExtension dataExtension = _this.GetGeniricPropertyDataExtension(itemId);
-            string ownerPerson = dataExtension == null ? string.Empty : dataExtension.person;
-            return ownerPerson;
+            return dataExtension == null ? string.Empty : dataExtension.person;
         }
         /// <summary>
         /// Returns -1 when the item has no property data.
@@ -27,27 +25,23 @@ namespace TabTale
         public static int GetVersion(this ItemConfigModel _this, string itemId)
         {
             GeniricPropertyDataExtension dataExtension = _this.GetGeniricPropertyDataExtension(itemId);
-            int version = dataExtension == null ? -1 :dataExtension.version;
-            return version;
+            return dataExtension == null ? -1 :dataExtension.version;
         }
         public static string GetBasicType(this ItemConfigModel _this, string itemId)
         {
             GeniricPropertyDataExtension dataExtension =_this.GetGeniricPropertyDataExtension(itemId);
-            string basicType =dataExtension == null ? string.Empty :dataExtension.basicType;
-            return basicType;
+            return dataExtension == null ? string.Empty :dataExtension.basicType;
         }
         public static string GetAssetColorType(this ItemConfigModel _this, string itemId)
         {
             GeniricPropertyDataExtension dataExtension = _this.GetGeniricPropertyDataExtension(itemId);
-            string colorType = dataExtension ==null ? string.Empty: dataExtension.colorType;
-            return colorType;
+            return dataExtension ==null ? string.Empty: dataExtension.colorType;
         }
         public static bool GetLockDefault(this ItemConfigModel _this, string itemId)
         {
             GeniricPropertyDataExtension dataExtension = _this.GetGeniricPropertyDataExtension(itemId);
             // True only when property data exists and lockDefault is nonzero.
-            bool lockDefault = dataExtension != null && dataExtension.lockDefault != 0;
-            return lockDefault;
+            return dataExtension != null && dataExtension.lockDefault != 0;
         }
         public static List<string> GetAssetDataTags(this ItemConfigModel _this, string itemId)
         {
@@ -66,8 +60,7 @@ namespace TabTale
         public static string GetAssetScene(this ItemConfigModel _this, string itemId)
         {
             GeniricPropertyDataExtension dataExtension = _this.GetGeniricPropertyDataExtension(itemId);
-            string scenes =dataExtension == null?  string.Empty: dataExtension.scene;
-            return scenes;
+            return dataExtension == null?  string.Empty: dataExtension.scene;
         }
         /// <summary>
         /// Returns null when the item has no assets at all, but an empty list when it has assets
@@ -79,20 +72,16 @@ namespace TabTale
             {
                 return null;
             }
-            List<AssetData> assets = _this.GetAssets(itemId).Where(item => { return item.id == assetType.ToString(); }).ToList();
-
-            return assets;
+            return _this.GetAssets(itemId).Where(item => { return item.id == assetType.ToString(); }).ToList();
         }
         public static List<string> GetAssetDataPaths(this ItemConfigModel _this, string itemId,DressAssetType assetType)
         {
             List<AssetData> assetDatas = _this.GetAssetDatas(itemId, assetType);
-            List<string> paths = assetDatas == null ? new List<string>() : assetDatas.Select(item => item.value).ToList();
-            return paths;
+            return assetDatas == null ? new List<string>() : assetDatas.Select(item => item.value).ToList();
         }
 		public static List<ItemConfigData> GetItemsByIapConfigId(this ItemConfigModel _this, string pIapConfigId)
 		{
-            List<ItemConfigData> items = _this.GetAllItems().Where(item => { return item.iapConfigId == pIapConfigId; }).ToList();
-            return items;
+            return _this.GetAllItems().Where(item => { return item.iapConfigId == pIapConfigId; }).ToList();
 		}
         public static List<ItemConfigData> GetItemsByBasicType(this ItemConfigModel _this, System.Enum basicType)
         {

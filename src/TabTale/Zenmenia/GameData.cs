@@ -576,8 +576,7 @@ namespace TabTale.Zenmenia
 
 		public string GetSceneName(GameSceneID pTargetSceneId){
 			// An unknown scene id gives an empty scene name.
-			string tSceneName = targetSceneName.ContainsKey (pTargetSceneId) ? targetSceneName [pTargetSceneId] : string.Empty;
-			return tSceneName;
+			return targetSceneName.ContainsKey (pTargetSceneId) ? targetSceneName [pTargetSceneId] : string.Empty;
 		}
 
 		#region products

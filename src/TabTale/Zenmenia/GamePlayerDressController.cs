@@ -293,9 +293,8 @@ namespace TabTale.Zenmenia
 				string preUrl = Application.platform != RuntimePlatform.Android ? 
 					"file://" : string.Empty;
 				string bdlFolder = "/assetbundles_android";
-				string path = preUrl + Application.streamingAssetsPath + bdlFolder +
+				return preUrl + Application.streamingAssetsPath + bdlFolder +
 					"/models/";
-				return path;
 			}
 		}
 		public AssetBundle GetAssetBundle(string targetUrl,int targetVersion)

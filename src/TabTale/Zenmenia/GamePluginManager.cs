@@ -69,8 +69,7 @@ namespace TabTale.Zenmenia
 			}
 
 			//Loading normal resources
-			T res = Resources.Load (pResName, typeof(T)) as T;
-			return res;
+			return Resources.Load (pResName, typeof(T)) as T;
 		} 
 
 		enum ProcessResult {
