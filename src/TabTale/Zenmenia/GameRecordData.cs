@@ -59,12 +59,12 @@ namespace TabTale.Zenmenia
         public override string ToString()
         {
             // Both string forms report only appVersion.
-            return ("GameRecordState: id=" + appVersion).ToString();
+            return "GameRecordState: id=" + appVersion;
         }
 
         public string ToLogString()
         {
-            return ("GameRecordState: id=" + appVersion).ToString();
+            return "GameRecordState: id=" + appVersion;
         }
 
         #endregion
