@@ -778,8 +778,8 @@ namespace TabTale.Zenmenia
 			
 			for (int i = 0; i < recordList.Count; i ++)
 			{
-				AssetCategoryType getTargetTag = (AssetCategoryType)Enum.Parse(typeof(AssetCategoryType), itemConfigModel.GetCategory(recordList[i]));
-				switch(getTargetTag) 
+				AssetCategoryType recordCategory = (AssetCategoryType)Enum.Parse(typeof(AssetCategoryType), itemConfigModel.GetCategory(recordList[i]));
+				switch(recordCategory) 
 				{
 				case AssetCategoryType.Nail_Accessories:
 				case AssetCategoryType.Nail_Polish:

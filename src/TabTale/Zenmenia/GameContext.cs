@@ -47,8 +47,8 @@ namespace TabTale.Zenmenia
 			commandBinder.Bind<RequestGeneralLocalNotificationSignal> ().To<RequestGeneralLocalNotificationCommand> ();
 
 			// Every other signal of the game and of the framework is one instance for the whole game.
-			foreach (Type tAssembly in new Type[] { typeof(GameContext), typeof(PurchasedItemSignal) }) {
-				foreach (Type tType in tAssembly.Assembly.GetTypes ()) {
+			foreach (Type tAssemblyType in new Type[] { typeof(GameContext), typeof(PurchasedItemSignal) }) {
+				foreach (Type tType in tAssemblyType.Assembly.GetTypes ()) {
 					if (typeof(BaseSignal).IsAssignableFrom (tType) && !tType.IsAbstract && !tType.IsGenericTypeDefinition
 						&& (tType.Namespace == null || tType.Namespace.StartsWith ("strange") == false)) {
 						injectionBinder.Bind (tType).ToSingleton ();

@@ -151,14 +151,14 @@ namespace TabTale.Zenmenia
 		{
 			if(dicCharacters.ContainsKey(pName))
 			{
-				var pCharacterTrans = dicCharacters[pName];
+				var characterController = dicCharacters[pName];
 				// This call comes before the null check below, so a destroyed entry reaches it
 				// first.
-				pCharacterTrans.ClearDressupStatusRef();
+				characterController.ClearDressupStatusRef();
 
-				if(pCharacterTrans != null)
+				if(characterController != null)
 				{
-					Destroy(pCharacterTrans.gameObject);
+					Destroy(characterController.gameObject);
 				}
 
 				dicCharacters.Remove(pName);
