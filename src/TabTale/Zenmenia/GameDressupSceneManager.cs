@@ -151,7 +151,7 @@ namespace TabTale.Zenmenia
                 {
                     if (UnityEngine.Random.value < 0.3f)
                     {
-                        characterAnimators[curCharacterIndex].SetFloat("Blend", (float)UnityEngine.Random.Range(0, 5));
+                        characterAnimators[curCharacterIndex].SetFloat("Blend", UnityEngine.Random.Range(0, 5));
                         characterAnimators[curCharacterIndex].Play("Blend Tree", 0, 0f);
                     }
                 }
@@ -349,7 +349,7 @@ namespace TabTale.Zenmenia
 
         private IEnumerator SwitchDressStep()
 		{
-			characterAnimators[curCharacterIndex].SetFloat("Blend", (float)UnityEngine.Random.Range(0, 5));
+			characterAnimators[curCharacterIndex].SetFloat("Blend", UnityEngine.Random.Range(0, 5));
 			characterAnimators[curCharacterIndex].Play("Blend Tree", 0, 0f);
             yield return new WaitForSeconds(1f);
             // Waits for the pose to return to Idle before switching to the dress view. If Idle is
