@@ -235,21 +235,17 @@ namespace TabTale.Zenmenia
 		
 		private Vector3 GetScreenToWorldPos(Camera pTargetCamera, Vector3 pScreenPos)
 		{
-			Vector3 tWorldPoint = pTargetCamera.ScreenToWorldPoint( pScreenPos);
-			
-			return tWorldPoint;
+			return pTargetCamera.ScreenToWorldPoint( pScreenPos);
 		}
 		
 		private Vector3 GetWorldPos(Camera pCamera, Vector2 pScreenPos, float pZ)
 		{
-			float tZ = pZ;
-			
 			// User the ray from the camera to find out where the point
 			// touched touch the parameter 'z' position
 			Ray touchRay = pCamera.ScreenPointToRay(pScreenPos);
 			// Distance along the ray to the plane at depth pZ; for example origin z -10, direction
 			// z 0.5 and pZ 0 give 20. A ray with direction z of 0 divides by zero.
-			float intersectDepth = (tZ - touchRay.origin.z) / touchRay.direction.z;
+			float intersectDepth = (pZ - touchRay.origin.z) / touchRay.direction.z;
 			
 			return touchRay.GetPoint(intersectDepth);
 		}

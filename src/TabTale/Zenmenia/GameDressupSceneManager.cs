@@ -709,7 +709,6 @@ namespace TabTale.Zenmenia
             List<MeshCollider> tempMeshColliders = new List<MeshCollider>();
             foreach (KeyValuePair<string, SkinnedMeshRenderer[]> pKey in dressController.mCurCharacterController.GetDressupSkinedMeshRendersDic)
             {
-                string pMapKey = pKey.Key;
                 SkinnedMeshRenderer[] pSkinnedMeshRenderers = pKey.Value;
 
                 foreach (SkinnedMeshRenderer itemSkinedMeshRender in pSkinnedMeshRenderers)

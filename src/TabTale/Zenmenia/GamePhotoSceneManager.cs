@@ -486,8 +486,7 @@ namespace TabTale.Zenmenia{
 		}
 		
 		private Vector3 GetScreenToWorldPos(Camera pTargetCamera, Vector3 pScreenPos){
-			Vector3 targetPos = pTargetCamera.ScreenToWorldPoint(pScreenPos);
-			return targetPos;
+			return pTargetCamera.ScreenToWorldPoint(pScreenPos);
 		}
 		
 		private Vector3 GetWorldPos(Camera pCamera, Vector2 pScreenPos, float pZ){

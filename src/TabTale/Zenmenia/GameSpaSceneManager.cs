@@ -391,7 +391,7 @@ namespace TabTale.Zenmenia
 		{
 			// The effect spawns and the grid slides on every call, repeats included; only scoring
 			// is once per category.
-			GameObject obj = GameObject.Instantiate(categoryOverEffectPrefab);
+			GameObject.Instantiate(categoryOverEffectPrefab);
 			List<AssetCategoryType> assistTypes = new List<AssetCategoryType>();
 			float moveDistance = 1f;
 			switch (pTargetCategoryType)
