@@ -198,14 +198,14 @@ namespace TabTale.Zenmenia
 		/// 1), waits for that state, holds for its length, then idles 2 seconds at TPose 0.
 		/// </summary>
 		private IEnumerator showTPosAnis(){
-			int mTPosNum = 0;
+			int tTPosNum = 0;
 			
 			while (true) {
 				
-				mTPosNum = UnityEngine.Random.Range(0,4) + 1;
+				tTPosNum = UnityEngine.Random.Range(0,4) + 1;
 				
-				string tAniName = gameData.getTShowTpoesAniName (mTPosNum);
-				mAnimator.SetInteger("TPose", mTPosNum);
+				string tAniName = gameData.getTShowTpoesAniName (tTPosNum);
+				mAnimator.SetInteger("TPose", tTPosNum);
 				
 				animatorInfo = mAnimator.GetCurrentAnimatorStateInfo(0);
 				// The animator can take frames to enter the new state, so its length is read only
@@ -217,8 +217,8 @@ namespace TabTale.Zenmenia
 				
 				yield return new WaitForSeconds(animatorInfo.length );
 				
-				mTPosNum = 0;
-				mAnimator.SetInteger("TPose", mTPosNum);
+				tTPosNum = 0;
+				mAnimator.SetInteger("TPose", tTPosNum);
 				yield return new WaitForSeconds(2f);
 			}
 		}

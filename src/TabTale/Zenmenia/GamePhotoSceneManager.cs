@@ -89,8 +89,8 @@ namespace TabTale.Zenmenia{
 		private List<GameObject> listGestureTips;
 		private List<GameObject> listActiveGestureTips;
 		#endregion
-		private float pRatioX = 100;
-		private float pRatioY = 40;
+		private float mRatioX = 100;
+		private float mRatioY = 40;
        
 
 		protected override void Start(){
@@ -134,8 +134,8 @@ namespace TabTale.Zenmenia{
             soundManager.PlaySound(CustomSoundMapping.Map.RoomBgMusic, SoundLayer.Music, true);
 			// Scale factors against a 1024x768 reference layout. On a 2048x1536 screen both
 			// factors are 2, so the drag margins below double with them.
-			pRatioX = Screen.width/1024.0f;
-			pRatioY = Screen.height/768.0f;
+			mRatioX = Screen.width/1024.0f;
+			mRatioY = Screen.height/768.0f;
 			// Holds the level-load state until InitCharacter dispatches false once the clothes and
 			// backgrounds are ready.
 			delayLoadLevelSignal.Dispatch(true);
@@ -406,8 +406,8 @@ namespace TabTale.Zenmenia{
 							Vector2 screenPos = gesture.Position;
 							// Keeps the finger point inside the screen with a wider right margin.
 							// At 1024 width, x stays between 40 and 824.
-							screenPos.x = Mathf.Clamp(screenPos.x, 40*pRatioX, Screen.width-200*pRatioX);
-							screenPos.y = Mathf.Clamp(screenPos.y, 40*pRatioY, Screen.height-40*pRatioY);
+							screenPos.x = Mathf.Clamp(screenPos.x, 40*mRatioX, Screen.width-200*mRatioX);
+							screenPos.y = Mathf.Clamp(screenPos.y, 40*mRatioY, Screen.height-40*mRatioY);
 							Vector3 targetPos = GetWorldPos(mMainCamera, screenPos, mHitPointPos.z);
 							// Subtracting the grab offset keeps the same part of the character
 							// under the finger. The whole scene root moves, not only the

@@ -61,7 +61,7 @@ namespace TabTale.Zenmenia
 		public GameObject roleSelectedEffect;
 
 
-		private GameHomeCharacterView[] tGameHomeCharacterView;
+		private GameHomeCharacterView[] mGameHomeCharacterViews;
 		private string[] roleName = new string[]{"Ada", "Bella", "Kelly", "Regina"};
 		private GameCharacterTypes[] roleType = new GameCharacterTypes[]{ GameCharacterTypes.Ada, GameCharacterTypes.Bella, GameCharacterTypes.Kelly, GameCharacterTypes.Regina };
 		/// <summary>
@@ -166,7 +166,7 @@ namespace TabTale.Zenmenia
 			base.Start();
 
 			StartCoroutine(CreateCharacter());
-			tGameHomeCharacterView = GameObject.FindWithTag("sceneuiroot").GetComponentsInChildren<GameHomeCharacterView>();
+			mGameHomeCharacterViews = GameObject.FindWithTag("sceneuiroot").GetComponentsInChildren<GameHomeCharacterView>();
 		}
 
 		//滑动
@@ -218,11 +218,11 @@ namespace TabTale.Zenmenia
 				return;
 			}
 
-			Ray mRay = mainCamera.ScreenPointToRay (pTapGesture.Position);
+			Ray tRay = mainCamera.ScreenPointToRay (pTapGesture.Position);
 			RaycastHit tHit;
 			// Only a role that CreateRole has given its GameRoleAnimControllerView can be picked; the
 			// main character and a role still waiting for its clothes are passed over.
-			if (Physics.Raycast (mRay, out tHit) && tHit.collider.GetComponent<GameRoleAnimControllerView>() != null) {
+			if (Physics.Raycast (tRay, out tHit) && tHit.collider.GetComponent<GameRoleAnimControllerView>() != null) {
 				Transform tTran = tHit.collider.transform;
 				GameCharacterTypes tGameCharacterTypes = tTran.gameObject.GetComponent<GameRoleAnimControllerView>().gameCharacterTypes;
 				// Tapping the role already current does nothing, so selection stays open.
@@ -249,11 +249,11 @@ namespace TabTale.Zenmenia
 						}
 					}
 
-					for (int i = 0; i < tGameHomeCharacterView.Length; i++) {
-						if(tGameHomeCharacterView[i].characterType == gameData.curRole){
+					for (int i = 0; i < mGameHomeCharacterViews.Length; i++) {
+						if(mGameHomeCharacterViews[i].characterType == gameData.curRole){
 							// Selection locks only when a home view matches the new role.
 							mHadSelectRole = true;
-							buttonSignal.Dispatch (tGameHomeCharacterView[i]);
+							buttonSignal.Dispatch (mGameHomeCharacterViews[i]);
 							break;
 						}
 					}

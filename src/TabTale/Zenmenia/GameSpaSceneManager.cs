@@ -334,9 +334,9 @@ namespace TabTale.Zenmenia
 
 		private GameObject RayCastHitObj(Vector3 pScreenPos)
 		{
-			Ray mRay = mMainCamera.ScreenPointToRay (pScreenPos);
+			Ray tRay = mMainCamera.ScreenPointToRay (pScreenPos);
 			RaycastHit tHit;
-			if (Physics.Raycast (mRay, out tHit))
+			if (Physics.Raycast (tRay, out tHit))
 			{
 				// RaycastHit.transform is the rigidbody's transform when there is one, so hits on
 				// the character compare equal to mCharacterTrans.
