@@ -751,18 +751,18 @@ namespace TabTale.Zenmenia
             Ray ray = mMainCamera.ScreenPointToRay(pTapGesture.Position);
 
             RaycastHit hit;
-            GameObject gameObject = null;
+            GameObject pTappedObj = null;
             // The layer mask is the main camera's culling mask, so only what that camera draws can
             // be hit.
             if (Physics.Raycast(ray, out hit, 10000.0f, mMainCamera.cullingMask))
             {
-                gameObject = hit.transform.gameObject;
+                pTappedObj = hit.transform.gameObject;
             }
 			pCapsuleCollider.enabled = pIsEnabled;
 
-            if (gameObject != null)
+            if (pTappedObj != null)
             {
-                Debug.LogWarning("Tapped Object : " + gameObject.name);
+                Debug.LogWarning("Tapped Object : " + pTappedObj.name);
             }
             else
             {
@@ -777,12 +777,12 @@ namespace TabTale.Zenmenia
                 Destroy(pMeshCollider);
             }
 
-            if (gameObject != null)
+            if (pTappedObj != null)
             {
                 // The first big category whose lower-cased name is a substring of the item's
                 // category wins. The order of SceneUIBigCategoryGroup therefore decides
                 // overlapping matches.
-                string pCategory = itemConfigModel.GetCategory(gameObject.name).ToLower();
+                string pCategory = itemConfigModel.GetCategory(pTappedObj.name).ToLower();
 					List<TallenorUICategoryData> pAllCategoriesList = gameData.SceneUIBigCategoryGroup;
 
 					TallenorUICategoryData pTargetUiCategoryData = null;

@@ -97,15 +97,15 @@ namespace TabTale.Zenmenia
             // Only one of the two next buttons is active. On the first entry only
             // Button_Next_TShow shows, and after that only Button_Next_Spa. OnUnRegister clears
             // the first-entry flag. A button missing from the scene is skipped.
-            GameObject tmpObj = GameObject.Find("Button_Next_Spa");
-            if(tmpObj != null)
+            GameObject nextButton = GameObject.Find("Button_Next_Spa");
+            if(nextButton != null)
             {
-                tmpObj.SetActive(!recordStateModel.firstEnterScene(GameSceneID.MakeUp));
+                nextButton.SetActive(!recordStateModel.firstEnterScene(GameSceneID.MakeUp));
             }
-            tmpObj = GameObject.Find("Button_Next_TShow");
-            if (tmpObj != null)
+            nextButton = GameObject.Find("Button_Next_TShow");
+            if (nextButton != null)
             {
-                tmpObj.SetActive(recordStateModel.firstEnterScene(GameSceneID.MakeUp));
+                nextButton.SetActive(recordStateModel.firstEnterScene(GameSceneID.MakeUp));
             }
             // This runs as a coroutine because it has to wait until all clothes are ready.
             StartCoroutine(InitCharacter());

@@ -646,29 +646,29 @@ namespace TabTale.Zenmenia
         /// </summary>
         private void ProcessFruitHeadWear(Transform pTargetTrans, SkinnedMeshRenderer pTargetRender)
         {
-            Transform[] ts = pTargetTrans.GetComponentsInChildren<Transform>();
-            List<Transform> bs = new List<Transform>();
+            Transform[] pChildTransforms = pTargetTrans.GetComponentsInChildren<Transform>();
+            List<Transform> pMatchedBones = new List<Transform>();
 
             // For each fruit bone the first girl transform with the same name is taken; a bone
             // with no match is dropped, which shortens the bones array.
-            foreach (Transform t in pTargetRender.bones)
+            foreach (Transform pBone in pTargetRender.bones)
             {
-                foreach (Transform t1 in ts)
+                foreach (Transform pChild in pChildTransforms)
                 {
-                    if (t1 == null || t == null)
+                    if (pChild == null || pBone == null)
                     {
                         continue;
                     }
 
-                    if (t1.name == t.name)
+                    if (pChild.name == pBone.name)
                     {
-                        bs.Add(t1);
+                        pMatchedBones.Add(pChild);
                         break;
                     }
                 }
             }
 
-            pTargetRender.bones = bs.ToArray();
+            pTargetRender.bones = pMatchedBones.ToArray();
             // Bounds update off screen because the mesh now moves with the girl's bones rather
             // than its own transform.
             pTargetRender.updateWhenOffscreen = true;

@@ -529,11 +529,11 @@ namespace TabTale.Zenmenia{
 			listGestureTips.Add(pinchTip);
 			listGestureTips.Add(bgTip);
 			string records = recordStateModel.GetFinishedPhotoGestureTips();
-			foreach(GameObject g in listGestureTips){
+			foreach(GameObject tip in listGestureTips){
 				// This is a substring test on the stored record, so a tip whose name appears
 				// inside another recorded name also counts as finished.
-				if(records.Contains(g.name)){
-					g.SetActive(false);
+				if(records.Contains(tip.name)){
+					tip.SetActive(false);
 				}
 			}
 			MoveGestureTips();

@@ -174,12 +174,12 @@ namespace TabTale.Zenmenia
 		{
 			switch (pDragGesture.Phase) {
 			case ContinuousGesturePhase.Started:
-				Vector3 tScreenPosition = mainCamera.ScreenToWorldPoint(Input.mousePosition);
+				Vector3 tLineStart = mainCamera.ScreenToWorldPoint(Input.mousePosition);
 				// Vector3.back * -100 is (0, 0, 100), so the line runs 100 units along +z from the
 				// touch point.
-				Vector3 tScreenPosition1 = tScreenPosition + Vector3.back * -100;
+				Vector3 tLineEnd = tLineStart + Vector3.back * -100;
 				RaycastHit tHit;
-				if (Physics.Linecast (tScreenPosition, tScreenPosition1, out tHit)) {
+				if (Physics.Linecast (tLineStart, tLineEnd, out tHit)) {
 					mTrans = tHit.collider.transform;
 					mOrignEuler = mTrans.localEulerAngles;
 				}
@@ -296,7 +296,7 @@ namespace TabTale.Zenmenia
 		}
 
 		//加载人物
-		private IEnumerator CreateRole (int pIndex, System.Action fun)
+		private IEnumerator CreateRole (int pIndex, System.Action pOnClothReady)
 		{
 			string pName = roleName [pIndex];
 			GameCharacterTypes pTypes = roleType [pIndex];
@@ -308,8 +308,8 @@ namespace TabTale.Zenmenia
 			tCharacterController.transform.parent.localScale = Vector3.one;
 			// Turn to face the camera, then force an 8-degree X tilt while keeping the yaw.
 			tCharacterController.transform.parent.transform.LookAt (mainCamera.transform);
-			Vector3 tv3 = tCharacterController.transform.parent.transform.localEulerAngles;
-			tCharacterController.transform.parent.transform.localEulerAngles = new Vector3(8, tv3.y, tv3.z);
+			Vector3 tEuler = tCharacterController.transform.parent.transform.localEulerAngles;
+			tCharacterController.transform.parent.transform.localEulerAngles = new Vector3(8, tEuler.y, tEuler.z);
 
 			gameRoleSignal.Dispatch (pTypes, tCharacterController, false);
 			while (!tCharacterController.IsAllClothReady) {
@@ -322,8 +322,8 @@ namespace TabTale.Zenmenia
 				tCharacterController.gameObject.AddComponent<GameRoleAnimControllerView>();
 			tGameRoleAnimControllerView.gameCharacterTypes = pTypes;
 			tGameRoleAnimControllerView.roleSelectEffect = roleSelectedEffect;
-			if (fun != null) {
-				fun ();
+			if (pOnClothReady != null) {
+				pOnClothReady ();
 			}
 		}
 
