@@ -103,7 +103,7 @@ namespace TabTale.Zenmenia
 			// OnSceneLoadFinished.
 			Retain();
 			
-			delaySignal.AddListener(OnFinishedLoadSignalEvent);
+			delaySignal.AddListener(OnDelayLoadLevel);
 			
 			// Must be set before the coroutine runs, because it reads lastSceneId to decide the
 			// Map ad.
@@ -262,7 +262,7 @@ namespace TabTale.Zenmenia
 			
 			// Listeners are removed before Release so a later dispatch cannot reach the released
 			// command.
-			delaySignal.RemoveListener(OnFinishedLoadSignalEvent);
+			delaySignal.RemoveListener(OnDelayLoadLevel);
 			interstitialAdResultSignal.RemoveListener(OnInterstitialAdResutl);
 			fishedSignal.Dispatch();
 			
@@ -271,10 +271,10 @@ namespace TabTale.Zenmenia
 			Release();
 		}
 
-		private void OnFinishedLoadSignalEvent(bool pResult){
+		private void OnDelayLoadLevel(bool pDelay){
 			
 			// The last value sent wins; true holds the overlay.
-			delayLoadLevel = pResult;
+			delayLoadLevel = pDelay;
 		}
 		
 		/// <summary>

@@ -576,8 +576,8 @@ namespace TabTale.Zenmenia
                 string pAssetName = allFruitAssetnames[pRandomindex];
                 allFruitAssetnames.RemoveAt(pRandomindex);
 
-                GameCharacterController pCharacterTrans = characterControllers[availableIndexs[i]];
-                if (pCharacterTrans == null)
+                GameCharacterController pCharacterController = characterControllers[availableIndexs[i]];
+                if (pCharacterController == null)
                 {
                     continue;
                 }
@@ -595,30 +595,30 @@ namespace TabTale.Zenmenia
                 fruitHeadWears.Add(pFruitPrefab);
                 // The hair piece is read without a null check, so each idle girl must carry a hair
                 // dressup with at least one renderer.
-                GameObject pHairParentObj = pCharacterTrans.GetDressupStatusRef(AssetCategoryType.Dressup_Hair).targetSMRs[0].gameObject;
+                GameObject pHairParentObj = pCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Hair).targetSMRs[0].gameObject;
                 pHairParentObj.SetActive(false);
                 characterHairList.Add(pHairParentObj);
 
                 // Headwear is hidden too so it does not clip the fruit; the list keeps every
                 // hidden piece for the restore step.
-                TallenorAssetData pHeadWearStatus = pCharacterTrans.GetDressupStatusRef(AssetCategoryType.Dressup_Headwear);
+                TallenorAssetData pHeadWearStatus = pCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Headwear);
                 if (pHeadWearStatus != null)
                 {
-                    GameObject pTestHairObj = pHeadWearStatus.targetSMRs[0].gameObject;
-                    characterHairList.Add(pTestHairObj);
-                    pTestHairObj.SetActive(false);
+                    GameObject pHeadWearObj = pHeadWearStatus.targetSMRs[0].gameObject;
+                    characterHairList.Add(pHeadWearObj);
+                    pHeadWearObj.SetActive(false);
                 }
 
-                TallenorAssetData pOutWearStatus = pCharacterTrans.GetDressupStatusRef(AssetCategoryType.Dressup_Outfit);
+                TallenorAssetData pOutWearStatus = pCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Outfit);
                 if (pOutWearStatus != null)
                 {
                     // An outfit's first renderer is hidden only when the outfit has more than one
                     // renderer.
                     if (pOutWearStatus.targetSMRs.Length > 1)
                     {
-                        GameObject pTestHairObj = pOutWearStatus.targetSMRs[0].gameObject;
-                        characterHairList.Add(pTestHairObj);
-                        pTestHairObj.SetActive(false);
+                        GameObject pOutWearObj = pOutWearStatus.targetSMRs[0].gameObject;
+                        characterHairList.Add(pOutWearObj);
+                        pOutWearObj.SetActive(false);
                     }
                 }
 
@@ -630,7 +630,7 @@ namespace TabTale.Zenmenia
                 // Analytics are logged only if at least one fruit got bound to a skeleton; hair
                 // hidden for a fruit without a skinned renderer is still restored later.
                 isAddWearSucc = true;
-                ProcessFruitHeadWear(pCharacterTrans.transform, pTargetRender);
+                ProcessFruitHeadWear(pCharacterController.transform, pTargetRender);
 
             }
 
@@ -1585,11 +1585,11 @@ namespace TabTale.Zenmenia
         /// </summary>
         private void StartSceneDurationFlurry()
         {
-            bool pUnlockState = mainController.GetSceneIsLocked(curSceneID);
-            string pStateName = pUnlockState ? "_duration_locked" : "_duration_unlocked";
+            bool pIsLocked = mainController.GetSceneIsLocked(curSceneID);
+            string pStateName = pIsLocked ? "_duration_locked" : "_duration_unlocked";
             string pSceneName = gameData.curSceneProcess != SceneProgress.DesignScene ? partyDanceStepString : partyDesignStepString;
             pluginManager.LogStartEvent(pSceneName + pStateName);
-            if (pUnlockState)
+            if (pIsLocked)
             {
                 // Started by name so ChangeCurSceneDurationFlurry can stop it by name.
                 StartCoroutine("waitSceneUnlock");
