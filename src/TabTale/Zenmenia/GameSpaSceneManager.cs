@@ -253,7 +253,7 @@ namespace TabTale.Zenmenia
 						Debug.LogWarning(id + " --- " + tag);
 					}
 				}
-				requestAnimSignal.Dispatch(dressController.mCurCharacterController.selfCharacterName, 5);
+				requestAnimSignal.Dispatch(dressController.mCurCharacterController.selfCharacterName, (int)SpaAnimType.StagePrepare);
 			}
 			//pimple
 			if (Input.GetKeyDown(KeyCode.W))
