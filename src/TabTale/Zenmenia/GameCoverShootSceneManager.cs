@@ -198,14 +198,14 @@ namespace TabTale.Zenmenia
 		/// 1), waits for that state, holds for its length, then idles 2 seconds at TPose 0.
 		/// </summary>
 		private IEnumerator showTPosAnis(){
-			int mTPosNum = 0;
+			int tTPosNum = 0;
 			
 			while (true) {
 				
-				mTPosNum = UnityEngine.Random.Range(0,4) + 1;
+				tTPosNum = UnityEngine.Random.Range(0,4) + 1;
 				
-				string tAniName = gameData.getTShowTpoesAniName (mTPosNum);
-				mAnimator.SetInteger("TPose", mTPosNum);
+				string tAniName = gameData.getTShowTpoesAniName (tTPosNum);
+				mAnimator.SetInteger("TPose", tTPosNum);
 				
 				animatorInfo = mAnimator.GetCurrentAnimatorStateInfo(0);
 				// The animator can take frames to enter the new state, so its length is read only
@@ -217,8 +217,8 @@ namespace TabTale.Zenmenia
 				
 				yield return new WaitForSeconds(animatorInfo.length );
 				
-				mTPosNum = 0;
-				mAnimator.SetInteger("TPose", mTPosNum);
+				tTPosNum = 0;
+				mAnimator.SetInteger("TPose", tTPosNum);
 				yield return new WaitForSeconds(2f);
 			}
 		}
@@ -235,21 +235,17 @@ namespace TabTale.Zenmenia
 		
 		private Vector3 GetScreenToWorldPos(Camera pTargetCamera, Vector3 pScreenPos)
 		{
-			Vector3 tWorldPoint = pTargetCamera.ScreenToWorldPoint( pScreenPos);
-			
-			return tWorldPoint;
+			return pTargetCamera.ScreenToWorldPoint( pScreenPos);
 		}
 		
 		private Vector3 GetWorldPos(Camera pCamera, Vector2 pScreenPos, float pZ)
 		{
-			float tZ = pZ;
-			
 			// User the ray from the camera to find out where the point
 			// touched touch the parameter 'z' position
 			Ray touchRay = pCamera.ScreenPointToRay(pScreenPos);
 			// Distance along the ray to the plane at depth pZ; for example origin z -10, direction
 			// z 0.5 and pZ 0 give 20. A ray with direction z of 0 divides by zero.
-			float intersectDepth = (tZ - touchRay.origin.z) / touchRay.direction.z;
+			float intersectDepth = (pZ - touchRay.origin.z) / touchRay.direction.z;
 			
 			return touchRay.GetPoint(intersectDepth);
 		}

@@ -253,7 +253,7 @@ namespace TabTale.Zenmenia
 						Debug.LogWarning(id + " --- " + tag);
 					}
 				}
-				requestAnimSignal.Dispatch(dressController.mCurCharacterController.selfCharacterName, 5);
+				requestAnimSignal.Dispatch(dressController.mCurCharacterController.selfCharacterName, (int)SpaAnimType.StagePrepare);
 			}
 			//pimple
 			if (Input.GetKeyDown(KeyCode.W))
@@ -334,9 +334,9 @@ namespace TabTale.Zenmenia
 
 		private GameObject RayCastHitObj(Vector3 pScreenPos)
 		{
-			Ray mRay = mMainCamera.ScreenPointToRay (pScreenPos);
+			Ray tRay = mMainCamera.ScreenPointToRay (pScreenPos);
 			RaycastHit tHit;
-			if (Physics.Raycast (mRay, out tHit))
+			if (Physics.Raycast (tRay, out tHit))
 			{
 				// RaycastHit.transform is the rigidbody's transform when there is one, so hits on
 				// the character compare equal to mCharacterTrans.
@@ -391,7 +391,7 @@ namespace TabTale.Zenmenia
 		{
 			// The effect spawns and the grid slides on every call, repeats included; only scoring
 			// is once per category.
-			GameObject obj = GameObject.Instantiate(categoryOverEffectPrefab);
+			GameObject.Instantiate(categoryOverEffectPrefab);
 			List<AssetCategoryType> assistTypes = new List<AssetCategoryType>();
 			float moveDistance = 1f;
 			switch (pTargetCategoryType)
