@@ -203,14 +203,12 @@ namespace TabTale.Zenmenia
 			mMakeupTarget = pTarget;
 
 			// The Y rotation is zeroed and the scale set to one while the collider is added, and
-			// the original scale is put back after. The position stays at zero because the saved
-			// value is never restored.
+			// the original scale is put back after. The position is set to zero and stays there.
 			Vector3 eulerAngles = mMakeupTarget.localEulerAngles;
 			eulerAngles.y = 0;
 			mMakeupTarget.localEulerAngles = eulerAngles;
 			Vector3 scale = mMakeupTarget.localScale;
 			mMakeupTarget.localScale = Vector3.one;
-			Vector3 position = mMakeupTarget.localPosition;
 			mMakeupTarget.localPosition = new Vector3(0,0,0);
 			// A MeshCollider is added so Raycast can return texture coordinates for painting. The
 			// target must have a SkinnedMeshRenderer, because its shared mesh is taken as the
@@ -236,7 +234,6 @@ namespace TabTale.Zenmenia
 			mMakeupEyeShadowTarget.localEulerAngles = eulerAngles;
 			Vector3 scale = mMakeupEyeShadowTarget.localScale;
 			mMakeupEyeShadowTarget.localScale = Vector3.one;
-			Vector3 position = mMakeupEyeShadowTarget.localPosition;
 			// This offset is kept instead of zero, unlike the face and nail targets.
 			mMakeupEyeShadowTarget.localPosition = new Vector3 (0, 0.0021f, -0.0007f);
 			mEyeShadowMeshCollider = mMakeupEyeShadowTarget.gameObject.AddComponent<MeshCollider>();
@@ -269,7 +266,6 @@ namespace TabTale.Zenmenia
 			mNailTargets[pIndex].localEulerAngles = eulerAngles;
 			Vector3 scale = mNailTargets[pIndex].localScale;
 			mNailTargets[pIndex].localScale = Vector3.one;
-			Vector3 position = mNailTargets[pIndex].localPosition;
 			mNailTargets[pIndex].localPosition = new Vector3(0,0,0);
 			mNailMeshColliders[pIndex] = mNailTargets[pIndex].gameObject.AddComponent<MeshCollider>();
 			mNailMeshColliders[pIndex].sharedMesh = mNailTargets[pIndex].GetComponent<SkinnedMeshRenderer>().sharedMesh;
