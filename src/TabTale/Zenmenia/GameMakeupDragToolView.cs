@@ -435,12 +435,10 @@ namespace TabTale.Zenmenia
 			return targetPos;
 		}
 
-		private Vector3 SetItemToolAnimPos(AssetCategoryType pTargetType)
+		private void SetItemToolAnimPos(AssetCategoryType pTargetType)
 		{
-			// The return value is always zero. The method only sets hideTargetPos and
+			// The method only sets hideTargetPos and
 			// showTargetPos, and for unlisted categories it leaves them as they were.
-			Vector3 targetPos = new Vector3();
-			
 			switch (pTargetType) 
 			{
 			case AssetCategoryType.Makeup_EyeShadow:
@@ -464,7 +462,6 @@ namespace TabTale.Zenmenia
 				showTargetPos = new Vector3(-440f, 100 , 0);
 				break;
 			}
-			return targetPos;
 		}
 	}
 
