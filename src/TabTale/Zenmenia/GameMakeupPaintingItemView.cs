@@ -213,8 +213,8 @@ namespace TabTale.Zenmenia
                 return;
             }
             Sprite targetSprite = new Sprite();
-            Texture2D tSp = pData.targetIcons[0];
-            targetSprite = Sprite.Create(tSp, new Rect(0, 0, tSp.width, tSp.height), Vector2.zero);
+            Texture2D tTexture = pData.targetIcons[0];
+            targetSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
             mTargetImage.sprite = targetSprite;
             mTargetImage.SetNativeSize();
             itemInitFinishedSigal.Dispatch(makeupAssetData.targetCategoryType);

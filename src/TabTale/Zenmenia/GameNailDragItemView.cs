@@ -211,10 +211,10 @@ namespace TabTale.Zenmenia
             {
                 return;
             }
-            Sprite s = new Sprite();
-            Texture2D t = makeupAssetData.targetIcons[1];
-            s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-            mTargetImage.sprite = s;
+            Sprite tSprite = new Sprite();
+            Texture2D tTexture = makeupAssetData.targetIcons[1];
+            tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            mTargetImage.sprite = tSprite;
             mTargetImage.SetNativeSize();
             mTargetImage.transform.localEulerAngles = new Vector3(0, 0, 45);
         }
@@ -634,10 +634,10 @@ namespace TabTale.Zenmenia
             // entry.
             if (makeupAssetData.targetCategoryType == AssetCategoryType.Nail_Polish && makeupAssetData.targetIcons[0] != null)
             {
-                Sprite s = new Sprite();
-                Texture2D t = makeupAssetData.targetIcons[0];
-                s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-                mTargetImage.sprite = s;
+                Sprite tSprite = new Sprite();
+                Texture2D tTexture = makeupAssetData.targetIcons[0];
+                tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+                mTargetImage.sprite = tSprite;
                 mTargetImage.SetNativeSize();
                 mTargetImage.transform.localEulerAngles = Vector3.zero;
             }
@@ -674,10 +674,10 @@ namespace TabTale.Zenmenia
         void InitIcon(TallenorAssetData pData)
         {
             if (pData.targetAssetId != makeupAssetData.targetAssetId) return;
-            Sprite s = new Sprite();
-            Texture2D t = pData.targetIcons[0];
-            s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-            mTargetImage.sprite = s;
+            Sprite tSprite = new Sprite();
+            Texture2D tTexture = pData.targetIcons[0];
+            tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            mTargetImage.sprite = tSprite;
             mTargetImage.SetNativeSize();
             InitButtonSelectStatus();
             itemInitFinishedSigal.Dispatch(makeupAssetData.targetCategoryType);
