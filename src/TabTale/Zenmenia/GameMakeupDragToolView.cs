@@ -198,9 +198,8 @@ namespace TabTale.Zenmenia
 				return;
 			}
 
-			Sprite tSprite = new Sprite();
 			Texture2D tTexture = tallenorAssetData.targetIcons[1];
-			tSprite = Sprite.Create(tTexture, new Rect (0, 0, tTexture.width, tTexture.height),Vector2.zero);
+			Sprite tSprite = Sprite.Create(tTexture, new Rect (0, 0, tTexture.width, tTexture.height),Vector2.zero);
 
 			targetToolImage.sprite = tSprite;
 			targetToolImage.SetNativeSize();

@@ -151,10 +151,9 @@ namespace TabTale.Zenmenia
 			}
 
 			//设置Icon
-			Sprite tSprite = new Sprite();
 			// The button uses icon index 0. Index 1 belongs to the drag tool.
 			Texture2D tTexture = pData.targetIcons[0];
-			tSprite = Sprite.Create(tTexture, new Rect (0, 0, tTexture.width, tTexture.height),Vector2.zero);
+			Sprite tSprite = Sprite.Create(tTexture, new Rect (0, 0, tTexture.width, tTexture.height),Vector2.zero);
 
 			mTargetImage.sprite = tSprite;
 			mTargetImage.SetNativeSize();

@@ -212,9 +212,8 @@ namespace TabTale.Zenmenia
             {
                 return;
             }
-            Sprite targetSprite = new Sprite();
             Texture2D tTexture = pData.targetIcons[0];
-            targetSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            Sprite targetSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
             mTargetImage.sprite = targetSprite;
             mTargetImage.SetNativeSize();
             itemInitFinishedSigal.Dispatch(makeupAssetData.targetCategoryType);

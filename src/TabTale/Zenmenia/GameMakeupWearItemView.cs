@@ -159,9 +159,8 @@ namespace TabTale.Zenmenia
             {
                 return;
             }
-            Sprite targetSprite = new Sprite();
             Texture2D tTexture = pData.targetIcons[0];
-            targetSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            Sprite targetSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
             mTargetImage.sprite = targetSprite;
             mTargetImage.SetNativeSize();
             // The highlight is set after the icon loads and matches the cloth the character wears

@@ -211,9 +211,8 @@ namespace TabTale.Zenmenia
             {
                 return;
             }
-            Sprite tSprite = new Sprite();
             Texture2D tTexture = makeupAssetData.targetIcons[1];
-            tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            Sprite tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
             mTargetImage.sprite = tSprite;
             mTargetImage.SetNativeSize();
             mTargetImage.transform.localEulerAngles = new Vector3(0, 0, 45);
@@ -634,9 +633,8 @@ namespace TabTale.Zenmenia
             // entry.
             if (makeupAssetData.targetCategoryType == AssetCategoryType.Nail_Polish && makeupAssetData.targetIcons[0] != null)
             {
-                Sprite tSprite = new Sprite();
                 Texture2D tTexture = makeupAssetData.targetIcons[0];
-                tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+                Sprite tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
                 mTargetImage.sprite = tSprite;
                 mTargetImage.SetNativeSize();
                 mTargetImage.transform.localEulerAngles = Vector3.zero;
@@ -674,9 +672,8 @@ namespace TabTale.Zenmenia
         void InitIcon(TallenorAssetData pData)
         {
             if (pData.targetAssetId != makeupAssetData.targetAssetId) return;
-            Sprite tSprite = new Sprite();
             Texture2D tTexture = pData.targetIcons[0];
-            tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            Sprite tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
             mTargetImage.sprite = tSprite;
             mTargetImage.SetNativeSize();
             InitButtonSelectStatus();
