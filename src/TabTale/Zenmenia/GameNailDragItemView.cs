@@ -534,8 +534,7 @@ namespace TabTale.Zenmenia
                             }
                             else
                                 soundManager.PlaySound(CustomSoundMapping.Map.NailAdd, SoundLayer.Main, false);
-                            GameObject tModel = null;
-                            tModel = CCLoad.LoadGameObject(gameData.getNailRingModel(makeupAssetData.targetAssetId), tObject.m_LeftRingObj.transform);
+                            GameObject tModel = CCLoad.LoadGameObject(gameData.getNailRingModel(makeupAssetData.targetAssetId), tObject.m_LeftRingObj.transform);
                             tModel.transform.localEulerAngles = Vector3.zero;
                             // The left-hand copy is mirrored on X; the right-hand copy below uses
                             // scale 1.
