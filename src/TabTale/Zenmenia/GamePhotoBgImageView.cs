@@ -270,7 +270,7 @@ namespace TabTale.Zenmenia{
                 isProcessEnd = false;
 
                 targetMovePos = transform.localPosition;
-                targetMovePos.x += pDeltaPos.x * 1f;
+                targetMovePos.x += pDeltaPos.x;
 
                 transform.localPosition = targetMovePos;
 
