@@ -47,7 +47,7 @@ namespace TabTale.Zenmenia{
 
         private bool isAdapting = false;
 
-        private int isChangeTex = 0;
+        private int changeTexDir = 0;
 
         private bool hasCorrectPos = false;
 
@@ -177,10 +177,10 @@ namespace TabTale.Zenmenia{
         }
 
         private void ChangeImageBgByIndex(){
-            // isChangeTex is -1, 0 or 1; moving three slots matches the three-panel jump in
-            // CorrectPos. Example: index 1 of 5 after a jump right (isChangeTex 1) becomes -2,
+            // changeTexDir is -1, 0 or 1; moving three slots matches the three-panel jump in
+            // CorrectPos. Example: index 1 of 5 after a jump right (changeTexDir 1) becomes -2,
             // wrapped to 3.
-            selfBgIndex -= isChangeTex * 3;
+            selfBgIndex -= changeTexDir * 3;
             // Wraps only one list length each way, so this relies on the list holding at least
             // three images.
             if (selfBgIndex < 0) {
@@ -301,18 +301,18 @@ namespace TabTale.Zenmenia{
             targetMovePos += (imageWidth * 3) * Vector3.right * tTargetOrder;
             recordPos += (imageWidth * 3) * Vector3.right * tTargetOrder;
 
-            isChangeTex = -tTargetOrder;
+            changeTexDir = -tTargetOrder;
 
             ChangeBgUIImage ();
         }
 
         private void ChangeBgUIImage(){
-            if (isChangeTex == 0)
+            if (changeTexDir == 0)
                 return;
 
             ChangeImageBgByIndex ();
 
-            isChangeTex = 0;
+            changeTexDir = 0;
         }
 
         /// <summary>
