@@ -119,9 +119,7 @@ namespace TabTale.Zenmenia{
             AnimationClip tAnimClip = characterAnimator.GetCurrentAnimatorClipInfo (0) [0].clip;
             yield return new WaitForSeconds (tAnimClip.length);
             // The record gets a copied list of the current role's dress items.
-            recordStateModel.SetCharacterRecord(gameData.curRole, gameData.GameDesignDressInfos (gameData.curRole).Select((item) => {
-                return item;
-            }).ToList());
+            recordStateModel.SetCharacterRecord(gameData.curRole, gameData.GameDesignDressInfos (gameData.curRole).ToList());
             roleSignal.Dispatch (gameData.curRole, mainGameCharacterController.mCurCharacterController, true);
         }
 
