@@ -30,14 +30,14 @@ namespace TabTale.Zenmenia
 
 		public override void Execute ()
 		{
-			MegaMorph[] renderers = curCharacterController.mCharacterTrans.GetComponentsInChildren<MegaMorph>();
-			for (int i = 0; i < renderers.Length; i++)
+			MegaMorph[] morphs = curCharacterController.mCharacterTrans.GetComponentsInChildren<MegaMorph>();
+			for (int i = 0; i < morphs.Length; i++)
 			{
 				// Only the first morph whose object name contains the mapped key is changed; the
 				// loop stops there.
-				if (renderers[i].gameObject.name.ToLower().Contains(gameData.MegaMapping(roleMegaType)))
+				if (morphs[i].gameObject.name.ToLower().Contains(gameData.MegaMapping(roleMegaType)))
 				{
-					renderers[i].SetPercent(roleMegaIndex, roleMegaContent);
+					morphs[i].SetPercent(roleMegaIndex, roleMegaContent);
 					break;
 				}
 			}
