@@ -32,7 +32,7 @@ namespace TabTale.Zenmenia{
         private Vector3 recordScale;
 
         private GameCharacterTypes mOrignCharacterTypes;
-        private GameCharacterTypes mRoleMegaTypes;
+        private GameCharacterTypes mRecordRole;
 
         private bool _HadClicked = false;
 
@@ -42,7 +42,7 @@ namespace TabTale.Zenmenia{
             mOrignCharacterTypes = gameData.curRole;
 
             gameDesignSkinColorFinishedSignal.AddListener (RoleSignalCallBack);
-            mRoleMegaTypes = gameData.curRole;
+            mRecordRole = gameData.curRole;
         }
 
         protected override void OnUnRegister(){
@@ -53,7 +53,7 @@ namespace TabTale.Zenmenia{
         void Update(){
             // A role change counts as clicked, which blocks the button and lets the finished
             // signal load the scene.
-            if (mRoleMegaTypes != gameData.curRole) {
+            if (mRecordRole != gameData.curRole) {
                 _HadClicked = true;
             }
         }
