@@ -148,13 +148,13 @@ namespace TabTale.Zenmenia
                     // Start distance 1000 exceeds the slots' x gap, so a slot is found unless the
                     // drop is far off to one side.
                     float pDistance = 1000f;
-                    foreach (Vector3 pVector3 in gameData.listSpaPutPos)
+                    foreach (Vector3 pSlotPos in gameData.listSpaPutPos)
                     {
                         // Only x distance is compared; the two slots share y.
-                        float pValue = Mathf.Abs(pVector3.x - transform.localPosition.x);
+                        float pValue = Mathf.Abs(pSlotPos.x - transform.localPosition.x);
                         if (pValue < pDistance)
                         {
-                            pResultPos = pVector3;
+                            pResultPos = pSlotPos;
                             pDistance = pValue;
                         }
                     }
