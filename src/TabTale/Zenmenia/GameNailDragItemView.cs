@@ -211,10 +211,9 @@ namespace TabTale.Zenmenia
             {
                 return;
             }
-            Sprite s = new Sprite();
-            Texture2D t = makeupAssetData.targetIcons[1];
-            s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-            mTargetImage.sprite = s;
+            Texture2D tTexture = makeupAssetData.targetIcons[1];
+            Sprite tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            mTargetImage.sprite = tSprite;
             mTargetImage.SetNativeSize();
             mTargetImage.transform.localEulerAngles = new Vector3(0, 0, 45);
         }
@@ -535,8 +534,7 @@ namespace TabTale.Zenmenia
                             }
                             else
                                 soundManager.PlaySound(CustomSoundMapping.Map.NailAdd, SoundLayer.Main, false);
-                            GameObject tModel = null;
-                            tModel = CCLoad.LoadGameObject(gameData.getNailRingModel(makeupAssetData.targetAssetId), tObject.m_LeftRingObj.transform);
+                            GameObject tModel = CCLoad.LoadGameObject(gameData.getNailRingModel(makeupAssetData.targetAssetId), tObject.m_LeftRingObj.transform);
                             tModel.transform.localEulerAngles = Vector3.zero;
                             // The left-hand copy is mirrored on X; the right-hand copy below uses
                             // scale 1.
@@ -634,10 +632,9 @@ namespace TabTale.Zenmenia
             // entry.
             if (makeupAssetData.targetCategoryType == AssetCategoryType.Nail_Polish && makeupAssetData.targetIcons[0] != null)
             {
-                Sprite s = new Sprite();
-                Texture2D t = makeupAssetData.targetIcons[0];
-                s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-                mTargetImage.sprite = s;
+                Texture2D tTexture = makeupAssetData.targetIcons[0];
+                Sprite tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+                mTargetImage.sprite = tSprite;
                 mTargetImage.SetNativeSize();
                 mTargetImage.transform.localEulerAngles = Vector3.zero;
             }
@@ -674,10 +671,9 @@ namespace TabTale.Zenmenia
         void InitIcon(TallenorAssetData pData)
         {
             if (pData.targetAssetId != makeupAssetData.targetAssetId) return;
-            Sprite s = new Sprite();
-            Texture2D t = pData.targetIcons[0];
-            s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
-            mTargetImage.sprite = s;
+            Texture2D tTexture = pData.targetIcons[0];
+            Sprite tSprite = Sprite.Create(tTexture, new Rect(0, 0, tTexture.width, tTexture.height), Vector2.zero);
+            mTargetImage.sprite = tSprite;
             mTargetImage.SetNativeSize();
             InitButtonSelectStatus();
             itemInitFinishedSigal.Dispatch(makeupAssetData.targetCategoryType);
