@@ -96,7 +96,7 @@ public class DanceSceneDoubleButton : TabTale.GameView
       else
       {
          // The slope's arctangent in degrees.
-         arcTan = 57.29578f * Mathf.Atan((pos2.y - pos1.y) / (pos2.x - pos1.x));
+         arcTan = Mathf.Rad2Deg * Mathf.Atan((pos2.y - pos1.y) / (pos2.x - pos1.x));
       }
 
       mFlash.transform.localPosition = new Vector3((pos1.x + pos2.x) / 2, (pos1.y + pos2.y) / 2, mFlash.transform.localPosition.z);
