@@ -54,7 +54,7 @@ public class TShowScoreBarView : TabTale.GameView
       {
          return;
       }
-      float tTemp = (float)pScore / (float)ScoreValueCount;
+      float tTemp = (float)pScore / ScoreValueCount;
       // Clamps the bar at 1 and sends the full signal on the step that reaches it.
       if (mScoreBarImage.fillAmount + tTemp >= 1)
       {
@@ -69,7 +69,7 @@ public class TShowScoreBarView : TabTale.GameView
 
    private void ScoreChange(int pScore)
    {
-      float tValue = (float)pScore / (float)ScoreValueCount;
+      float tValue = (float)pScore / ScoreValueCount;
       if (tValue > 1)
       {
          tValue = 1;

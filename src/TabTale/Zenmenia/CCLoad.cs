@@ -19,7 +19,7 @@ namespace TabTale.Zenmenia
 				Debug.LogError("CCLoad: no prefab at " + pPath);
 				return null;
 			}
-			GameObject tInstance = GameObject.Instantiate(tPrefab) as GameObject;
+			GameObject tInstance = GameObject.Instantiate(tPrefab);
 			tInstance.transform.SetParent(pParent, false);
 			return tInstance;
 		}

@@ -36,7 +36,7 @@ namespace TabTale.Zenmenia
 				}
 				
 				if(GetComponent<Image>() != null){
-					Image image = GetComponent<Image>() as Image;
+					Image image = GetComponent<Image>();
 					if( image != null ){
 						image.sprite = Resources.Load(value, typeof(Sprite)) as Sprite;
 						image.SetNativeSize();
