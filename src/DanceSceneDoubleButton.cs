@@ -266,27 +266,25 @@ public class DanceSceneDoubleButton : TabTale.GameView
 
    private void onButtonPress()
    {
-      var rect = mBtnScoreObj;
-
       // Same shape as the single button at lower values: 40, 45, 50, 45, 40, and 0 for a negative
       // scale.
-      if (rect.transform.localScale.x >= 1)
+      if (mBtnScoreObj.transform.localScale.x >= 1)
       {
          mOnceScore = 40;
       }
-      else if (rect.transform.localScale.x >= 0.7f)
+      else if (mBtnScoreObj.transform.localScale.x >= 0.7f)
       {
          mOnceScore = 45;
       }
-      else if (rect.transform.localScale.x >= 0.3f)
+      else if (mBtnScoreObj.transform.localScale.x >= 0.3f)
       {
          mOnceScore = 50;
       }
-      else if (rect.transform.localScale.x >= 0.2f)
+      else if (mBtnScoreObj.transform.localScale.x >= 0.2f)
       {
          mOnceScore = 45;
       }
-      else if (rect.transform.localScale.x >= 0)
+      else if (mBtnScoreObj.transform.localScale.x >= 0)
       {
          mOnceScore = 40;
       }

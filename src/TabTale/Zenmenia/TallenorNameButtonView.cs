@@ -159,8 +159,7 @@ namespace TabTale.Zenmenia
 			if (selfImage == null) return;
 
 			// True shows toSprite. False restores the sprite the Image had at register.
-			var pSetSprite = !pStatus ? recordSprite : toSprite;
-			selfImage.sprite = pSetSprite;
+			selfImage.sprite = !pStatus ? recordSprite : toSprite;
 		}
 
 
