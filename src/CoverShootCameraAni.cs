@@ -97,14 +97,14 @@ public class CoverShootCameraAni : TabTale.GameView
 		base.OnUnRegister ();
 	}
 	
-	void cameraReset(int pTimer)
+	void cameraReset(int pPoseIndex)
 	{
-		// pTimer indexes both arrays, so they must be the same length and cover every value sent.
+		// pPoseIndex indexes both arrays, so they must be the same length and cover every value sent.
 		// A drift already running stops with its tweens, so the reset pose holds and one drift runs.
 		StopCoroutine("showCameraAni");
 		LeanTween.cancel(gameObject);
-		this.transform.localPosition = mCameraPos[pTimer];
-		this.transform.localEulerAngles = mCameraAngel[pTimer];
+		this.transform.localPosition = mCameraPos[pPoseIndex];
+		this.transform.localEulerAngles = mCameraAngel[pPoseIndex];
 		CanShowCameraAni = true;
 	}
 	#endregion

@@ -148,10 +148,10 @@ public class DanceSceneDoubleButton : TabTale.GameView
             tSprite.enabled = false;
          }
          mFlash.SetActive(false);
-         foreach (var va in mScoreMiss)
+         foreach (var tMiss in mScoreMiss)
          {
-            va.SetActive(true);
-            va.GetComponent<Animation>().Play("Dance_UI_Cool_Effect");
+            tMiss.SetActive(true);
+            tMiss.GetComponent<Animation>().Play("Dance_UI_Cool_Effect");
          }
          StartCoroutine(showMissEffect());
       }

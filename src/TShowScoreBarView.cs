@@ -54,16 +54,16 @@ public class TShowScoreBarView : TabTale.GameView
       {
          return;
       }
-      float tTemp = (float)pScore / ScoreValueCount;
+      float tAddValue = (float)pScore / ScoreValueCount;
       // Clamps the bar at 1 and sends the full signal on the step that reaches it.
-      if (mScoreBarImage.fillAmount + tTemp >= 1)
+      if (mScoreBarImage.fillAmount + tAddValue >= 1)
       {
          mScoreBarImage.fillAmount = 1;
          mScoreBarFullSignal.Dispatch();
       }
       else
       {
-         mScoreBarImage.fillAmount += tTemp;
+         mScoreBarImage.fillAmount += tAddValue;
       }
    }
 

@@ -9,7 +9,7 @@ namespace TabTale.Zenmenia
 
 		private string selfCharacterName;
 		private string shadowPrefab = "ModelPrefabs/doll_yinying";
-		private GameObject shadowTrans;
+		private GameObject shadowObj;
 		public Transform shadowFlowTrans;
 		public Vector3 offsetPos = Vector3.zero;
 		public Vector3 scale = Vector3.one * 0.3f;
@@ -34,7 +34,7 @@ namespace TabTale.Zenmenia
 				return;
 			}
 
-			if(shadowTrans == null)
+			if(shadowObj == null)
 			{
 				return;
 			}
@@ -42,13 +42,13 @@ namespace TabTale.Zenmenia
 			// The shadow follows the spine, then is pinned to local height zero so it stays on the
 			// ground under the parent while the doll moves.
 			Vector3 tmpPos = shadowFlowTrans.position;
-			shadowTrans.transform.position = tmpPos;
+			shadowObj.transform.position = tmpPos;
 
-			tmpPos = shadowTrans.transform.localPosition;
+			tmpPos = shadowObj.transform.localPosition;
 			tmpPos.y = 0f;
 
 			tmpPos += offsetPos;
-			shadowTrans.transform.localPosition = tmpPos;
+			shadowObj.transform.localPosition = tmpPos;
 		}
 
 		private void InitCharacterEvent(TallenorCharacterData pTargetData)
@@ -64,10 +64,10 @@ namespace TabTale.Zenmenia
 
 		void InitShodow()
 		{
-			shadowTrans = Instantiate(Resources.Load(shadowPrefab, typeof(GameObject))) as GameObject;
+			shadowObj = Instantiate(Resources.Load(shadowPrefab, typeof(GameObject))) as GameObject;
 
-			shadowTrans.transform.SetParent(transform);
-			shadowTrans.transform.localScale = scale;
+			shadowObj.transform.SetParent(transform);
+			shadowObj.transform.localScale = scale;
 			// The name must match the doll's child exactly; if it is absent, Update does nothing
 			// and the shadow stays put.
 			shadowFlowTrans = transform.Find("doll Spine");
