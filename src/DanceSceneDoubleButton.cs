@@ -96,7 +96,7 @@ public class DanceSceneDoubleButton : TabTale.GameView
       else
       {
          // The slope's arctangent in degrees.
-         arcTan = 57.29578f * Mathf.Atan((pos2.y - pos1.y) / (pos2.x - pos1.x));
+         arcTan = Mathf.Rad2Deg * Mathf.Atan((pos2.y - pos1.y) / (pos2.x - pos1.x));
       }
 
       mFlash.transform.localPosition = new Vector3((pos1.x + pos2.x) / 2, (pos1.y + pos2.y) / 2, mFlash.transform.localPosition.z);
@@ -148,10 +148,10 @@ public class DanceSceneDoubleButton : TabTale.GameView
             tSprite.enabled = false;
          }
          mFlash.SetActive(false);
-         foreach (var va in mScoreMiss)
+         foreach (var tMiss in mScoreMiss)
          {
-            va.SetActive(true);
-            va.GetComponent<Animation>().Play("Dance_UI_Cool_Effect");
+            tMiss.SetActive(true);
+            tMiss.GetComponent<Animation>().Play("Dance_UI_Cool_Effect");
          }
          StartCoroutine(showMissEffect());
       }
@@ -266,27 +266,25 @@ public class DanceSceneDoubleButton : TabTale.GameView
 
    private void onButtonPress()
    {
-      var rect = mBtnScoreObj;
-
       // Same shape as the single button at lower values: 40, 45, 50, 45, 40, and 0 for a negative
       // scale.
-      if (rect.transform.localScale.x >= 1)
+      if (mBtnScoreObj.transform.localScale.x >= 1)
       {
          mOnceScore = 40;
       }
-      else if (rect.transform.localScale.x >= 0.7f)
+      else if (mBtnScoreObj.transform.localScale.x >= 0.7f)
       {
          mOnceScore = 45;
       }
-      else if (rect.transform.localScale.x >= 0.3f)
+      else if (mBtnScoreObj.transform.localScale.x >= 0.3f)
       {
          mOnceScore = 50;
       }
-      else if (rect.transform.localScale.x >= 0.2f)
+      else if (mBtnScoreObj.transform.localScale.x >= 0.2f)
       {
          mOnceScore = 45;
       }
-      else if (rect.transform.localScale.x >= 0)
+      else if (mBtnScoreObj.transform.localScale.x >= 0)
       {
          mOnceScore = 40;
       }

@@ -54,22 +54,22 @@ public class TShowScoreBarView : TabTale.GameView
       {
          return;
       }
-      float tTemp = (float)pScore / (float)ScoreValueCount;
+      float tAddValue = (float)pScore / ScoreValueCount;
       // Clamps the bar at 1 and sends the full signal on the step that reaches it.
-      if (mScoreBarImage.fillAmount + tTemp >= 1)
+      if (mScoreBarImage.fillAmount + tAddValue >= 1)
       {
          mScoreBarImage.fillAmount = 1;
          mScoreBarFullSignal.Dispatch();
       }
       else
       {
-         mScoreBarImage.fillAmount += tTemp;
+         mScoreBarImage.fillAmount += tAddValue;
       }
    }
 
    private void ScoreChange(int pScore)
    {
-      float tValue = (float)pScore / (float)ScoreValueCount;
+      float tValue = (float)pScore / ScoreValueCount;
       if (tValue > 1)
       {
          tValue = 1;
