@@ -159,8 +159,7 @@ public static class LeanTween
 	// One frame: advance every tween; a tween whose object is gone is dropped.
 	internal static void Step(float dt)
 	{
-		LTDescr[] now = sTweens.ToArray();
-		foreach (LTDescr d in now)
+		foreach (LTDescr d in sTweens.ToArray())
 		{
 			if (!sTweens.Contains(d)) continue;
 			if (d.mTarget == null) { sTweens.Remove(d); continue; }

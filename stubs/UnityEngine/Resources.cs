@@ -44,8 +44,7 @@ namespace UnityEngine
 			if (t == typeof(Object) || t == typeof(GameObject)) o = GameObject.Placeholder(name, null, false);
 			else if (typeof(Component).IsAssignableFrom(t))
 			{
-				Component c = GameObject.Placeholder(name, null, false).GetComponent(t);
-				return c;
+				return GameObject.Placeholder(name, null, false).GetComponent(t);
 			}
 			else if (t == typeof(Texture) || t == typeof(Texture2D)) o = new Texture2D(256, 256);
 			else if (t == typeof(Sprite)) o = Sprite.Create(new Texture2D(256, 256), new Rect(0, 0, 256, 256), new Vector2(0.5f, 0.5f));
