@@ -10,7 +10,6 @@ namespace Zenmenia.Tests
 {
 	public class NavigationTests
 	{
-		// Asks the game for a scene and lets the transition run out.
 		// The second start on the same data: no longer a fresh install, so interstitials are allowed from the start.
 		static GameContext StartInstalled()
 		{
