@@ -1,4 +1,4 @@
-// Stand-in for the LitJson library (JsonMapper, JsonData; not on this machine); reading and writing are handed to System.Text.Json.
+// Stand-in for the LitJson library (JsonMapper, JsonData; the served LitJson 0.19.0 lacks the JsonData.GetString that the game calls); reading and writing are handed to System.Text.Json.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
